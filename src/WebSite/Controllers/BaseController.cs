@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Galsavel.Milefen.UI.WebAdmin;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Kendo.Mvc;
 using Kendo.Mvc.UI;

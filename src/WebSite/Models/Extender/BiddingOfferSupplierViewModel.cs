@@ -52,5 +52,16 @@ namespace WebSite.Models.Extender
         public bool Changed { get; set; }
         public bool HasContracts { get; set; }
         public bool EnableToEditBiddingStatus { get; set; }
+        /// <summary>
+        /// Header of the offer reader: code and name of the product and of its class.
+        /// </summary>
+        public string ProductCode { get; set; }
+        public string ProductName { get; set; }
+        public string ClassCode { get; set; }
+        public string ClassName { get; set; }
+        /// <summary>
+        /// Offers posted together to be saved one by one.
+        /// </summary>
+        public IEnumerable<BiddinOfferSupplier<System.Guid>> BiddinOfferSuppliers { get; set; }
     }
 }

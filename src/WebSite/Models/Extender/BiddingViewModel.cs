@@ -103,5 +103,14 @@ namespace WebSite.Models.Extender
         public bool BiddingPodiumCriteriaFirstUnequal { get; set; }
         [Display(Name = "2° Factor Desempate")]
         public bool BiddingPodiumCriteriaSecondUnequal { get; set; }
+
+        /// <summary>
+        /// Status panel of a bidding: its company, invited suppliers and products, and whether the
+        /// status can be changed.
+        /// </summary>
+        public Galsavel.Milefen.Core.Domain.Company.Company<System.Guid> Company { get; set; }
+        public IEnumerable<BiddingSupplier<System.Guid>> BiddingSupplier { get; set; }
+        public IEnumerable<BiddingProduct<System.Guid>> BiddingProductBiddings { get; set; }
+        public bool BiddingStatus { get; set; }
     }
 }

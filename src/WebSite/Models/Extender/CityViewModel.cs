@@ -1,5 +1,3 @@
-using Galsavel.Milefen.Core.Domain.Business;
-using Galsavel.Milefen.Core.Domain.Dynamic;
 using Galsavel.Milefen.Core.Domain.IFF;
 using Galsavel.Milefen.Core.Domain.Membership;
 using Galsavel.Milefen.Core.Infrastructure;

@@ -1,4 +1,3 @@
-using Galsavel.Milefen.Core.Domain.Dynamic;
 using Galsavel.Milefen.Core.Domain.IFF;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using Galsavel.Milefen.Core.Domain.Contract;
 using Galsavel.Milefen.Core.Domain.Customer;
 using Galsavel.Milefen.Core.Domain.IFF;
 using Galsavel.Milefen.Core.Domain.Supplier;
-using Galsavel.Milefen.Core.Domain.User;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

@@ -2,7 +2,6 @@ using System;
 using Galsavel.Milefen.Core.Domain.Membership;
 using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.Core.Domain.IFF;
-using Galsavel.Milefen.Core.Domain.Purchase;
 using Galsavel.Milefen.Core.Domain.Customer;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Galsavel.Milefen.Core.Domain.Membership;
 using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.Core.Domain.IFF;
-using Galsavel.Milefen.Core.Domain.Purchase;
 using Galsavel.Milefen.Core.Domain.Customer;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

@@ -1,4 +1,3 @@
-using Galsavel.Milefen.Core.Domain.Files;
 using Galsavel.Milefen.Core.Domain.IFF;
 using Galsavel.Milefen.Core.Domain.Membership;
 using Galsavel.Milefen.Core.Infrastructure;

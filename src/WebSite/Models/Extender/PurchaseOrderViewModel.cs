@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using WebSite.Models.Types;
 using Galsavel.Milefen.Core.Domain.IFF;
 using Galsavel.Milefen.Core.Domain.Product;
 using Galsavel.Milefen.Core.Domain.Contract;
@@ -68,6 +67,10 @@ namespace WebSite.Models.Extender
         public Guid UserReceivedID { get; set; }
 
         public Guid CompanyID { get; set; }
+        /// <summary>
+        /// The order being edited, as loaded with its details.
+        /// </summary>
+        public PurchaseOrder<Guid> PurchaseOrderGridDetails { get; set; }
 
         #endregion
     }

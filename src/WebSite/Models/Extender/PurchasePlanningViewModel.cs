@@ -5,10 +5,7 @@ using System.ComponentModel.DataAnnotations;
 
 using Galsavel.Milefen.Core.Domain.Membership;
 using Galsavel.Milefen.Core.Infrastructure;
-using Galsavel.Milefen.Core.Domain.QuotationRequest;
-using Galsavel.Milefen.Core.Utility.Common;
 using Galsavel.Milefen.Core.Domain.PurchasePlanning;
-using Galsavel.Milefen.Core.Utility.Infrastructure;
 
 namespace WebSite.Models.Extender
 {

@@ -1,8 +1,6 @@
 using Galsavel.Milefen.Core.Domain.IFF;
 using Galsavel.Milefen.Core.Domain.Membership; 
-using Galsavel.Milefen.Core.Domain.Security; 
 using Galsavel.Milefen.Core.Domain.Supplier; 
-using Galsavel.Milefen.Core.Utility.Common; 
 using Galsavel.Milefen.Core.Infrastructure;
 using System;
 using System.Collections.Generic;

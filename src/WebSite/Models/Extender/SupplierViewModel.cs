@@ -5,9 +5,6 @@ using Galsavel.Milefen.Core.Infrastructure;
 using System.ComponentModel.DataAnnotations;
 using Galsavel.Milefen.Core.Domain.Membership;
 using Galsavel.Milefen.Core.Domain.Supplier;
-using Galsavel.Milefen.Core.Domain.Security;
-using Galsavel.Milefen.Core.Utility.Common;
-using Galsavel.Milefen.Core.Utility.Infrastructure;
 using Microsoft.AspNetCore.Mvc.Rendering;
 
 namespace WebSite.Models.Extender

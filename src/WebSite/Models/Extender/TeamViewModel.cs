@@ -5,8 +5,6 @@ using Galsavel.Milefen.Core.Infrastructure;
 using System.ComponentModel.DataAnnotations;
 using Galsavel.Milefen.Core.Domain.Membership;
 using Galsavel.Milefen.Core.Domain.Team;
-using Galsavel.Milefen.Core.Domain.Security;
-using Galsavel.Milefen.Core.Utility.Common;
 
 namespace WebSite.Models.Extender
 {

@@ -3,7 +3,7 @@ using System;
 using System.Linq;
 using System.Security.Claims;
 
-namespace Galsavel.Milefen.UI.WebAdmin
+namespace Galsavel.Milefen.UI.WebAdmin.Infraestructure
 {
     public static class IdentityExtensions
     {

@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Http;
 using System;
+using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 
 namespace Galsavel.Milefen.UI.WebAdmin
 {

@@ -110,8 +110,8 @@ namespace Galsavel.Milefen.UI.WebAdmin
             // name.
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 
-            services.AddMvc()
-                .AddJsonOptions(options =>
+            services.AddMvc(options => options.EnableEndpointRouting = false)
+                .AddNewtonsoftJson(options =>
                             options.SerializerSettings.ContractResolver = new Newtonsoft.Json.Serialization.DefaultContractResolver());
 
             services.AddMemoryCache().AddSession(option =>
@@ -319,7 +319,6 @@ namespace Galsavel.Milefen.UI.WebAdmin
             if (env.IsDevelopment())
             {
                 app.UseDeveloperExceptionPage();
-                app.UseBrowserLink();
             }
             else
             {

@@ -6,13 +6,11 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using Galsavel.Milefen.Core.Authentication;
 using Galsavel.Milefen.UI.Services.Contracts;
 using Galsavel.Milefen.Core.Domain.Supplier;
 using Galsavel.Milefen.Core.Domain.Bidding;
 using Galsavel.Milefen.Core.Domain.Contract;
 using Galsavel.Milefen.Core.Domain.PurchaseOrder;
-using Galsavel.Milefen.Core.Domain.Office;
 using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.Core.Infrastructure;
 using System.Security.Claims;
@@ -25,7 +23,8 @@ using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using WebSite.Models.Extender;
 using Microsoft.AspNetCore.Authentication.OpenIdConnect;
 using Microsoft.Extensions.Options;
-using Microsoft.VisualStudio.Web.BrowserLink;
+using Microsoft.AspNetCore.Diagnostics;
+using Galsavel.Milefen.UI.WebAdmin.Models;
 
 namespace Galsavel.Milefen.UI.WebAdmin.Controllers
 {
@@ -97,6 +96,7 @@ namespace Galsavel.Milefen.UI.WebAdmin.Controllers
         /// Shows the signed-out view, or redirects to the Index view if the user is still authenticated
         /// </summary>
         /// <returns>Signed-out view or Index view</returns>
+        [AllowAnonymous]
         [HttpGet]
         public IActionResult SignedOut()
         {
@@ -107,6 +107,17 @@ namespace Galsavel.Milefen.UI.WebAdmin.Controllers
 
             return View();
         }
+        /// <summary>
+        /// Where unhandled exceptions are re-executed outside development (Startup's exception
+        /// handler).
+        /// </summary>
+        [AllowAnonymous]
+        public IActionResult Error()
+        {
+            var exception = HttpContext.Features.Get<IExceptionHandlerPathFeature>()?.Error;
+            return View(new ErrorModel { Title = "DALTETEC Notificación de Error", Error = exception?.Message });
+        }
+
         /// <summary>
         /// Anonymous so sign-out still works after the session has expired.
         /// </summary>

@@ -37,7 +37,7 @@ namespace Galsavel.Milefen.UI.WebAdmin.Infraestructure
             var client = new HttpClient();
             // The Guid is formatted into the path in its default hyphenated form, which is what
             // the directory expects as an object id.
-            var request = new HttpRequestMessage(HttpMethod.Get, "https://graph.windows.net/" + InfoUserAD.Domain + "/users/" + user + "/thumbnailPhoto?api-version=1.6");
+            var request = new HttpRequestMessage(HttpMethod.Get, InfoUserAD.Resource + InfoUserAD.Domain + "/users/" + user + "/thumbnailPhoto?api-version=1.6");
             request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", result.AccessToken);
 
 
@@ -77,7 +77,7 @@ namespace Galsavel.Milefen.UI.WebAdmin.Infraestructure
             }
 
             var client = new HttpClient();
-            var request = new HttpRequestMessage(HttpMethod.Get, "https://graph.windows.net/" + InfoUserAD.Domain + "/users/" + UserIdentifier + "?api-version=1.6");
+            var request = new HttpRequestMessage(HttpMethod.Get, InfoUserAD.Resource + InfoUserAD.Domain + "/users/" + UserIdentifier + "?api-version=1.6");
             request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", result.AccessToken);
 
 

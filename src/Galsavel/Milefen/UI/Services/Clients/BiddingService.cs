@@ -1,0 +1,19 @@
+using System;
+using System.Threading.Tasks;
+using Galsavel.Milefen.Core.Audit;
+using Galsavel.Milefen.Core.Domain.Bidding;
+using Galsavel.Milefen.Core.Infrastructure;
+using Galsavel.Milefen.UI.Services.Configuration;
+using Galsavel.Milefen.UI.Services.Contracts;
+
+namespace Galsavel.Milefen.UI.Services
+{
+    public class BiddingService : ServiceAgent<IBiddingService>, IBiddingService
+    {
+        public BiddingService(string endpoint, ProxyConfig proxyConfig) : base(endpoint, proxyConfig)
+        {
+        }
+
+        public Task<GridResult<Bidding<Guid>>> GetListByOtherValues(AuditLog auditLog, Guid BiddingStatusID, Guid CategoryID, string Value, GridOptions options = null) => Call(c => c.GetListByOtherValues(auditLog, BiddingStatusID, CategoryID, Value, options));
+    }
+}

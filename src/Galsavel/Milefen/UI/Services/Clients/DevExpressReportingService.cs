@@ -1,0 +1,8 @@
+using Galsavel.Milefen.UI.Services.Contracts;
+
+namespace Galsavel.Milefen.UI.Services
+{
+    public class DevExpressReportingService : IDevExpressReportingService
+    {
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Galsavel.Milefen.Core.Audit;
+using Galsavel.Milefen.Core.Domain.Membership;
+using Galsavel.Milefen.Core.Infrastructure;
+using Galsavel.Milefen.UI.Services.Configuration;
+using Galsavel.Milefen.UI.Services.Contracts;
+
+namespace Galsavel.Milefen.UI.Services
+{
+    public class MenuRoleService : ServiceAgent<IMenuRoleService>, IMenuRoleService
+    {
+        public MenuRoleService(string endpoint, ProxyConfig proxyConfig) : base(endpoint, proxyConfig)
+        {
+        }
+
+        public Task<List<MenuRole<Guid>>> GetMenuRoleRbyRole(AuditLog auditLog, Guid RoleID) => Call(c => c.GetMenuRoleRbyRole(auditLog, RoleID));
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using System.Threading.Tasks;
+using Galsavel.Milefen.Core.Audit;
+using Galsavel.Milefen.Core.Domain.PurchaseOrder;
+using Galsavel.Milefen.Core.Infrastructure;
+using Galsavel.Milefen.UI.Services.Configuration;
+using Galsavel.Milefen.UI.Services.Contracts;
+
+namespace Galsavel.Milefen.UI.Services
+{
+    public class PurchaseOrderService : ServiceAgent<IPurchaseOrderService>, IPurchaseOrderService
+    {
+        public PurchaseOrderService(string endpoint, ProxyConfig proxyConfig) : base(endpoint, proxyConfig)
+        {
+        }
+
+        public Task<GridResult<PurchaseOrder<Guid>>> GetListParent(AuditLog auditLog, Guid PurchaseOrderStatusID, GridOptions options = null) => Call(c => c.GetListParent(auditLog, PurchaseOrderStatusID, options));
+    }
+}

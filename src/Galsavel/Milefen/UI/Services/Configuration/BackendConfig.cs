@@ -1,0 +1,106 @@
+namespace Galsavel.Milefen.UI.Services.Configuration
+{
+    /// <summary>
+    /// Address of every backend service, one property per service.
+    /// </summary>
+    public class BackendConfig
+    {
+        public string AcknowledgmentEndPoint { get; set; }
+        public string AdressPurposeEndPoint { get; set; }
+        public string AuditEntityCompanyEndPoint { get; set; }
+        public string AuditEntityEndPoint { get; set; }
+        public string AwardChangeReasonEndPoint { get; set; }
+        public string AwardedOptionEndPoint { get; set; }
+        public string BiddingCategoryEndPoint { get; set; }
+        public string BiddingCustomerEndPoint { get; set; }
+        public string BiddingEndPoint { get; set; }
+        public string BiddingOfferSupplierEndPoint { get; set; }
+        public string BiddingPodiumCriteriaEndPoint { get; set; }
+        public string BiddingProductEndPoint { get; set; }
+        public string BiddingStatusEndPoint { get; set; }
+        public string BiddingSupplierEndPoint { get; set; }
+        public string BiddingWorkDataEndPoint { get; set; }
+        public string CategoryEndPoint { get; set; }
+        public string CertificationEndPoint { get; set; }
+        public string CityEndPoint { get; set; }
+        public string CommonFunctionsEndPoint { get; set; }
+        public string CompanyAddressEndPoint { get; set; }
+        public string CompanyContactEndPoint { get; set; }
+        public string CompanyEndPoint { get; set; }
+        public string CompanySupplierEndPoint { get; set; }
+        public string CompanyTypeEndPoint { get; set; }
+        public string CompanyTypeLicenseEndPoint { get; set; }
+        public string ConcurrenceEndPoint { get; set; }
+        public string ConfigurationTableEndPoint { get; set; }
+        public string ContactTypeEndPoint { get; set; }
+        public string ContractBlockEndPoint { get; set; }
+        public string ContractCategoryEndPoint { get; set; }
+        public string ContractCustomerEndPoint { get; set; }
+        public string ContractEndPoint { get; set; }
+        public string ContractProductEndPoint { get; set; }
+        public string ContractProductLockReasonEndPoint { get; set; }
+        public string ContractStatusEndPoint { get; set; }
+        public string CorporateSectorProxyEndPoint { get; set; }
+        public string CountryCategoryVariableEndPoint { get; set; }
+        public string CountryEndPoint { get; set; }
+        public string CurrencyEndPoint { get; set; }
+        public string CustomerAddressEndPoint { get; set; }
+        public string CustomerContactEndPoint { get; set; }
+        public string CustomerEndPoint { get; set; }
+        public string DashboardEndPoint { get; set; }
+        public string DeliveryAgreementEndPoint { get; set; }
+        public string DocumentEndPoint { get; set; }
+        public string DocumentTypeEndPoint { get; set; }
+        public string DomainEntityEndPoint { get; set; }
+        public string DomainObjectEndPoint { get; set; }
+        public string DomainObjectRoleEndPoint { get; set; }
+        public string FeatureConfigurationCompanyEndPoint { get; set; }
+        public string FeatureConfigurationEndPoint { get; set; }
+        public string GenerateContractReasonEndPoint { get; set; }
+        public string GeographicalStateEndPoint { get; set; }
+        public string HistoricalConsumptionEndPoint { get; set; }
+        public string HistoricalConsumptionNoSQLEndPoint { get; set; }
+        public string IntegrationModeEndPoint { get; set; }
+        public string JoinContractEndPoint { get; set; }
+        public string LogisticCompanyEndPoint { get; set; }
+        public string ManufacturerEndPoint { get; set; }
+        public string MenuEndPoint { get; set; }
+        public string MenuRoleEndPoint { get; set; }
+        public string PackageUnitEndPoint { get; set; }
+        public string PaymentConditionEndPoint { get; set; }
+        public string PaymentMethodEndPoint { get; set; }
+        public string PodiumCriteriaEndPoint { get; set; }
+        public string PodiumCriteriaTemplateEndPoint { get; set; }
+        public string ProductEndPoint { get; set; }
+        public string ProductQualityEndPoint { get; set; }
+        public string ProductSupplierProductEndPoint { get; set; }
+        public string ProductTypeEndPoint { get; set; }
+        public string ProductVariableEndPoint { get; set; }
+        public string PurchaseMethodEndPoint { get; set; }
+        public string PurchaseOrderEndPoint { get; set; }
+        public string PurchaseOrderProductDetailEndPoint { get; set; }
+        public string PurchaseOrderProductEndPoint { get; set; }
+        public string PurchaseOrderReasonEndPoint { get; set; }
+        public string PurchaseOrderStatusEndPoint { get; set; }
+        public string PurchaseOrderTypeEndPoint { get; set; }
+        public string PurchasePlanningEndPoint { get; set; }
+        public string PurchasePlanningProductEndPoint { get; set; }
+        public string RehabilitateReasonEndPoint { get; set; }
+        public string RiskLevelEndPoint { get; set; }
+        public string RoleEndPoint { get; set; }
+        public string SalesExperienceEndPoint { get; set; }
+        public string SupplierAddressEndPoint { get; set; }
+        public string SupplierCategoryEndPoint { get; set; }
+        public string SupplierCertificationEndPoint { get; set; }
+        public string SupplierContactEndPoint { get; set; }
+        public string SupplierEndPoint { get; set; }
+        public string SupplierProducVariableEndPoint { get; set; }
+        public string SupplierProductEndPoint { get; set; }
+        public string TeamEndPoint { get; set; }
+        public string TeamFunctionEndPoint { get; set; }
+        public string TeamMemberEndPoint { get; set; }
+        public string TemplatePodiumCriteriaTemplateEndPoint { get; set; }
+        public string TypeSaleTaxEndPoint { get; set; }
+        public string VariableEndPoint { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.ServiceModel;
+using System.Threading.Tasks;
+using Galsavel.Milefen.Core.Audit;
+using Galsavel.Milefen.Core.Domain.Bidding;
+using Galsavel.Milefen.Core.Infrastructure;
+
+namespace Galsavel.Milefen.UI.Services.Contracts
+{
+    [ServiceContract]
+    public interface IBiddingService
+    {
+        [OperationContract]
+        Task<GridResult<Bidding<Guid>>> GetListByOtherValues(AuditLog auditLog, Guid BiddingStatusID, Guid CategoryID, string Value, GridOptions options = null);
+    }
+}

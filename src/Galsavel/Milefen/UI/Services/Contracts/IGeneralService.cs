@@ -1,0 +1,6 @@
+namespace Galsavel.Milefen.UI.Services.Contracts
+{
+    public interface IGeneralService
+    {
+    }
+}

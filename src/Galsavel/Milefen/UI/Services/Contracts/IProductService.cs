@@ -1,0 +1,9 @@
+using System.ServiceModel;
+
+namespace Galsavel.Milefen.UI.Services.Contracts
+{
+    [ServiceContract]
+    public interface IProductService
+    {
+    }
+}
