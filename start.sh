@@ -15,7 +15,7 @@ trap 'kill "${pids[@]}" 2>/dev/null; wait 2>/dev/null' EXIT INT TERM
 
 mkdir -p "$root/azurite-data"
 "$web/node_modules/.bin/azurite" --silent --location "$root/azurite-data" \
-  --blobHost 127.0.0.1 --queueHost 127.0.0.1 --tableHost 127.0.0.1 --skipApiVersionCheck &
+  --blobHost 127.0.0.1 --queueHost 127.0.0.1 --tableHost 127.0.0.1 --skipApiVersionCheck --disableTelemetry &
 pids+=($!)
 (cd "$root/stubs/AzureAd" && dotnet run --no-build -- --urls https://localhost:5443) &
 pids+=($!)

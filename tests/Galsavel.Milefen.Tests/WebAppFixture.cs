@@ -6,6 +6,7 @@ using System.Security.Claims;
 using System.Text.Encodings.Web;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authentication;
+using Microsoft.AspNetCore.Authentication.Cookies;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
@@ -87,7 +88,7 @@ namespace Galsavel.Milefen.Tests
 
     /// <summary>
     /// Signs the request in with the four claims Azure AD gives the site, the role taken from the
-    /// X-Test-Role header.
+    /// X-Test-Role header; without it, the site's own sign-in cookie decides.
     /// </summary>
     public class TestAuthHandler : AuthenticationHandler<AuthenticationSchemeOptions>
     {
@@ -101,7 +102,7 @@ namespace Galsavel.Milefen.Tests
 
         protected override Task<AuthenticateResult> HandleAuthenticateAsync()
         {
-            if (!Request.Headers.TryGetValue(Header, out var role)) return Task.FromResult(AuthenticateResult.NoResult());
+            if (!Request.Headers.TryGetValue(Header, out var role)) return Context.AuthenticateAsync(CookieAuthenticationDefaults.AuthenticationScheme);
             var identity = new ClaimsIdentity(new[]
             {
                 new Claim("http://schemas.microsoft.com/identity/claims/objectidentifier", UserId.ToString()),
