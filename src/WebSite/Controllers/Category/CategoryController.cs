@@ -1,4 +1,5 @@
 using Galsavel.Milefen.Core.Audit;
+using Core = Galsavel.Milefen.Core;
 using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.Core.Domain.IFF;
 using Galsavel.Milefen.Core.Infrastructure;

@@ -194,8 +194,8 @@ namespace WebSite.Controllers.Certification
             try
             {
                 var domain = new Galsavel.Milefen.Core.Domain.IFF.Certification<Guid>() { CertificationID = Id };
-                // Inner handler: a service fault is added to ModelState and execution continues,
-                // while any other exception returns 500 at once.
+                // Inner handler: a service fault returns 505 with its message, any other
+                // exception 500.
                 try
                 {
                     auditLog.SetValues(auditLog, Galsavel.Milefen.Core.Audit.Entity.Certification, Galsavel.Milefen.Core.Audit.Action.Delete, Fact.CHANGEVALUE, User.GetADUserEmail());
@@ -204,7 +204,7 @@ namespace WebSite.Controllers.Certification
                 }
                 catch (System.ServiceModel.FaultException<System.ServiceModel.ExceptionDetail> ex)
                 {
-                    ModelState.AddModelError("Error", ex.Message);
+                    return StatusCode(505, ex.Message);
                 }
                 catch (Exception ex)
                 {

@@ -161,8 +161,8 @@ namespace WebSite.Controllers.GeographicalState
         {
             try
             {
-                string modulo = CoreModulos.Administracion;
-                string vista = CoreVistas.Paises_estados_grid;
+                var modulo = CoreModulos.Administracion;
+                var vista = CoreVistas.Paises_estados_grid;
                 GeographicalStateViewModel datos = new GeographicalStateViewModel();
 
                 datos.MemberShip = await this._serviceMemberShip.GetInformation(auditLog, User.GetADUserRole(), modulo, vista);

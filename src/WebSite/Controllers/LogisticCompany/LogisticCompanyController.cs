@@ -9,16 +9,14 @@ using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Authentication.OpenIdConnect;
 using Galsavel.Milefen.UI.Services.Contracts;
 using Microsoft.AspNetCore.Authentication.Cookies;
-using Galsavel.Milefen.UI.WebAdmin.Filters;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Galsavel.Milefen.UI.WebAdmin.Models;
 using Kendo.Mvc.UI;
 using Kendo.Mvc.Extensions;
 using Microsoft.Extensions.Options;
-using Galsavel.Milefen.Core.Utility;
 using System.Collections.Generic;
 using Galsavel.Milefen.Core.Audit;
-using Galsavel.Milefen.Core.Domain.TMS;
+using Core = Galsavel.Milefen.Core;
 using WebSite.Models.Extender;
 using Galsavel.Milefen.Core.Domain.IFF;
 

@@ -1,3 +1,8 @@
+using System;
+using System.Threading.Tasks;
+using Galsavel.Milefen.Core.Audit;
+using Galsavel.Milefen.Core.Domain.IFF;
+using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.UI.Services.Configuration;
 using Galsavel.Milefen.UI.Services.Contracts;
 
@@ -8,5 +13,17 @@ namespace Galsavel.Milefen.UI.Services
         public CityService(string endpoint, ProxyConfig proxyConfig) : base(endpoint, proxyConfig)
         {
         }
+
+        public Task<City<Guid>> Get(Guid Id) => Call(c => c.Get(Id));
+
+        public Task<GridResult<City<Guid>>> GetList(GridOptions options) => Call(c => c.GetList(options));
+
+        public Task<City<Guid>> Add(AuditLog auditLog, City<Guid> entity) => Call(c => c.Add(auditLog, entity));
+
+        public Task Update(AuditLog auditLog, City<Guid> entity) => Call(c => c.Update(auditLog, entity));
+
+        public Task Delete(AuditLog auditLog, City<Guid> entity) => Call(c => c.Delete(auditLog, entity));
+
+        public Task<GridResult<City<Guid>>> GetListByIdOptionTwo(Guid Id, GridOptions options = null) => Call(c => c.GetListByIdOptionTwo(Id, options));
     }
 }

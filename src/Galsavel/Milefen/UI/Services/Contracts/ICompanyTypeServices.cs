@@ -1,9 +1,24 @@
+using System;
 using System.ServiceModel;
+using System.Threading.Tasks;
+using Galsavel.Milefen.Core.Audit;
+using Galsavel.Milefen.Core.Domain.IFF;
+using Galsavel.Milefen.Core.Infrastructure;
 
 namespace Galsavel.Milefen.UI.Services.Contracts
 {
     [ServiceContract]
     public interface ICompanyTypeServices
     {
+        [OperationContract]
+        Task<CompanyType<Guid>> Get(Guid Id);
+        [OperationContract]
+        Task<GridResult<CompanyType<Guid>>> GetList(GridOptions options);
+        [OperationContract]
+        Task<CompanyType<Guid>> Add(AuditLog auditLog, CompanyType<Guid> entity);
+        [OperationContract]
+        Task Update(AuditLog auditLog, CompanyType<Guid> entity);
+        [OperationContract]
+        Task Delete(AuditLog auditLog, CompanyType<Guid> entity);
     }
 }

@@ -1,9 +1,24 @@
+using System;
 using System.ServiceModel;
+using System.Threading.Tasks;
+using Galsavel.Milefen.Core.Audit;
+using Galsavel.Milefen.Core.Domain.IFF;
+using Galsavel.Milefen.Core.Infrastructure;
 
 namespace Galsavel.Milefen.UI.Services.Contracts
 {
     [ServiceContract]
     public interface ICorporateSectorService
     {
+        [OperationContract]
+        Task<CorporateSector<Guid>> Get(Guid Id);
+        [OperationContract]
+        Task<GridResult<CorporateSector<Guid>>> GetList(GridOptions options);
+        [OperationContract]
+        Task<CorporateSector<Guid>> Add(AuditLog auditLog, CorporateSector<Guid> entity);
+        [OperationContract]
+        Task Update(AuditLog auditLog, CorporateSector<Guid> entity);
+        [OperationContract]
+        Task Delete(AuditLog auditLog, CorporateSector<Guid> entity);
     }
 }

@@ -1,0 +1,13 @@
+using System;
+using Galsavel.Milefen.Core.Domain.IFF;
+using Galsavel.Milefen.UI.Services.Contracts;
+
+namespace Galsavel.Milefen.Backend.Services
+{
+    public class LogisticCompanyService : CrudService<LogisticCompany<Guid>>, ILogisticCompanyService
+    {
+        public LogisticCompanyService(Store store) : base(store)
+        {
+        }
+    }
+}
