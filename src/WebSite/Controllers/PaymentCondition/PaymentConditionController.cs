@@ -10,7 +10,11 @@ using Microsoft.Extensions.Options;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using WebSite.Models.Common;
+using Modules = Galsavel.Milefen.Core.Data.Modulos;
+using Views = Galsavel.Milefen.Core.Data.Vistas;
+using WebAdminEntities = Galsavel.Milefen.Core.Audit.Entity;
+using Actions = Galsavel.Milefen.Core.Audit.Action;
+using Facts = Galsavel.Milefen.Core.Audit.Fact;
 using WebSite.Models.Extender;
 
 using Microsoft.AspNetCore.Authentication;
@@ -36,7 +40,7 @@ namespace WebSite.Controllers.PaymentCondition
             this.azureAdOptions = _AzureAdOptions.Value;
             // CompanyID must be a valid GUID string in the Azure AD options, otherwise Guid.Parse
             // throws and the controller cannot be constructed.
-            this.auditLog = new AuditLog() { CompanyID = Guid.Parse(azureAdOptions.CompanyID), App = ApplicationSystemAdministration };
+            this.auditLog = new AuditLog() { CompanyID = Guid.Parse(azureAdOptions.CompanyID), App = App.ApplicationSystemAdministration };
         }
 
         #region Actions to load pages

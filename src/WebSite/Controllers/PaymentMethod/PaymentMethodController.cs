@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Http;
 using Galsavel;
 using Kendo.Mvc.Extensions;
 using Galsavel.Milefen.UI.Services.Contracts;
-using Galsavel.Milefen.UI.Services.Models;
 using Galsavel.Milefen.Core.Domain.IFF;
 using WebSite.Models.Extender;
 using System.ServiceModel;
@@ -15,9 +14,6 @@ using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Kendo.Mvc.UI;
 using Microsoft.AspNetCore.Authentication;
 using Galsavel.Milefen.Core.Data;
-using WebSite.Models.Domain.ConsolidatedPortfolio;
-using Galsavel.Milefen.Core.Domain.Memberships;
-using WebSite.Proxies.Common;
 using System.Security.Claims;
 using Galsavel.Milefen.Core.Domain.Membership;
 

@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Mvc;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using WebSite.Infrastructure.Membership;
 using Galsavel.Milefen.UI.Services.Contracts;
 using Microsoft.Extensions.Options;
 using Microsoft.AspNetCore.Authentication;
@@ -42,7 +41,7 @@ namespace WebSite.Controllers.ProductType
             auditLog = new AuditLog
             {
                 CompanyID = Guid.Parse(azureAdOptions.CompanyID),
-                App = (Galsavel.Milefen.Core.Audit.App)UI.WebAdmin.Enums.Apps.Intranet
+                App = Galsavel.Milefen.Core.Audit.App.Intranet
             };
         }
 

@@ -1,6 +1,4 @@
-using Galsavel.Milefen.Core.Extensions;
 using Galsavel.Milefen.UI.Services.Contracts;
-using Galsavel.Milefen.UI.WebAdmin.Code;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Kendo.Mvc.UI;
 using Microsoft.AspNetCore.Authentication;
@@ -51,7 +49,7 @@ namespace WebSite.Controllers.RiskLevel
 
                 // Permissions are looked up per view (page, grid, edit form), so each of these
                 // actions asks with its own Vistas value.
-                model.MemberShip = await _serviceMemberShip.GetInformation(auditLog, User.GetADUserRole(), (long)Modulos.RNF, (long)Vistas.RiskLevel, null);
+                model.MemberShip = await _serviceMemberShip.GetInformation(auditLog, User.GetADUserRole(), Modulos.RNF, Vistas.RiskLevel, null);
                 return View(model);
             }
             catch (FaultException<ExceptionDetail> ex)
@@ -74,7 +72,7 @@ namespace WebSite.Controllers.RiskLevel
                 var model = new RiskLevelViewModel();
                 // The edit form uses the RiskLevel_Add permissions, including when an existing
                 // entry is opened.
-                model.MemberShip = await _serviceMemberShip.GetInformation(auditLog, User.GetADUserRole(), (long)Modulos.RNF, (long)Vistas.RiskLevel_Add, null);
+                model.MemberShip = await _serviceMemberShip.GetInformation(auditLog, User.GetADUserRole(), Modulos.RNF, Vistas.RiskLevel_Add, null);
 
                 model.Domain = new RiskLevelModel()
                 {
@@ -102,7 +100,7 @@ namespace WebSite.Controllers.RiskLevel
             {
                 var model = new RiskLevelViewModel();
 
-                model.MemberShip = await _serviceMemberShip.GetInformation(auditLog, User.GetADUserRole(), (long)Modulos.RNF, (long)Vistas.RiskLevel_Grid, null);
+                model.MemberShip = await _serviceMemberShip.GetInformation(auditLog, User.GetADUserRole(), Modulos.RNF, Vistas.RiskLevel_Grid, null);
                 return PartialView(model);
             }
             catch (FaultException<ExceptionDetail> ex)

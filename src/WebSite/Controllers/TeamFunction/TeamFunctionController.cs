@@ -1,9 +1,7 @@
 using Galsavel.Milefen.Core.Audit;
-using Galsavel.Milefen.Core.Base;
 using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.Core.Domain.IFF;
 using Galsavel.Milefen.Core.Domain.Membership;
-using Galsavel.Milefen.Core.Generic;
 using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.UI.Services.Contracts;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;

@@ -27,6 +27,8 @@ namespace Galsavel.Milefen.Core.Audit
         WebBack = 19,
         WebManagement = 20,
         WebSite = 21,
-        WebUI = 22
+        WebUI = 22,
+        ApplicationSystemAdministration = 23,
+        Intranet = 24
     }
 }

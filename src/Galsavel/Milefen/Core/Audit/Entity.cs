@@ -86,6 +86,7 @@ namespace Galsavel.Milefen.Core.Audit
         Type_Sales_Tax = 78,
         documents = 79,
         filemanagerfile = 80,
-        tbb_bidding = 81
+        tbb_bidding = 81,
+        PaymentCondition = 82
     }
 }

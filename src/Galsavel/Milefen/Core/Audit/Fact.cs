@@ -59,6 +59,7 @@ namespace Galsavel.Milefen.Core.Audit
         User = 51,
         UserCategory = 52,
         Web = 53,
-        none = 54
+        none = 54,
+        Unspecified = 55
     }
 }

@@ -62,6 +62,7 @@ namespace Galsavel.Milefen.Core.Data
         TeamMembers = 53,
         Ventas = 54,
         WebAdmin = 55,
-        milefenpersonal = 56
+        milefenpersonal = 56,
+        Collection = 57
     }
 }

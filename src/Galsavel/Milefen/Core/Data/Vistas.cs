@@ -203,6 +203,9 @@ namespace Galsavel.Milefen.Core.Data
         technical = 194,
         vw_RehabilitateReason_View_Index = 195,
         vw_RehabilitateReason_View_Read = 196,
-        vw_RehabilitateReason_View_View = 197
+        vw_RehabilitateReason_View_View = 197,
+        PaymentConditionGrid = 198,
+        PaymentConditionIndex = 199,
+        PaymentConditionNew = 200
     }
 }

@@ -1,3 +1,8 @@
+using System;
+using System.Threading.Tasks;
+using Galsavel.Milefen.Core.Audit;
+using Galsavel.Milefen.Core.Domain.IFF;
+using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.UI.Services.Configuration;
 using Galsavel.Milefen.UI.Services.Contracts;
 
@@ -8,5 +13,15 @@ namespace Galsavel.Milefen.UI.Services
         public PodiumCriteriaService(string endpoint, ProxyConfig proxyConfig) : base(endpoint, proxyConfig)
         {
         }
+
+        public Task<PodiumCriteria<Guid>> Get(Guid Id) => Call(c => c.Get(Id));
+
+        public Task<GridResult<PodiumCriteria<Guid>>> GetList(GridOptions options) => Call(c => c.GetList(options));
+
+        public Task<PodiumCriteria<Guid>> Add(AuditLog auditLog, PodiumCriteria<Guid> entity) => Call(c => c.Add(auditLog, entity));
+
+        public Task Update(AuditLog auditLog, PodiumCriteria<Guid> entity) => Call(c => c.Update(auditLog, entity));
+
+        public Task Delete(AuditLog auditLog, PodiumCriteria<Guid> entity) => Call(c => c.Delete(auditLog, entity));
     }
 }

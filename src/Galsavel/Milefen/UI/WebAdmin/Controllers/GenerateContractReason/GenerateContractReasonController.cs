@@ -14,6 +14,7 @@ using Galsavel.Milefen.Core.Audit;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Options;
 using Microsoft.AspNetCore.Authentication;
+using Action = Galsavel.Milefen.Core.Audit.Action;
 
 namespace Galsavel.Milefen.UI.WebAdmin.Controllers.GenerateContractReason
 {

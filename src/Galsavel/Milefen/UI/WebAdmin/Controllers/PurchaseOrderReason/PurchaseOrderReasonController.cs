@@ -5,7 +5,7 @@ namespace Galsavel.Milefen.UI.WebAdmin.Controllers.PurchaseOrderReason
     using System.Threading.Tasks;
     using Galsavel.Milefen.Core.Audit;
     using Galsavel.Milefen.Core.Data;
-    using Galsavel.Milefen.Core.Domain.RALLANO;
+    using Galsavel.Milefen.Core.Domain.IFF;
     using Galsavel.Milefen.UI.Services.Contracts;
     using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
     using Kendo.Mvc.UI;

@@ -1,0 +1,13 @@
+using System;
+using Galsavel.Milefen.Core.Domain.IFF;
+using Galsavel.Milefen.UI.Services.Contracts;
+
+namespace Galsavel.Milefen.Backend.Services
+{
+    public class PaymentMethodService : CrudService<PaymentMethod<Guid>>, IPaymentMethodService
+    {
+        public PaymentMethodService(Store store) : base(store)
+        {
+        }
+    }
+}
