@@ -66,8 +66,8 @@ namespace Galsavel.Milefen.Backend
         }
 
         /// <summary>
-        /// Replaces the stored row; reference-typed members the caller left null keep their
-        /// stored value.
+        /// Replaces the stored row; references to other entities (and lists of them) that the
+        /// caller left null keep their stored value.
         /// </summary>
         public T Update<T>(T entity)
         {
@@ -77,7 +77,7 @@ namespace Galsavel.Milefen.Backend
                 var index = rows.FindIndex(r => Key(r) == Key(entity));
                 if (index < 0) throw Fault($"{Name(typeof(T))} no existe");
                 var row = Clone(entity, typeof(T));
-                foreach (var property in Properties(typeof(T)).Where(p => !p.PropertyType.IsValueType && p.GetValue(row) == null))
+                foreach (var property in Properties(typeof(T)).Where(p => (IsEntity(p.PropertyType) || typeof(IEnumerable).IsAssignableFrom(p.PropertyType) && p.PropertyType != typeof(string)) && p.GetValue(row) == null))
                 {
                     property.SetValue(row, property.GetValue(rows[index]));
                 }
