@@ -33,6 +33,11 @@ namespace Galsavel.Milefen.Backend.Services
                 .Where(b => CategoryID == Guid.Empty || categories.Any(c => c.Bidding?.BiddingID == b.BiddingID && c.Category?.CategoryID == CategoryID));
             return Task.FromResult(Store.Grid(rows, options));
         }
+
+        public Task<Bidding<Guid>> Get(AuditLog auditLog, Guid Id)
+        {
+            return Task.FromResult(_store.Get<Bidding<Guid>>(Id));
+        }
     }
 
     public class ContractService : IContractService
@@ -51,6 +56,83 @@ namespace Galsavel.Milefen.Backend.Services
         {
             var rows = _store.All<Contract<Guid>>().Where(c => ContractStatusID == Guid.Empty || c.ContractStatus?.ContractStatusID == ContractStatusID);
             return Task.FromResult(Store.Grid(rows, options));
+        }
+
+        public Task<Contract<Guid>> Get(AuditLog auditLog, Guid Id)
+        {
+            return Task.FromResult(_store.Get<Contract<Guid>>(Id));
+        }
+
+        public Task Update(AuditLog auditLog, Contract<Guid> entity)
+        {
+            _store.Update(entity);
+            return Task.CompletedTask;
+        }
+
+        public Task<List<Contract<Guid>>> Add(AuditLog auditLog, List<Contract<Guid>> entity, string email)
+        {
+            return Create(auditLog, entity);
+        }
+
+        /// <summary>
+        /// Saves each contract with its products: the supplier's awarded offers in the bidding, or
+        /// its offer for the one product an extra contract names (ProductID). A contract with no
+        /// code gets the next consecutive one; one marked AutomaticContractAgree is saved agreed.
+        /// </summary>
+        public Task<List<Contract<Guid>>> Create(AuditLog auditLog, List<Contract<Guid>> entity)
+        {
+            var agreed = _store.All<ContractStatus<Guid>>().FirstOrDefault(s => s.ContractStatusAgree);
+            var saved = new List<Contract<Guid>>();
+            foreach (var contract in entity)
+            {
+                if (string.IsNullOrEmpty(contract.ContractCode)) contract.ContractCode = NextCode();
+                if (contract.AutomaticContractAgree && agreed != null) contract.ContractStatus = agreed;
+                var added = _store.Add(contract);
+                var offers = _store.All<BiddinOfferSupplier<Guid>>()
+                    .Where(o => o.BiddingProduct?.Bidding?.BiddingID == added.Bidding?.BiddingID && o.BiddingSupplier?.Supplier?.SupplierID == added.Supplier?.SupplierID)
+                    .Where(o => added.ProductID != Guid.Empty ? o.BiddingProduct?.Product?.ProductID == added.ProductID : (o.AwardedOption?.AwardedOptionID ?? Guid.Empty) != Guid.Empty);
+                foreach (var offer in offers)
+                {
+                    _store.Add(new ContractProduct<Guid>
+                    {
+                        Contract = new Contract<Guid> { ContractID = added.ContractID },
+                        Product = offer.BiddingProduct.Product,
+                        ContractProductQuantity = offer.Quantity ?? offer.BiddingProduct.BiddingProductQuantity,
+                        ContractProductDeliveryDate = offer.BiddingProduct.BiddingProductDeliveryDate,
+                        BiddingOfferSupplier = new BiddinOfferSupplier<Guid> { BiddinOfferSupplierID = offer.BiddinOfferSupplierID },
+                        Adjudicado = offer.AwardedOption?.AwardedOptionName
+                    });
+                }
+                saved.Add(_store.Get<Contract<Guid>>(added.ContractID));
+            }
+            return Task.FromResult(saved);
+        }
+
+        /// <summary>
+        /// One proposed contract (not saved) per supplier awarded in the bidding that has no
+        /// contract of it yet, outside cancelled ones.
+        /// </summary>
+        public Task<GridResult<Contract<Guid>>> GetListParentOption(AuditLog auditLog, Guid BiddingID, GridOptions options = null)
+        {
+            var bidding = _store.Get<Bidding<Guid>>(BiddingID);
+            var contracted = _store.All<Contract<Guid>>()
+                .Where(c => c.Bidding?.BiddingID == BiddingID && !(c.ContractStatus?.ContractStatusCancel ?? false))
+                .Select(c => c.Supplier?.SupplierID).ToList();
+            var rows = _store.All<BiddinOfferSupplier<Guid>>()
+                .Where(o => o.BiddingProduct?.Bidding?.BiddingID == BiddingID && (o.AwardedOption?.AwardedOptionID ?? Guid.Empty) != Guid.Empty && o.BiddingSupplier?.Supplier != null)
+                .Select(o => o.BiddingSupplier.Supplier)
+                .GroupBy(s => s.SupplierID).Select(g => g.First())
+                .Where(s => !contracted.Contains(s.SupplierID))
+                .Select(s => new Contract<Guid> { Bidding = bidding, Supplier = s, Currency = bidding?.Currency, PaymentMethod = bidding?.PaymentMethod });
+            return Task.FromResult(Store.Grid(rows, options));
+        }
+
+        private string NextCode()
+        {
+            var last = _store.All<Contract<Guid>>()
+                .Select(c => c.ContractCode != null && c.ContractCode.StartsWith("CON-") && int.TryParse(c.ContractCode.Substring(4), out var n) ? n : 0)
+                .DefaultIfEmpty(0).Max();
+            return "CON-" + (last + 1).ToString("D4");
         }
     }
 

@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Galsavel.Milefen.Core.Domain.Supplier;
 using Galsavel.Milefen.Core.Domain.Contract;
-using Galsavel.Milefen.Core.Domain.Executions;
 using Galsavel.Milefen.Core.Domain.Feature;
 using Galsavel.Milefen.Core.Domain.IFF;
 using Galsavel.Milefen.Core.Domain.Membership;
@@ -15,7 +14,6 @@ using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Microsoft.Extensions.Options;
-using Galsavel.Milefen.UI.Services.Membership;
 using System.ServiceModel;
 using Microsoft.PowerBI.Api.V2.Models;
 using Galsavel.Milefen.Core.Domain;
@@ -23,9 +21,7 @@ using Newtonsoft.Json;
 using System.Threading.Tasks;
 using System.IO;
 using Galsavel.Milefen.UI.Services.Configuration;
-using WebSite.IntegrationExternal;
 using WebSite.Models.Extender;
-using Galsavel.Milefen.Core.Domain.Shipping;
 using Galsavel.Milefen.Core.Domain.Bidding;
 using System.ComponentModel.DataAnnotations;
 using Microsoft.AspNetCore.Hosting;
@@ -95,8 +91,8 @@ namespace WebSite.Controllers.Contract
             cblock.GenerateContractReason = new GenerateContractReason<Guid>(){GenerateContractReasonID = model.ReasonID};
             cblock.User = User.GetADIdentifier();
 
-            // This call is not awaited, so the steps below can run before the link is saved.
-            CreateBlockContract(cblock);
+            // Awaited, so the link is saved before the steps below run.
+            await CreateBlockContract(cblock);
 
             var biddingOfferSupplier = (await _BiddingOfferSupplier.GetListByOtherValues(auditLog, model.BiddingID, model.ProductID, "")).Data;
             // If the supplier has no offer for this bidding and product, bosupplier is null and
@@ -107,9 +103,8 @@ namespace WebSite.Controllers.Contract
             var selectedOption = boupdate;
             // If no award option is flagged as extra, AwardedOption becomes null.
             selectedOption.AwardedOption = awardedOption.Where(ao => ao.AwardedOptionExtra).FirstOrDefault();
-            // BiddingSupplierID is set from model.SupplierID, a supplier ID, not a value read from
-            // the loaded offer.
-            selectedOption.BiddingSupplier = new BiddingSupplier<Guid>(){BiddingSupplierID = model.SupplierID};
+            // The offer keeps its own bidding supplier, the one found above for model.SupplierID.
+            selectedOption.BiddingSupplier = new BiddingSupplier<Guid>(){BiddingSupplierID = bosupplier.BiddingSupplier.BiddingSupplierID};
 
             auditLog.SetValues(auditLog, Entity.BiddingOfferSupplier, Action.Create, Fact.Management, User.GetADUserEmail());
             await _BiddingOfferSupplier.Update(auditLog, selectedOption);

@@ -5,8 +5,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Galsavel.Milefen.Core.Domain.Contract;
 using Galsavel.Milefen.Core.Data;
-using Galsavel.Milefen.Core.Data.RepositoryFactory;
-using Galsavel.Milefen.Core.Services.General;
 using WebSite.Models.Extender;
 using System.Threading.Tasks;
 using System.ServiceModel;
@@ -16,10 +14,7 @@ using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.UI.Services;
 using Newtonsoft.Json.Linq;
 using Galsavel.Milefen.Core.Domain.Bidding;
-using Galsavel.Milefen.Core.Services.RALLANO.Contract;
 using Microsoft.IdentityModel.Protocols.OpenIdConnect;
-using Galsavel.Milefen.Core.Domain.Security;
-using Galsavel.Milefen.Core.Domain.RALLANO;
 using Galsavel.Milefen.Core.Domain.Feature;
 using Galsavel.Milefen.Core.Audit;
 using Action = Galsavel.Milefen.Core.Audit.Action;
@@ -37,7 +32,7 @@ namespace WebSite.Controllers.Contract
                              RALLANO/IG/ESRI/Administrador_Contratos,
                              RALLANO/IG/ESRI/Auditor_Contratos,
                              RALLANO/IG/ESRI/Administrador_RALLANO,
-                             RALLANO/IG/ESRI/Administrador_Contratos_IG")]
+                             RALLANO/IG/ESRI/Administrador_Contratos_IG,DALTETECAdmin,DALTETECUser,DALTETECAnalyst,DALTETECDirector,DALTETECCoordinator")]
         public async Task<IActionResult> Index()
         {
             try
@@ -70,7 +65,7 @@ namespace WebSite.Controllers.Contract
             }
         }
 
-        public async Task<Galsavel.Milefen.Core.Domain.Contract.ContractBlock<Guid>> CreateBlockContract(Galsavel.Milefen.Core.Domain.Contract.ContractBlock<Guid> contractblock)
+        private async Task<Galsavel.Milefen.Core.Domain.Contract.ContractBlock<Guid>> CreateBlockContract(Galsavel.Milefen.Core.Domain.Contract.ContractBlock<Guid> contractblock)
         {
             auditLog.SetValues(auditLog, Entity.ContractBlock, Action.Add, Fact.CreateAblockContract, User.GetADUserEmail());
 
@@ -107,12 +102,12 @@ namespace WebSite.Controllers.Contract
                         BiddingID = model.BiddingID
                     };
 
-                    Contrato.PaymentMethod = new Galsavel.Milefen.Core.Domain.RALLANO.PaymentMethod<Guid>
+                    Contrato.PaymentMethod = new Galsavel.Milefen.Core.Domain.IFF.PaymentMethod<Guid>
                     {
                         PaymentMethodID = model.PaymentMethodID
                     };
 
-                    Contrato.Currency = new Galsavel.Milefen.Core.Domain.RALLANO.Currency<Guid>
+                    Contrato.Currency = new Galsavel.Milefen.Core.Domain.IFF.Currency<Guid>
                     {
                         CurrencyID = model.CurrencyID
                     };
@@ -141,9 +136,9 @@ namespace WebSite.Controllers.Contract
 
 
 
-        public async Task<List<Galsavel.Milefen.Core.Domain.Contract.Contract<Guid>>> CreateContracts(List<Galsavel.Milefen.Core.Domain.Contract.Contract<Guid>> contratos)
+        private async Task<List<Galsavel.Milefen.Core.Domain.Contract.Contract<Guid>>> CreateContracts(List<Galsavel.Milefen.Core.Domain.Contract.Contract<Guid>> contratos)
         {
-            return await _contratcService.Create(auditLog,contratos);
+            return await _service.Create(auditLog,contratos);
         }
 
        

@@ -11,7 +11,6 @@ using System.ServiceModel;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Data;
-using Galsavel.Milefen.UI.Services.Implements.Company;
 using Galsavel.Milefen.Core.Domain.Company;
 using Kendo.Mvc.UI;
 using Kendo.Mvc.Extensions;
@@ -26,7 +25,7 @@ namespace WebSite.Controllers.Contract
 {
     public partial class ContractSystemController : BaseController
     {
-        public async Task<List<Galsavel.Milefen.Core.Domain.Contract.Contract<Guid>>> InsertMasive(List<Galsavel.Milefen.Core.Domain.Contract.Contract<Guid>> contratos)
+        private async Task<List<Galsavel.Milefen.Core.Domain.Contract.Contract<Guid>>> InsertMasive(List<Galsavel.Milefen.Core.Domain.Contract.Contract<Guid>> contratos)
         {
             auditLog.SetValues(auditLog, Galsavel.Milefen.Core.Audit.Entity.Contract, Galsavel.Milefen.Core.Audit.Action.RetrieveAll, Galsavel.Milefen.Core.Audit.Fact.Information, User.GetADUserEmail());
             List<Galsavel.Milefen.Core.Domain.Contract.Contract<Guid>> data = await _service.Add(auditLog, contratos, User.GetADUserEmail()).ConfigureAwait(false);

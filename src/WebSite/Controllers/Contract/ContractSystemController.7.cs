@@ -3,37 +3,18 @@
 using System.Linq;
 using System.ServiceModel;
 using System.Threading.Tasks;
-using Galsavel.Communications.Services.External.NotificacionReferencia;
 using Galsavel.Milefen.Core;
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Data;
-using Galsavel.Milefen.Core.Domain.AuditLog;
 using Galsavel.Milefen.Core.Domain.Contract;
-using Galsavel.Milefen.Core.Domain.EMail;
 using Galsavel.Milefen.Core.Domain.IFF;
-using Galsavel.Milefen.Core.Domain.RequestConfirmation;
 using Galsavel.Milefen.Core.Infrastructure;
-using Galsavel.Milefen.UI.Services.Bidding;
-using Galsavel.Milefen.UI.Services.Bidding.ContractDomain;
-using Galsavel.Milefen.UI.Services.Contract;
-using Galsavel.Milefen.UI.Services.Features;
-using Galsavel.Milefen.UI.Services.IFF;
-using Galsavel.Milefen.UI.Services.Launch;
-using Galsavel.Milefen.UI.Services.Rating.ContactEvaluation;
-using Galsavel.Milefen.UI.Services.RequestConfirmation;
-using Galsavel.Milefen.UI.Services.ServiceAgent;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;
-using WebSite.Models.Bidding;
-using WebSite.Models.Common;
-using WebSite.Models.Dispatch;
 using WebSite.Models.Extender;
-using WebSite.Models.Provider;
-using static Galsavel.Milefen.UI.Services.ServiceAgent.ContractService;
-using Supplier = Galsavel.Milefen.Core.Domain.Supplier.Supplier;
 
 #endregion
 
@@ -163,10 +144,9 @@ namespace WebSite.Controllers.Contract
                             {
                                 item.Block = false;
                                 item.User = this.User.GetADIdentifier();
-                                // This call is not awaited, so the block update runs while the
-                                // loop goes on to fetch and update the contract, and any exception
-                                // it throws does not reach the catch blocks below.
-                                this.UpdBlockContract(item);
+                                // Awaited, so the block is lifted before the contract is fetched
+                                // and updated, and its exceptions reach the catch blocks below.
+                                await this.UpdBlockContract(item);
                                 var contract = await _service.Get(auditLog, item.Contract.ContractID);
 
                                 var resultstatus = await _ContractStatusService.GetList();

@@ -15,5 +15,7 @@ namespace Galsavel.Milefen.UI.Services
         }
 
         public Task<GridResult<Bidding<Guid>>> GetListByOtherValues(AuditLog auditLog, Guid BiddingStatusID, Guid CategoryID, string Value, GridOptions options = null) => Call(c => c.GetListByOtherValues(auditLog, BiddingStatusID, CategoryID, Value, options));
+
+        public Task<Bidding<Guid>> Get(AuditLog auditLog, Guid Id) => Call(c => c.Get(auditLog, Id));
     }
 }

@@ -12,5 +12,7 @@ namespace Galsavel.Milefen.UI.Services.Contracts
     {
         [OperationContract]
         Task<GridResult<Bidding<Guid>>> GetListByOtherValues(AuditLog auditLog, Guid BiddingStatusID, Guid CategoryID, string Value, GridOptions options = null);
+        [OperationContract(Name = "GetAudit")]
+        Task<Bidding<Guid>> Get(AuditLog auditLog, Guid Id);
     }
 }

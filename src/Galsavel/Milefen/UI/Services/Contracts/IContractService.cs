@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ServiceModel;
 using System.Threading.Tasks;
 using Galsavel.Milefen.Core.Audit;
@@ -12,5 +13,15 @@ namespace Galsavel.Milefen.UI.Services.Contracts
     {
         [OperationContract]
         Task<GridResult<Contract<Guid>>> GetListParent(AuditLog auditLog, Guid ContractStatusID, GridOptions options = null);
+        [OperationContract(Name = "GetAudit")]
+        Task<Contract<Guid>> Get(AuditLog auditLog, Guid Id);
+        [OperationContract]
+        Task Update(AuditLog auditLog, Contract<Guid> entity);
+        [OperationContract]
+        Task<List<Contract<Guid>>> Add(AuditLog auditLog, List<Contract<Guid>> entity, string email);
+        [OperationContract]
+        Task<List<Contract<Guid>>> Create(AuditLog auditLog, List<Contract<Guid>> entity);
+        [OperationContract]
+        Task<GridResult<Contract<Guid>>> GetListParentOption(AuditLog auditLog, Guid BiddingID, GridOptions options = null);
     }
 }
