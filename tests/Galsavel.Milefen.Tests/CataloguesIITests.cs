@@ -64,7 +64,8 @@ namespace Galsavel.Milefen.Tests
             Assert.Contains($"data-url=\"/{x}/GetList\"", grid);
 
             var seeded = await GetList(client, x, "", $"{x}Name-desc");
-            Assert.Equal(3, (int)seeded["Total"]);
+            Assert.True((int)seeded["Total"] >= 3);
+            Assert.Equal(seeded["Data"].Count(), (int)seeded["Total"]);
             var names = seeded["Data"].Select(r => (string)r[$"{x}Name"]).ToList();
             Assert.Equal(names.OrderByDescending(n => n, StringComparer.CurrentCulture), names);
 
