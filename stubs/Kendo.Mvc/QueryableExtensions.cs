@@ -29,6 +29,12 @@ namespace Kendo.Mvc.Extensions
         public static Task<DataSourceResult> ToDataSourceResultAsync<T>(this IEnumerable<T> source, DataSourceRequest request)
             => Task.FromResult(source.ToDataSourceResult(request));
 
+        /// <summary>Runs the action on each item, in order.</summary>
+        public static void Each<T>(this IEnumerable<T> source, Action<T> action)
+        {
+            foreach (T item in source) action(item);
+        }
+
         /// <summary>Filters (the request's list is joined by "and"), sorts, then cuts the page.
         /// A null request returns every row.</summary>
         public static DataSourceResult ToDataSourceResult(this IEnumerable source, DataSourceRequest request)

@@ -184,11 +184,7 @@ namespace WebSite.Controllers.PodiumCriteriaTemplate
             // These names are the grid columns that filtering and sorting from the Kendo request
             // may refer to; a column added to the grid must be listed here too.
             List<string> sourceColumns = new List<string>();
-            sourceColumns.Add("PodiumCriteriaTemplateTINNumber");
             sourceColumns.Add("PodiumCriteriaTemplateName");
-            sourceColumns.Add("IntegrationModeName");
-            sourceColumns.Add("PodiumCriteriaTemplateViePlatformIntegrationURI");
-            sourceColumns.Add("PodiumCriteriaTemplateState");
             var options = _GridInfraestructure.CreateOptionsFromRequest(request, sourceColumns);
             GridResult<Galsavel.Milefen.Core.Domain.IFF.PodiumCriteriaTemplate<Guid>> gridResult = await _service.GetList(options);
             // Paging, sorting and filtering have already been applied by the service, so only the

@@ -100,6 +100,7 @@ namespace WebSite.Controllers.PurchasePlanning
             try
             {
                 PurchasePlanningViewModel model = new PurchasePlanningViewModel();
+                HttpContext.Session.SetString("ListPurchasePlanningProduct", "[]");
 
                 if (id != Guid.Empty)
                 {
@@ -171,7 +172,6 @@ namespace WebSite.Controllers.PurchasePlanning
         public async Task<ActionResult> ShowChart(string productSKU, string productName)
         {
             var model = new PurchasePlanningChartViewModel();
-            productSKU = "207411-01";
 
             var response = await _serviceHC.GetListHC(productSKU);
 
@@ -392,7 +392,7 @@ namespace WebSite.Controllers.PurchasePlanning
         [HttpPost]
         public async Task<IActionResult> ListHistoricalConsumptions([DataSourceRequest] DataSourceRequest request)
         {
-            var queryDefinition = new QueryDefinition();
+            var queryDefinition = new QueryDefinition { Page = request.Page, PageSize = request.PageSize };
             queryDefinition.QueryData = new List<QueryValues>();
 
             bool withoutFilters = true;
@@ -419,7 +419,7 @@ namespace WebSite.Controllers.PurchasePlanning
                 return Json(result);
             }
 
-            return null;
+            return new EmptyResult();
         }
 
         public async Task<IActionResult> GetInfoChart([DataSourceRequest] DataSourceRequest request, string product)
@@ -484,7 +484,7 @@ namespace WebSite.Controllers.PurchasePlanning
             {
                 var getAllFilters = GetAllFilterDescriptors(request);
 
-                var queryDefinition = new QueryDefinition();
+                var queryDefinition = new QueryDefinition { Page = request.Page, PageSize = request.PageSize };
                 queryDefinition.QueryData = new List<QueryValues>();
 
                 foreach (var filter in getAllFilters)
@@ -584,7 +584,6 @@ namespace WebSite.Controllers.PurchasePlanning
             }
 
             var list4 = new List<object>();
-            product = "207411-01";
             list4.Add(product);
             list4.Add(average);
             list4.Add(period);
@@ -854,17 +853,10 @@ namespace WebSite.Controllers.PurchasePlanning
         private List<StructureXLS> GetDataFromFile(DataTable dataTable)
         {
             int countColumn = 1;
-            bool firstRow = true;
 
             List<StructureXLS> structureXLSs = new List<StructureXLS>();
             foreach (DataRow dataRow in dataTable.Rows)
             {
-                if (firstRow)
-                {
-                    firstRow = false;
-                    continue;
-                }
-
                 structureXLSs.Add(new StructureXLS
                 {
                     BirthDate_Day = dataRow[dataTable.Columns[0].ColumnName].ToString(),
