@@ -100,6 +100,7 @@ namespace WebSite.Controllers.PurchasePlanning
             try
             {
                 PurchasePlanningViewModel model = new PurchasePlanningViewModel();
+                // AddProductIndv checks the products of the plan being created against this list.
                 HttpContext.Session.SetString("ListPurchasePlanningProduct", "[]");
 
                 if (id != Guid.Empty)
