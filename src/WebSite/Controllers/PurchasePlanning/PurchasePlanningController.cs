@@ -100,6 +100,8 @@ namespace WebSite.Controllers.PurchasePlanning
             try
             {
                 PurchasePlanningViewModel model = new PurchasePlanningViewModel();
+                // AddProductIndv checks the products of the plan being created against this list.
+                HttpContext.Session.SetString("ListPurchasePlanningProduct", "[]");
 
                 if (id != Guid.Empty)
                 {
@@ -171,7 +173,6 @@ namespace WebSite.Controllers.PurchasePlanning
         public async Task<ActionResult> ShowChart(string productSKU, string productName)
         {
             var model = new PurchasePlanningChartViewModel();
-            productSKU = "207411-01";
 
             var response = await _serviceHC.GetListHC(productSKU);
 
@@ -392,7 +393,7 @@ namespace WebSite.Controllers.PurchasePlanning
         [HttpPost]
         public async Task<IActionResult> ListHistoricalConsumptions([DataSourceRequest] DataSourceRequest request)
         {
-            var queryDefinition = new QueryDefinition();
+            var queryDefinition = new QueryDefinition { Page = request.Page, PageSize = request.PageSize };
             queryDefinition.QueryData = new List<QueryValues>();
 
             bool withoutFilters = true;
@@ -419,7 +420,7 @@ namespace WebSite.Controllers.PurchasePlanning
                 return Json(result);
             }
 
-            return null;
+            return new EmptyResult();
         }
 
         public async Task<IActionResult> GetInfoChart([DataSourceRequest] DataSourceRequest request, string product)
@@ -484,7 +485,7 @@ namespace WebSite.Controllers.PurchasePlanning
             {
                 var getAllFilters = GetAllFilterDescriptors(request);
 
-                var queryDefinition = new QueryDefinition();
+                var queryDefinition = new QueryDefinition { Page = request.Page, PageSize = request.PageSize };
                 queryDefinition.QueryData = new List<QueryValues>();
 
                 foreach (var filter in getAllFilters)
@@ -584,7 +585,6 @@ namespace WebSite.Controllers.PurchasePlanning
             }
 
             var list4 = new List<object>();
-            product = "207411-01";
             list4.Add(product);
             list4.Add(average);
             list4.Add(period);
@@ -854,17 +854,10 @@ namespace WebSite.Controllers.PurchasePlanning
         private List<StructureXLS> GetDataFromFile(DataTable dataTable)
         {
             int countColumn = 1;
-            bool firstRow = true;
 
             List<StructureXLS> structureXLSs = new List<StructureXLS>();
             foreach (DataRow dataRow in dataTable.Rows)
             {
-                if (firstRow)
-                {
-                    firstRow = false;
-                    continue;
-                }
-
                 structureXLSs.Add(new StructureXLS
                 {
                     BirthDate_Day = dataRow[dataTable.Columns[0].ColumnName].ToString(),
