@@ -12,7 +12,6 @@ using Microsoft.Extensions.Options;
 using System.Security.Claims;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Antiforgery;
-using WebSite.Helpers;
 using WebSite.Models.Extender;
 using Action = Galsavel.Milefen.Core.Audit.Action;
 

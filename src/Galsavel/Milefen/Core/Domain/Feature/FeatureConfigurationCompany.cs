@@ -7,6 +7,8 @@ namespace Galsavel.Milefen.Core.Domain.Feature
     {
         public virtual T FeatureConfigurationCompanyID { get; set; }
         public virtual string Key { get; set; }
+        public virtual string FeatureConfigurationName { get; set; }
+        public virtual string FeatureConfigurationDescription { get; set; }
         public virtual string FeatureConfigurationCompanyValue { get; set; }
     }
 }

@@ -23,5 +23,6 @@ namespace Galsavel.Milefen.Core.Domain.Supplier
         public virtual List<SupplierAddress<T>> SupplierAddress { get; set; }
         public virtual Guid Identifier { get; set; }
         public virtual bool IsActive { get; set; }
+        public virtual bool SupplierState { get; set; }
     }
 }

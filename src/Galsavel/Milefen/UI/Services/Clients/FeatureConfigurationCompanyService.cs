@@ -1,3 +1,8 @@
+using System;
+using System.Threading.Tasks;
+using Galsavel.Milefen.Core.Audit;
+using Galsavel.Milefen.Core.Domain.Feature;
+using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.UI.Services.Configuration;
 using Galsavel.Milefen.UI.Services.Contracts;
 
@@ -8,5 +13,11 @@ namespace Galsavel.Milefen.UI.Services
         public FeatureConfigurationCompanyService(string endpoint, ProxyConfig proxyConfig) : base(endpoint, proxyConfig)
         {
         }
+
+        public Task<FeatureConfigurationCompany<Guid>> Get(AuditLog auditLog, Guid Id) => Call(c => c.Get(auditLog, Id));
+
+        public Task<GridResult<FeatureConfigurationCompany<Guid>>> GetList(AuditLog auditLog, GridOptions options) => Call(c => c.GetList(auditLog, options));
+
+        public Task Update(AuditLog auditLog, FeatureConfigurationCompany<Guid> entity) => Call(c => c.Update(auditLog, entity));
     }
 }

@@ -1,9 +1,20 @@
+using System;
 using System.ServiceModel;
+using System.Threading.Tasks;
+using Galsavel.Milefen.Core.Audit;
+using Galsavel.Milefen.Core.Domain.Feature;
+using Galsavel.Milefen.Core.Infrastructure;
 
 namespace Galsavel.Milefen.UI.Services.Contracts
 {
     [ServiceContract]
     public interface IFeatureConfigurationCompanyService
     {
+        [OperationContract(Name = "GetAudit")]
+        Task<FeatureConfigurationCompany<Guid>> Get(AuditLog auditLog, Guid Id);
+        [OperationContract(Name = "GetListOptions")]
+        Task<GridResult<FeatureConfigurationCompany<Guid>>> GetList(AuditLog auditLog, GridOptions options);
+        [OperationContract]
+        Task Update(AuditLog auditLog, FeatureConfigurationCompany<Guid> entity);
     }
 }

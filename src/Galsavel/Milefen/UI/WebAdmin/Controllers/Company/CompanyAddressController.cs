@@ -10,7 +10,7 @@ using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.UI.Services.Contracts;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Galsavel.Milefen.UI.WebAdmin.Models.Extender;
-using Galsavel.Milefen.UI.WebSite.Controllers;
+using WebSite.Controllers;
 using Kendo.Mvc.UI;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Mvc;
@@ -149,9 +149,8 @@ namespace Galsavel.Milefen.UI.WebAdmin.Controllers.Company
             {
                 model.Domain.Purpose = new AdressPurpose<Guid>()
                 {
-                    PurposeID = new Guid("25141679-10c6-49b3-908d-e717837b1ca2")
+                    PurposeID = model.PurposeID
                 };
-                model.Domain.PrincipalForContry = false;
 
                 auditLog.SetValues(auditLog, Entity.Company, Core.Audit.Action.Update, Fact.ActionInitial, this.User.GetADUserEmail());
                                 

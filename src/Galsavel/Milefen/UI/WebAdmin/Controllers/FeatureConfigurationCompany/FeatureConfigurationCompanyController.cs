@@ -1,6 +1,7 @@
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.Core.Domain.Feature;
+using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.UI.Services.Contracts;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Kendo.Mvc.UI;

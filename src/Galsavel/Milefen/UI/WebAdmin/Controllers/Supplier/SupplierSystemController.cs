@@ -7,8 +7,8 @@ namespace Galsavel.Milefen.UI.WebAdmin.Controllers.Supplier
     using Galsavel.Milefen.UI.Services.Contracts;
     using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
     using Galsavel.Milefen.UI.WebAdmin.Models.Extender;
-    using Galsavel.Milefen.UI.WebSite.Controllers;
-    using Galsavel.Milefen.UI.WebSite.Models.Extender;
+    using WebSite.Controllers;
+    using WebSite.Models.Extender;
     using Kendo.Mvc.UI;
     using Microsoft.AspNetCore.Authentication;
     using Microsoft.AspNetCore.Mvc;

@@ -15,7 +15,7 @@ using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
-using Galsavel.Milefen.UI.WebAdmin.Controllers.WebSite.Controllers;
+using WebSite.Controllers;
 
 namespace Galsavel.Milefen.UI.WebAdmin.Controllers.Company.CompanySystem
 {

@@ -1,0 +1,13 @@
+using System;
+using Galsavel.Milefen.Core.Domain.Company;
+using Galsavel.Milefen.UI.Services.Contracts;
+
+namespace Galsavel.Milefen.Backend.Services
+{
+    public class CompanyContactService : CrudService<CompanyContact<Guid>>, ICompanyContactService
+    {
+        public CompanyContactService(Store store) : base(store)
+        {
+        }
+    }
+}
