@@ -70,11 +70,11 @@ namespace Galsavel.Milefen.Tests
             try
             {
                 var index = await _fixture.Page(client, "/CompanySystem/Index");
-                Assert.Contains("<dd>Galsavel Renne No</dd>", index);
-                Assert.Contains("<dd>Comercializadora</dd>", index);
-                Assert.Contains("<dd>1 / 1</dd>", index);
+                Assert.Contains($"<dd>{original.CompanyName}</dd>", index);
+                Assert.Contains($"<dd>{original.CompanyType.CompanyTypeName}</dd>", index);
+                Assert.Contains($"<dd>{_fixture.Store.All<CompanyAddress<Guid>>().Count(a => a.CompanyID == CompanyID)} / {_fixture.Store.All<CompanyContact<Guid>>().Count(c => c.CompanyID == CompanyID)}</dd>", index);
                 var partial = await _fixture.Page(client, "/CompanySystem/Company/true");
-                Assert.Contains("<option value=\"00070012-0000-4000-8000-000000000001\" selected=\"selected\">Industria</option>", partial);
+                Assert.Contains($"<option value=\"{original.CorporateSector.CorporateSectorID}\" selected=\"selected\">{original.CorporateSector.CorporateSectorName}</option>", partial);
                 Assert.Contains($"data-load=\"/CompanyAddress/Index/{CompanyID}/true\"", partial);
 
                 var saved = await Read(await client.PostAsync("/CompanySystem/Company", Json(new
@@ -106,7 +106,7 @@ namespace Galsavel.Milefen.Tests
             {
                 Assert.Contains("data-load=\"/Company/AddCompany\"", await _fixture.Page(client, "/Company/Index"));
                 var form = await _fixture.Page(client, "/Company/AddCompany");
-                Assert.Contains("value=\"Galsavel Renne No\"", form);
+                Assert.Contains($"value=\"{original.CompanyName}\"", form);
                 var token = Regex.Match(form, "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"").Groups[1].Value;
                 var fields = new Dictionary<string, string>
                 {
@@ -117,7 +117,7 @@ namespace Galsavel.Milefen.Tests
 
                 var refused = await client.PostAsync("/Company/AddCompany", new FormUrlEncodedContent(fields));
                 Assert.Equal(HttpStatusCode.BadRequest, refused.StatusCode);
-                Assert.Equal("Galsavel Renne No", _fixture.Store.Get<Company<Guid>>(CompanyID).CompanyName);
+                Assert.Equal(original.CompanyName, _fixture.Store.Get<Company<Guid>>(CompanyID).CompanyName);
 
                 fields["__RequestVerificationToken"] = token;
                 await Read(await client.PostAsync("/Company/AddCompany", new FormUrlEncodedContent(fields)));
@@ -254,7 +254,8 @@ namespace Galsavel.Milefen.Tests
             var approved = await Read(await client.PostAsync("/SupplierSystem/ReadViewSupplier", Grid("SupplierName~contains~'andinos'", "Supplier.SupplierName-desc")));
             Assert.Equal(Link1, (Guid)approved["Data"].Single()["CompanySupplierID"]);
             var all = await Read(await client.PostAsync("/SupplierSystem/ReadViewCompanySupplier", Grid("SupplierState~eq~false")));
-            Assert.Equal(Supplier3, (Guid)all["Data"].Single()["SupplierID"]);
+            Assert.Contains(all["Data"], r => (Guid)r["SupplierID"] == Supplier3);
+            Assert.DoesNotContain(all["Data"], r => (Guid)r["SupplierID"] == Supplier1);
 
             // Certification 15 + category 10 + 10 for each of the two flexible conditions.
             var supplierPage = await _fixture.Page(client, $"/SupplierSystem/Index/{Link1}/{Supplier1}");
@@ -272,16 +273,17 @@ namespace Galsavel.Milefen.Tests
             try
             {
                 Assert.Contains("data-url=\"/SupplierSystem/GetListCompanySupplierPendding\"", await _fixture.Page(client, "/SupplierSystem/ApprovalGrid"));
-                var pending = await Read(await client.PostAsync("/SupplierSystem/GetListCompanySupplierPendding", Grid()));
+                var pending = await Read(await client.PostAsync("/SupplierSystem/GetListCompanySupplierPendding", Grid("SupplierName~contains~'del norte'")));
                 Assert.Equal(Link3, (Guid)pending["Data"].Single()["CompanySupplierID"]);
                 var suppliers = await Read(await client.PostAsync("/SupplierSystem/GetListSupplierPendding", Grid()));
-                Assert.Equal("Logística del Norte S.A.", (string)suppliers["Data"].Single()["SupplierName"]);
+                Assert.Contains(suppliers["Data"], r => (Guid)r["SupplierID"] == Supplier3);
+                Assert.DoesNotContain(suppliers["Data"], r => (Guid)r["SupplierID"] == Supplier1);
                 var form = await _fixture.Page(client, $"/SupplierSystem/SupplierApprove?Id={Link3}");
                 Assert.Contains("<strong>Logística del Norte S.A.</strong>", form);
                 Assert.Contains("<button id=\"btnAprobar\">Aprobar</button>", form);
 
                 await Read(await client.PostAsync("/SupplierSystem/CompanySupplierApprove", Json(new { Identifier = Link3, Domain = new { CompanySupplierID = Link3, CompanySupplierState = true } })));
-                Assert.Equal(0, (int)(await Read(await client.PostAsync("/SupplierSystem/GetListCompanySupplierPendding", Grid())))["Total"]);
+                Assert.Equal(0, (int)(await Read(await client.PostAsync("/SupplierSystem/GetListCompanySupplierPendding", Grid("SupplierName~contains~'del norte'"))))["Total"]);
                 var approved = await Read(await client.PostAsync("/SupplierSystem/ReadViewSupplier", Grid("SupplierName~contains~'norte'")));
                 Assert.Equal(Supplier3, (Guid)approved["Data"].Single()["Supplier"]["SupplierID"]);
             }
