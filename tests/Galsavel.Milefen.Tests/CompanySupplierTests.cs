@@ -27,8 +27,8 @@ namespace Galsavel.Milefen.Tests
         private static readonly Guid Supplier3 = Guid.Parse("00070030-0000-4000-8000-000000000003");
         private static readonly Guid Link1 = Guid.Parse("00070031-0000-4000-8000-000000000001");
         private static readonly Guid Link3 = Guid.Parse("00070031-0000-4000-8000-000000000003");
-        private static readonly Guid Bogota = Guid.Parse("00070016-0000-4000-8000-000000000001");
-        private static readonly Guid Medellin = Guid.Parse("00070016-0000-4000-8000-000000000002");
+        private static readonly Guid Cali = Guid.Parse("00070016-0000-4000-8000-000000000001");
+        private static readonly Guid Barranquilla = Guid.Parse("00070016-0000-4000-8000-000000000002");
         private static readonly Guid Fiscal = Guid.Parse("00070013-0000-4000-8000-000000000001");
         private static readonly Guid Delivery = Guid.Parse("00070013-0000-4000-8000-000000000002");
         private static readonly Guid Phone = Guid.Parse("00070017-0000-4000-8000-000000000001");
@@ -87,7 +87,7 @@ namespace Galsavel.Milefen.Tests
                 Assert.Equal("Galsavel Editada", (string)saved["Domain"]["CompanyName"]);
                 var stored = _fixture.Store.Get<Company<Guid>>(CompanyID);
                 Assert.Equal(300, stored.CompanyQuantityEmployees);
-                Assert.Equal("Operador logístico", stored.CompanyType.CompanyTypeName);
+                Assert.Equal("Distribuidora", stored.CompanyType.CompanyTypeName);
                 Assert.Equal("Servicios", stored.CorporateSector.CorporateSectorName);
                 Assert.Equal("Licencia básica", stored.CompanyTypeLicense.TypeLicenseName);
             }
@@ -142,10 +142,10 @@ namespace Galsavel.Milefen.Tests
                 Assert.Contains("Nueva dirección", await _fixture.Page(client, $"/CompanyAddress/Address?Id={CompanyID}"));
                 await Read(await client.PostAsync("/CompanyAddress/AddAddress", Json(new
                 {
-                    Domain = new { CompanyID, CompanyAddressDescription = "Bodega sur", AddressNumber = "Carrera 7 # 1-10", PostalCode = "110001", City = new { CityID = Medellin }, PrincipalForContry = true },
+                    Domain = new { CompanyID, CompanyAddressDescription = "Bodega sur", AddressNumber = "Carrera 7 # 1-10", PostalCode = "110001", City = new { CityID = Barranquilla }, PrincipalForContry = true },
                     PurposeID = Delivery
                 })));
-                var list = await Read(await client.PostAsync("/CompanyAddress/GetList", Grid("CityName~contains~'Medell'", "CompanyAddressDescription-asc")));
+                var list = await Read(await client.PostAsync("/CompanyAddress/GetList", Grid("CityName~contains~'barranq'", "CompanyAddressDescription-asc")));
                 Assert.Equal(1, (int)list["Total"]);
                 added = (Guid)list["Data"][0]["CompanyAddressID"];
                 Assert.Equal("Entrega", (string)list["Data"][0]["Purpose"]["PurposeName"]);
@@ -156,7 +156,7 @@ namespace Galsavel.Milefen.Tests
                 // The purpose and the country flag chosen on the form are kept on update.
                 await Read(await client.PostAsync("/CompanyAddress/UpdateAddress", Json(new
                 {
-                    Domain = new { CompanyAddressID = added, CompanyID, CompanyAddressDescription = "Bodega norte", AddressNumber = "Carrera 7 # 1-10", PostalCode = "110001", City = new { CityID = Bogota }, PrincipalForContry = true },
+                    Domain = new { CompanyAddressID = added, CompanyID, CompanyAddressDescription = "Bodega norte", AddressNumber = "Carrera 7 # 1-10", PostalCode = "110001", City = new { CityID = Cali }, PrincipalForContry = true },
                     PurposeID = Fiscal
                 })));
                 var stored = _fixture.Store.Get<CompanyAddress<Guid>>(added);
@@ -188,7 +188,7 @@ namespace Galsavel.Milefen.Tests
                     Domain = new { CompanyID, CompanyContactDecripcion = "Compras", CompanyContactAdress = "compras@galsavel.local", CompanyContactNumber = "601 555 0199" },
                     ContactTypeIDCompany = Email
                 })));
-                var list = await Read(await client.PostAsync("/CompanyContacts/GetList", Grid("ContactTypeName~contains~'correo'")));
+                var list = await Read(await client.PostAsync("/CompanyContacts/GetList", Grid("ContactTypeName~contains~'corporativo'")));
                 Assert.Equal(1, (int)list["Total"]);
                 added = (Guid)list["Data"][0]["CompanyContactID"];
 
@@ -200,7 +200,7 @@ namespace Galsavel.Milefen.Tests
                 })));
                 var stored = _fixture.Store.Get<CompanyContact<Guid>>(added);
                 Assert.Equal("Compras y pagos", stored.CompanyContactDecripcion);
-                Assert.Equal("Teléfono", stored.ContactType.ContactTypeName);
+                Assert.Equal("Línea fija", stored.ContactType.ContactTypeName);
 
                 Assert.Equal(HttpStatusCode.OK, (await client.GetAsync($"/CompanyContacts/DeleteContact/{added}")).StatusCode);
                 Assert.Null(_fixture.Store.Get<CompanyContact<Guid>>(added));
@@ -340,8 +340,8 @@ namespace Galsavel.Milefen.Tests
                 new { ContactTypeID = Email, Domain = new { SupplierContactDecripcion = "Cartera", SupplierContactAdress = "cartera@andinos.local", SupplierContactNumber = "604 555 0102" } },
                 new { ContactTypeID = Phone, Domain = new { SupplierContactDecripcion = "Cartera y cobros", SupplierContactAdress = "cartera@andinos.local", SupplierContactNumber = "604 555 0102" } }, "SupplierContactDecripcion", "Cartera y cobros" };
             yield return new object[] { "IndexAddress", "AddressGrid", "GetListAddress", "SupplierAddress", "SupplierAddressID", "DeleteAddress",
-                new { PurposeID = Fiscal, CityIDAddress = Bogota, Domain = new { SupplierAddressDescription = "Oficina", AddressNumber = "Calle 26 # 68-10", PostalCode = "111071" } },
-                new { PurposeID = Delivery, CityIDAddress = Medellin, Domain = new { SupplierAddressDescription = "Oficina central", AddressNumber = "Calle 26 # 68-10", PostalCode = "111071" } }, "SupplierAddressDescription", "Oficina central" };
+                new { PurposeID = Fiscal, CityIDAddress = Cali, Domain = new { SupplierAddressDescription = "Oficina", AddressNumber = "Calle 26 # 68-10", PostalCode = "111071" } },
+                new { PurposeID = Delivery, CityIDAddress = Barranquilla, Domain = new { SupplierAddressDescription = "Oficina central", AddressNumber = "Calle 26 # 68-10", PostalCode = "111071" } }, "SupplierAddressDescription", "Oficina central" };
         }
 
         [Theory]
