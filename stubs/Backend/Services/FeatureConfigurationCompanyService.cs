@@ -22,5 +22,17 @@ namespace Galsavel.Milefen.Backend.Services
             var rows = Store.All<FeatureConfigurationCompany<Guid>>().Where(f => f.Key == Value);
             return Task.FromResult(Store.Grid(rows, options));
         }
+
+        /// <summary>
+        /// Changes the setting's value; its key, name and description stay.
+        /// </summary>
+        public override Task Update(AuditLog auditLog, FeatureConfigurationCompany<Guid> entity)
+        {
+            var stored = Store.Get<FeatureConfigurationCompany<Guid>>(entity.FeatureConfigurationCompanyID)
+                ?? throw Store.Fault("FeatureConfigurationCompany no existe");
+            stored.FeatureConfigurationCompanyValue = entity.FeatureConfigurationCompanyValue;
+            Store.Update(stored);
+            return Task.CompletedTask;
+        }
     }
 }

@@ -15,5 +15,9 @@ namespace Galsavel.Milefen.UI.Services
         }
 
         public Task<Company<Guid>> GetFirst(AuditLog auditLog) => Call(c => c.GetFirst(auditLog));
+
+        public Task<Company<Guid>> Add(AuditLog auditLog, Company<Guid> entity) => Call(c => c.Add(auditLog, entity));
+
+        public Task Update(AuditLog auditLog, Company<Guid> entity) => Call(c => c.Update(auditLog, entity));
     }
 }

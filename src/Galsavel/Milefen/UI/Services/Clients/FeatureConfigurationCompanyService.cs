@@ -15,5 +15,10 @@ namespace Galsavel.Milefen.UI.Services
         }
 
         public Task<GridResult<FeatureConfigurationCompany<Guid>>> GetListByOtherValues(AuditLog auditLog, Guid FeatureID, Guid CompanyID, string Value, GridOptions options = null) => Call(c => c.GetListByOtherValues(auditLog, FeatureID, CompanyID, Value, options));
+        public Task<FeatureConfigurationCompany<Guid>> Get(AuditLog auditLog, Guid Id) => Call(c => c.Get(auditLog, Id));
+
+        public Task<GridResult<FeatureConfigurationCompany<Guid>>> GetList(AuditLog auditLog, GridOptions options) => Call(c => c.GetList(auditLog, options));
+
+        public Task Update(AuditLog auditLog, FeatureConfigurationCompany<Guid> entity) => Call(c => c.Update(auditLog, entity));
     }
 }

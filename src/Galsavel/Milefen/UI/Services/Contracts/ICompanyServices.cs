@@ -12,5 +12,9 @@ namespace Galsavel.Milefen.UI.Services.Contracts
     {
         [OperationContract]
         Task<Company<Guid>> GetFirst(AuditLog auditLog);
+        [OperationContract]
+        Task<Company<Guid>> Add(AuditLog auditLog, Company<Guid> entity);
+        [OperationContract]
+        Task Update(AuditLog auditLog, Company<Guid> entity);
     }
 }

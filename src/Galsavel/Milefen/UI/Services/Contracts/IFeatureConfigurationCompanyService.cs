@@ -12,5 +12,10 @@ namespace Galsavel.Milefen.UI.Services.Contracts
     {
         [OperationContract]
         Task<GridResult<FeatureConfigurationCompany<Guid>>> GetListByOtherValues(AuditLog auditLog, Guid FeatureID, Guid CompanyID, string Value, GridOptions options = null);
+        [OperationContract(Name = "GetAudit")]
+        Task<FeatureConfigurationCompany<Guid>> Get(AuditLog auditLog, Guid Id);
+        [OperationContract(Name = "GetListOptions")]
+        Task<GridResult<FeatureConfigurationCompany<Guid>>> GetList(AuditLog auditLog, GridOptions options);
+        Task Update(AuditLog auditLog, FeatureConfigurationCompany<Guid> entity);
     }
 }
