@@ -16,6 +16,7 @@ namespace Galsavel.Milefen.UI.Services.Contracts
         Task<FeatureConfigurationCompany<Guid>> Get(AuditLog auditLog, Guid Id);
         [OperationContract(Name = "GetListOptions")]
         Task<GridResult<FeatureConfigurationCompany<Guid>>> GetList(AuditLog auditLog, GridOptions options);
+        [OperationContract]
         Task Update(AuditLog auditLog, FeatureConfigurationCompany<Guid> entity);
     }
 }
