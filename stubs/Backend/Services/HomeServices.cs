@@ -86,6 +86,16 @@ namespace Galsavel.Milefen.Backend.Services
         {
             return Task.FromResult(Store.Grid(_store.All<Role<Guid>>(), null));
         }
+
+        public Task<Role<Guid>> Get(AuditLog auditLog, Guid Id)
+        {
+            return Task.FromResult(_store.Get<Role<Guid>>(Id));
+        }
+
+        public Task<GridResult<Role<Guid>>> GetList(AuditLog auditLog, GridOptions options)
+        {
+            return Task.FromResult(Store.Grid(_store.All<Role<Guid>>(), options));
+        }
     }
 
     public class MenuRoleService : IMenuRoleService
@@ -103,6 +113,21 @@ namespace Galsavel.Milefen.Backend.Services
         public Task<List<MenuRole<Guid>>> GetMenuRoleRbyRole(AuditLog auditLog, Guid RoleID)
         {
             return Task.FromResult(_store.All<MenuRole<Guid>>().Where(m => m.Role?.RoleID == RoleID && m.MenuRoleVisible).ToList());
+        }
+
+        /// <summary>
+        /// The menu entries of a role; with OnlyVisible false, the hidden ones too.
+        /// </summary>
+        public Task<List<MenuRole<Guid>>> GetMenuRoleRbyRole(AuditLog auditLog, Guid RoleID, bool OnlyVisible, GridOptions options = null)
+        {
+            var rows = _store.All<MenuRole<Guid>>().Where(m => m.Role?.RoleID == RoleID && (m.MenuRoleVisible || !OnlyVisible));
+            return Task.FromResult(Store.Grid(rows, options).Data.ToList());
+        }
+
+        public Task Update(AuditLog auditLog, MenuRole<Guid> entity)
+        {
+            _store.Update(entity);
+            return Task.CompletedTask;
         }
     }
 
@@ -124,6 +149,30 @@ namespace Galsavel.Milefen.Backend.Services
             var rows = _store.All<DomainObjectRole<Guid>>()
                 .Where(p => p.Role?.RoleName == Role && p.DomainObject?.DomainEntity?.DomainEntityName == Vista.ToString());
             return Task.FromResult(Store.Grid(rows, options));
+        }
+
+        /// <summary>
+        /// One row per object of the domain entity: the role's permission row, or a new one
+        /// (empty id, visible and enabled) where the role has none yet.
+        /// </summary>
+        public Task<GridResult<DomainObjectRole<Guid>>> GetDomainObjectRoleRbyRole_View(AuditLog auditLog, Guid RoleID, Guid DomainEntityID, GridOptions options = null)
+        {
+            var role = _store.Get<Role<Guid>>(RoleID);
+            var permissions = _store.All<DomainObjectRole<Guid>>().Where(p => p.Role?.RoleID == RoleID).ToList();
+            var rows = _store.All<DomainObject<Guid>>().Where(o => o.DomainEntity?.DomainEntityID == DomainEntityID)
+                .Select(o => permissions.FirstOrDefault(p => p.DomainObject?.DomainObjectID == o.DomainObjectID)
+                    ?? new DomainObjectRole<Guid> { DomainObjectRoleEnable = true, DomainObjectRoleVisible = true, Role = role, DomainObject = o });
+            return Task.FromResult(Store.Grid(rows, options));
+        }
+
+        /// <summary>
+        /// Saves a permission row; a row with no id yet (from the view above) is added.
+        /// </summary>
+        public Task Update(AuditLog auditLog, DomainObjectRole<Guid> entity)
+        {
+            if (entity.DomainObjectRoleID == Guid.Empty) _store.Add(entity);
+            else _store.Update(entity);
+            return Task.CompletedTask;
         }
     }
 }

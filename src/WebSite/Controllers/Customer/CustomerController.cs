@@ -1,10 +1,8 @@
 using Galsavel.Milefen.Core.Domain.Customer;
 using Galsavel.Milefen.Core.Domain.IFF;
 using Galsavel.Milefen.Core.Domain.Membership;
-using Galsavel.Milefen.Core.Domain.ShipsTaking;
 using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.UI.Services.Contracts;
-using Galsavel.Milefen.UI.WebAdmin.Extentions;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
@@ -687,9 +685,8 @@ namespace WebSite.Controllers.Customer
 
             GridResult<Core.Domain.Customer.CustomerAddress<Guid>> _response = await _serviceCustomerAddress.GetListPaginadoById(auditLog, _itemId, _GridInfraestructure.CreateOptionsFromRequest(request, _columns));
 
-            // This result goes through ToDataSourceResult with the same request. The customer and
-            // contact lists instead build a DataSourceResult from the service's Total.
-            return Json( _response.Data.ToDataSourceResult(request));
+            // As in the customer and contact lists, the service's page and Total go to the grid.
+            return Json(new DataSourceResult { Data = _response.Data, Total = _response.Total });
 
         }
 

@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Galsavel.Milefen.UI.Services.Contracts;
-using Galsavel.Milefen.UI.Services.Proxies;
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.Core.Domain;
 using Galsavel.Milefen.Core.Domain.Membership;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Galsavel.Milefen.Core.Infrastructure;
-using Galsavel.Milefen.UI.WebAdmin.Infraestructure.Security;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Mvc;
 using Kendo.Mvc.UI;
@@ -25,7 +23,7 @@ namespace WebSite.Controllers.MembershipSystem
 {
     /// <summary>
     /// Role-based security admin: each role's screen objects, menu entries and audited entities are
-    /// listed as Kendo grid JSON and toggled one record at a time.
+    /// listed as Kendo grid JSON and saved a posted batch at a time.
     /// </summary>
     public class MembershipSystemController : BaseController
     {
@@ -116,9 +114,8 @@ namespace WebSite.Controllers.MembershipSystem
             // change.
             auditLog.SetValues(auditLog, Entity.Eent, Action.Aupg, Fact.Faier, User.GetADUserEmail());
 
-            // Only the first row of the posted batch is saved; any further rows are ignored. An
-            // empty batch passes null to Update.
-            await _serviceObjectRole.Update(auditLog, model.FirstOrDefault());
+            // Every row of the posted batch is saved.
+            foreach (var item in model) await _serviceObjectRole.Update(auditLog, item);
 
             return Json("OK");
         }
@@ -193,8 +190,8 @@ namespace WebSite.Controllers.MembershipSystem
         {
             auditLog.SetValues(auditLog, Entity.Emnr, Action.Aupg, Fact.Faier, User.GetADUserEmail());
 
-            // As with objects, only the first posted menu row is saved.
-            await _serviceMenuRole.Update(auditLog, model.FirstOrDefault());
+            // As with objects, every posted menu row is saved.
+            foreach (var item in model) await _serviceMenuRole.Update(auditLog, item);
 
             return Ok();
         }
@@ -234,7 +231,7 @@ namespace WebSite.Controllers.MembershipSystem
             {
                 auditLog.SetValues(auditLog, Entity.Eeig, Action.Aupg, Fact.Faier, User.GetADUserEmail());
 
-                await _auditEntityCompanyService.Update(auditLog, model.FirstOrDefault());
+                foreach (var item in model) await _auditEntityCompanyService.Update(auditLog, item);
 
                 return Ok();
             }

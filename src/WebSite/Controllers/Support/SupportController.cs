@@ -2,7 +2,6 @@ using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.UI.Services.Contracts;
 using WebSite.Models.Extender;
-using WebSite.PowerBI;
 using System;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Hosting;
@@ -11,7 +10,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Authentication;
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
-using Galsavel.Milefen.UI.WebAdmin.infraestructure;
 using Microsoft.Extensions.Options;
 using Action = Galsavel.Milefen.Core.Audit.Action;
 

@@ -8,10 +8,8 @@ using Galsavel.Milefen.UI.Services.Contracts;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.Core.Data;
-using Galsavel.Milefen.Core.Log;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
-using Galsavel.Milefen.Core.Exceptions;
 using System.ServiceModel;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.Extensions.Options;
@@ -329,9 +327,10 @@ namespace WebSite.Controllers.Team
 
         /// <summary>
         /// Despite the name, this overload deletes a team member, not a team; only TeamMemberID is
-        /// set on the object sent to the service.
+        /// set on the object sent to the service. Its route carries the Id (TeamSystem/Delete/{Id}),
+        /// which keeps it apart from the team delete above.
         /// </summary>
-        [HttpPost]
+        [HttpPost("[controller]/[action]/{Id}")]
         public async Task<IActionResult> Delete(Guid Id)
         {
             try

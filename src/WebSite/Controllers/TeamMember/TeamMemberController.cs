@@ -193,7 +193,7 @@ namespace WebSite.Controllers.TeamMember
                         auditLog, User.GetADUserRole(), Galsavel.Milefen.Core.Data.Modulos.TeamMembers, Galsavel.Milefen.Core.Data.Vistas.TeamMembersIndex, null
                     );
 
-                return View();
+                return View(model);
             }
             catch (FaultException<ExceptionDetail> ex)
             {

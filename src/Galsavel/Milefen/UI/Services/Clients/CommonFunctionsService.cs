@@ -1,3 +1,7 @@
+using System;
+using System.Threading.Tasks;
+using Galsavel.Milefen.Core.Audit;
+using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.UI.Services.Configuration;
 using Galsavel.Milefen.UI.Services.Contracts;
 
@@ -8,5 +12,7 @@ namespace Galsavel.Milefen.UI.Services
         public CommonFunctionsService(string endpoint, ProxyConfig proxyConfig) : base(endpoint, proxyConfig)
         {
         }
+
+        public Task SendEmailSupport(AuditLog auditLog, string body, string email) => Call(c => c.SendEmailSupport(auditLog, body, email));
     }
 }

@@ -1,3 +1,8 @@
+using System;
+using System.Threading.Tasks;
+using Galsavel.Milefen.Core.Audit;
+using Galsavel.Milefen.Core.Domain.Concurrence;
+using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.UI.Services.Configuration;
 using Galsavel.Milefen.UI.Services.Contracts;
 
@@ -8,5 +13,9 @@ namespace Galsavel.Milefen.UI.Services
         public ConcurrenceService(string endpoint, ProxyConfig proxyConfig) : base(endpoint, proxyConfig)
         {
         }
+
+        public Task<GridResult<Concurrence<Guid>>> GetByCode(AuditLog auditLog, string Code, GridOptions options = null) => Call(c => c.GetByCode(auditLog, Code, options));
+
+        public Task Delete(AuditLog auditLog, Concurrence<Guid> entity) => Call(c => c.Delete(auditLog, entity));
     }
 }

@@ -16,5 +16,9 @@ namespace Galsavel.Milefen.UI.Services
         }
 
         public Task<GridResult<DomainObjectRole<Guid>>> GetInformation(AuditLog auditLog, string Role, Modulos Modulo, Vistas Vista, GridOptions options = null) => Call(c => c.GetInformation(auditLog, Role, Modulo, Vista, options));
+
+        public Task<GridResult<DomainObjectRole<Guid>>> GetDomainObjectRoleRbyRole_View(AuditLog auditLog, Guid RoleID, Guid DomainEntityID, GridOptions options = null) => Call(c => c.GetDomainObjectRoleRbyRole_View(auditLog, RoleID, DomainEntityID, options));
+
+        public Task Update(AuditLog auditLog, DomainObjectRole<Guid> entity) => Call(c => c.Update(auditLog, entity));
     }
 }

@@ -16,5 +16,9 @@ namespace Galsavel.Milefen.UI.Services
         }
 
         public Task<List<MenuRole<Guid>>> GetMenuRoleRbyRole(AuditLog auditLog, Guid RoleID) => Call(c => c.GetMenuRoleRbyRole(auditLog, RoleID));
+
+        public Task<List<MenuRole<Guid>>> GetMenuRoleRbyRole(AuditLog auditLog, Guid RoleID, bool OnlyVisible, GridOptions options = null) => Call(c => c.GetMenuRoleRbyRole(auditLog, RoleID, OnlyVisible, options));
+
+        public Task Update(AuditLog auditLog, MenuRole<Guid> entity) => Call(c => c.Update(auditLog, entity));
     }
 }

@@ -15,5 +15,9 @@ namespace Galsavel.Milefen.UI.Services
         }
 
         public Task<GridResult<Role<Guid>>> GetList(AuditLog auditLog) => Call(c => c.GetList(auditLog));
+
+        public Task<Role<Guid>> Get(AuditLog auditLog, Guid Id) => Call(c => c.Get(auditLog, Id));
+
+        public Task<GridResult<Role<Guid>>> GetList(AuditLog auditLog, GridOptions options) => Call(c => c.GetList(auditLog, options));
     }
 }

@@ -13,5 +13,9 @@ namespace Galsavel.Milefen.UI.Services.Contracts
     {
         [OperationContract]
         Task<List<MenuRole<Guid>>> GetMenuRoleRbyRole(AuditLog auditLog, Guid RoleID);
+        [OperationContract(Name = "GetMenuRoleRbyRoleVisible")]
+        Task<List<MenuRole<Guid>>> GetMenuRoleRbyRole(AuditLog auditLog, Guid RoleID, bool OnlyVisible, GridOptions options = null);
+        [OperationContract]
+        Task Update(AuditLog auditLog, MenuRole<Guid> entity);
     }
 }

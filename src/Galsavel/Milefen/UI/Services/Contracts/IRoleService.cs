@@ -12,5 +12,9 @@ namespace Galsavel.Milefen.UI.Services.Contracts
     {
         [OperationContract]
         Task<GridResult<Role<Guid>>> GetList(AuditLog auditLog);
+        [OperationContract]
+        Task<Role<Guid>> Get(AuditLog auditLog, Guid Id);
+        [OperationContract(Name = "GetListOptions")]
+        Task<GridResult<Role<Guid>>> GetList(AuditLog auditLog, GridOptions options);
     }
 }
