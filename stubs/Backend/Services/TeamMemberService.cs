@@ -15,6 +15,14 @@ namespace Galsavel.Milefen.Backend.Services
         }
 
         /// <summary>
+        /// An unknown or empty id gives a blank member (TeamMemberID empty), the form of a new one.
+        /// </summary>
+        public new Task<TeamMember<Guid>> Get(AuditLog auditLog, Guid Id)
+        {
+            return Task.FromResult(Store.Get<TeamMember<Guid>>(Id) ?? new TeamMember<Guid>());
+        }
+
+        /// <summary>
         /// The members of one team.
         /// </summary>
         public Task<GridResult<TeamMember<Guid>>> GetListParent(AuditLog auditLog, Guid TeamID)
