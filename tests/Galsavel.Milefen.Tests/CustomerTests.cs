@@ -21,7 +21,7 @@ namespace Galsavel.Milefen.Tests
         private static readonly Guid Sector = Guid.Parse("00080010-0000-4000-8000-000000000002");
         private static readonly Guid Mode = Guid.Parse("00080011-0000-4000-8000-000000000002");
         private static readonly Guid Purpose = Guid.Parse("00080013-0000-4000-8000-000000000001");
-        private static readonly Guid City = Guid.Parse("00080016-0000-4000-8000-000000000001");
+        private static readonly Guid City = Guid.Parse("00050005-0000-4000-8000-000000000001");
         private static readonly Guid ContactType = Guid.Parse("00080012-0000-4000-8000-000000000002");
         private readonly WebAppFixture _fixture;
 

@@ -15,8 +15,8 @@ namespace Galsavel.Milefen.Tests
     public class PodiumCriteriaTemplateTests
     {
         private static readonly Guid Standard = Guid.Parse("00100003-0000-4000-8000-000000000001");
-        private static readonly Guid Price = Guid.Parse("00100002-0000-4000-8000-000000000001");
-        private static readonly Guid Delivery = Guid.Parse("00100002-0000-4000-8000-000000000003");
+        private static readonly Guid Price = Guid.Parse("00060004-0000-4000-8000-000000000001");
+        private static readonly Guid Delivery = Guid.Parse("00060004-0000-4000-8000-000000000003");
         private readonly WebAppFixture _fixture;
 
         public PodiumCriteriaTemplateTests(WebAppFixture fixture)
