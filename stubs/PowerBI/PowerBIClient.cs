@@ -1,5 +1,6 @@
 // Stand-in for the Power BI .NET client (Microsoft.PowerBI.Api, V2): the client and the two report
-// operations the web app calls, over HTTP to the Power BI REST API (here the sign-in stand-in).
+// operations the web app calls (also under their group-overload names), over HTTP to the Power BI
+// REST API (here the sign-in stand-in).
 using System;
 using System.Net.Http;
 using System.Text;
@@ -73,6 +74,18 @@ namespace Microsoft.PowerBI.Api.V2
         public Task<ODataResponseListReport> GetReportsInGroupAsync(string groupId, CancellationToken cancellationToken = default)
         {
             return client.SendAsync<ODataResponseListReport>(HttpMethod.Get, "v1.0/myorg/groups/" + Uri.EscapeDataString(groupId) + "/reports", null, cancellationToken);
+        }
+
+        /// <summary>GET v1.0/myorg/groups/{groupId}/reports (the group overload)</summary>
+        public Task<ODataResponseListReport> GetReportsAsync(string groupId, CancellationToken cancellationToken = default)
+        {
+            return GetReportsInGroupAsync(groupId, cancellationToken);
+        }
+
+        /// <summary>POST v1.0/myorg/groups/{groupId}/reports/{reportId}/GenerateToken (the group overload)</summary>
+        public Task<EmbedToken> GenerateTokenAsync(string groupId, string reportId, GenerateTokenRequest requestParameters, CancellationToken cancellationToken = default)
+        {
+            return GenerateTokenInGroupAsync(groupId, reportId, requestParameters, cancellationToken);
         }
 
         /// <summary>POST v1.0/myorg/groups/{groupId}/reports/{reportId}/GenerateToken</summary>

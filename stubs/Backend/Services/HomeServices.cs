@@ -33,6 +33,20 @@ namespace Galsavel.Milefen.Backend.Services
                 .Where(b => CategoryID == Guid.Empty || categories.Any(c => c.Bidding?.BiddingID == b.BiddingID && c.Category?.CategoryID == CategoryID));
             return Task.FromResult(Store.Grid(rows, options));
         }
+
+        public Task<Bidding<Guid>> Get(AuditLog auditLog, Guid Id)
+        {
+            return Task.FromResult(_store.Get<Bidding<Guid>>(Id) ?? throw Store.Fault("La licitación no existe"));
+        }
+
+        /// <summary>
+        /// The bidding with this id, or else the one with this identifier.
+        /// </summary>
+        public Task<Bidding<Guid>> GetByIdOptionTwo(AuditLog auditLog, Guid Id)
+        {
+            var bidding = _store.Get<Bidding<Guid>>(Id) ?? _store.All<Bidding<Guid>>().FirstOrDefault(b => b.Identifier == Id);
+            return Task.FromResult(bidding ?? throw Store.Fault("La licitación no existe"));
+        }
     }
 
     public class ContractService : IContractService

@@ -34,7 +34,7 @@ using Newtonsoft.Json;
 
 namespace WebSite.Controllers.Bidding
 {
-    public class BiddingSystemController : BaseController
+    public partial class BiddingSystemController : BaseController
     {
 
         #region Vistas

@@ -131,20 +131,5 @@ namespace WebSite.Controllers.Bidding
 
             return Json("Ok");
         }
-
-        public async Task<IActionResult> ExportProductQualityMassive(Guid Id)
-        {
-            // This call is not awaited either, so the reply does not reflect whether the export
-            // succeeded.
-            ExecuteExportProductQualityMassive(Id);
-
-            return Json("Ok");
-        }
-
-        public async Task<IActionResult> ExportRehabilitateMassive(Guid Id, Boolean IsSimulated)
-        {
-            ExecuteExportRehabilitateMassive(Id, IsSimulated);
-            return Json("Ok");
-        }
     }
 }

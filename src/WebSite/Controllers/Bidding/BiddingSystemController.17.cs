@@ -216,6 +216,7 @@ namespace WebSite.Controllers.Bidding
             return Json("ok");
         }
 
+        [HttpGet("[controller]/[action]/{CategoryID}/{BiddingStatusID}")]
         public async Task<IActionResult> Information(Guid CategoryID, Guid BiddingStatusID)
         {
             try

@@ -13,7 +13,7 @@ using Microsoft.AspNetCore.Mvc;
 
 namespace WebSite.Controllers.Bidding
 {
-    public class BiddingSystemController : BaseController
+    public partial class BiddingSystemController : BaseController
     {
         public async Task<IActionResult> BiddingView()
         {

@@ -320,8 +320,7 @@ namespace WebSite.Controllers.Bidding
                     // as a mismatched bidding.
                     if (BiddingID.Equals(Guid.Parse(Id)))
                     {
-                        // The JsonResult returned by the validation is discarded, so the caller
-                        // only gets Ok.
+                        // The quality update returns nothing, so the caller only gets Ok.
                         await ExecuteProductQualityUpdate(files, BiddingID);
                     }
                     else
@@ -336,14 +335,6 @@ namespace WebSite.Controllers.Bidding
             {
                 return StatusCode(505, ex.Message);
             }
-        }
-
-        public async Task<JsonResult> ExecuteProductQualityUpdate(IFormFile files, Guid BiddingID)
-        {
-
-            List<BiddingProduct<Guid>> products = await this._BiddingWorkDataService.ValidateFileExcel(auditLog, files, BiddingID);
-
-            return Json(products);
         }
     }
 }

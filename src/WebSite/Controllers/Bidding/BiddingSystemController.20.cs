@@ -79,22 +79,6 @@ namespace WebSite.Controllers.Bidding
 			return Json(result);
 		}
 
-		public async Task<IActionResult> GetProductsNotOffered(DataSourceRequest request, Guid BiddingID)
-		{
-			List<string> textsearch = new List<string>() { "ProductSKU", "ProductName", "CategoryName", "BiddingProductDeliveryDate", "BiddingProductQuantity", "BiddingProductComment", "Marca","Marca Requerida" };
-			// Same as above, but "Sin Oferta" selects products without offers, and brand columns
-			// are searchable too.
-			GridResult<BiddingProduct<System.Guid>> Result = await _service.GetListByOtherValues(auditLog, BiddingID, Guid.Empty, "Sin Oferta", _GridInfraestructure.CreateOptionsFromRequest(request, textsearch));
-
-			DataSourceResult result = new DataSourceResult
-			{
-				Data = Result.Data,
-				Total = Result.Total
-			};
-
-			return Json(result);
-		}
-
 		public async Task<IActionResult> GetProductsToEvaluation(DataSourceRequest request)
 		{
 			// When an earlier step left the "Err" flag at "Error", the grid is refilled from the

@@ -213,7 +213,7 @@ namespace WebSite.Controllers.Bidding
                 await _ProductSupplierProductService.Update(auditLog, item.ProductSupplierProduct);
             }
             //En caso de que el producto ya sea adjudicado (ordenado), no se debería ejecutar proceso de re-adjudicación automático
-            if (!Awarded) AwardAutomaticProcess(BiddingID, BiddingProductID);               
+            if (!Awarded) _BiddingOfferSupplier.AwardAutomaticProcess(auditLog, BiddingID, BiddingProductID);               
             return Json(model);
         }
     }

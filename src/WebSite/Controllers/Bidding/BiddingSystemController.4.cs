@@ -13,14 +13,12 @@ using Microsoft.AspNetCore.Hosting;
 using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Domain.IFF;
+using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.Core.Domain.Supplier;
 using Galsavel.Milefen.Core.Domain.Customer;
 using Galsavel.Milefen.Core.Domain.Company;
 using Galsavel.Milefen.Core.Domain.Product;
 using Galsavel.Milefen.Core.Domain.Bidding;
-using Galsavel.Milefen.Core.Domain.Bidding.Filters;
-using Galsavel.Milefen.Core.Domain.Segmentation.Filters;
-using Galsavel.Milefen.Core.Domain.Payments;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using WebSite.Models.Extender;
 using Microsoft.Extensions.Configuration;
@@ -32,14 +30,31 @@ using Kendo.Mvc.UI;
 using Kendo.Mvc.Extensions;
 using Microsoft.Rest;
 using Microsoft.IdentityModel.Clients.ActiveDirectory;
-using Microsoft.PowerBI.Api;
-using Microsoft.PowerBI.Api.Models;
+using Microsoft.PowerBI.Api.V2;
+using Microsoft.PowerBI.Api.V2.Models;
 using Action = Galsavel.Milefen.Core.Audit.Action;
 
 namespace WebSite.Controllers.Bidding
 {
     public partial class BiddingSystemController : BaseController
     {
+        // Lists the Excel imports fill; models is set but not read.
+        private List<Galsavel.Milefen.Core.Domain.Product.Product<Guid>> models;
+        private List<BiddingProduct<Guid>> modelsBiddingProduct;
+        // Folder where the backend leaves the export workbooks the Power BI charge screens read.
+        private readonly string path = Path.GetTempPath();
+        private PowerBIClient _client;
+
+        private void GetAccessToken()
+        {
+            PowerBISingleton.AuntenticarPowerBI();
+        }
+
+        private void SetupPowerBiApi()
+        {
+            _client = PowerBISingleton._powerBIInfraestructure.GetPowerBIClient();
+        }
+
         #region [Update]
         
         private async Task ExecuteAwardMassive(IFormFile files, Guid BiddingID)
@@ -53,7 +68,7 @@ namespace WebSite.Controllers.Bidding
             ExcelPackage readFile = new ExcelPackage(stream);
 
             var properties = new List<string>();
-            var data = await _serviceBiddingStatus.All();
+            var data = (await _BiddingStatusService.GetList(auditLog)).Data;
             stream.Position = 0;
             using (var excelWorkbook = new XLWorkbook(stream))
             {
@@ -62,7 +77,7 @@ namespace WebSite.Controllers.Bidding
                 foreach (var dataRow in nonEmptyDataRows)
                 {
                     if(dataRow.RowNumber() == 1){
-                        int numCol = 0;
+                        int numCol = 1;
                         foreach(IXLCell item in dataRow.Cells()){
                             if(numCol >= 26){
                                 properties.Add(excelWorkbook.Worksheet(1).Cell(dataRow.RowNumber(), numCol-26)
@@ -84,7 +99,7 @@ namespace WebSite.Controllers.Bidding
                             property = obj.GetType().GetProperty(properties[j]);
                             if (property.PropertyType.FullName == "System.Boolean"){
                                 System.Reflection.PropertyInfo pi = obj.GetType().GetProperty(properties[j]);
-                                int index = j;
+                                int index = j + 1;
                                 if(j >= 26){
                                     index = j-26;
                                 }
@@ -92,14 +107,14 @@ namespace WebSite.Controllers.Bidding
                                 dataRow.Cell(index).Value.ToString())), null);
                             }else{
                                 System.Reflection.PropertyInfo pi = obj.GetType().GetProperty(properties[j]);
-                                int index = j;
+                                int index = j + 1;
                                 if(j >= 26){
                                     index = j-26;
                                 }
                                 if(pi.Name == "BiddingProductAwardedUnitPrice" && dataRow.Cell(index).Value.ToString().Length <= 0){
                                     pi.SetValue(obj, 0, null);
                                 }else{
-                                    pi.SetValue(obj, dataRow.Cell(index).Value, null);
+                                    pi.SetValue(obj, Convert.ChangeType(dataRow.Cell(index).Value.ToString(), pi.PropertyType), null);
                                 }
                             }
                         }
@@ -137,7 +152,7 @@ namespace WebSite.Controllers.Bidding
 
             var properties = new List<string>();
             
-            var data = await _serviceBiddingStatus.All();
+            var data = (await _BiddingStatusService.GetList(auditLog)).Data;
             stream.Position = 0;
             using (var excelWorkbook = new XLWorkbook(stream))
             {
@@ -146,7 +161,7 @@ namespace WebSite.Controllers.Bidding
                 foreach (var dataRow in nonEmptyDataRows)
                 {
                     if(dataRow.RowNumber() == 1){
-                        int numCol = 0;
+                        int numCol = 1;
                         foreach(IXLCell item in dataRow.Cells()){
                             properties.Add(excelWorkbook.Worksheet(1).Cell(dataRow.RowNumber(), numCol)
                                 .Value.ToString());
@@ -162,21 +177,21 @@ namespace WebSite.Controllers.Bidding
                         PropertyInfo property = null;
                         for(int j = 0; j < 18; j++){
                             property = obj.GetType().GetProperty(properties[j]);
-                            if (property.PropertyType.FullName == "System.DateTime?"){
+                            if (property.PropertyType == typeof(DateTime?)){
                                 System.Reflection.PropertyInfo pi = obj.GetType().GetProperty(property.Name);
                                 pi.SetValue(obj, DateTime.Parse(
-                                dataRow.Cell(j).Value.ToString()), null);
+                                dataRow.Cell(j + 1).Value.ToString()), null);
                             }else if (property.PropertyType.FullName == "System.Guid"){
                                 System.Reflection.PropertyInfo pi = obj.GetType().GetProperty(property.Name);
                                 pi.SetValue(obj, new Guid(
-                                dataRow.Cell(j).Value.ToString()), null);
+                                dataRow.Cell(j + 1).Value.ToString()), null);
                             }else if (property.PropertyType.FullName == "System.Boolean"){
                                 System.Reflection.PropertyInfo pi = obj.GetType().GetProperty(property.Name);
                                 pi.SetValue(obj, Convert.ToBoolean(int.Parse(
-                                dataRow.Cell(j).Value.ToString())), null);
+                                dataRow.Cell(j + 1).Value.ToString())), null);
                             }else{
                                 System.Reflection.PropertyInfo pi = obj.GetType().GetProperty(property.Name);
-                                pi.SetValue(obj, dataRow.Cell(j).Value, null);
+                                pi.SetValue(obj, Convert.ChangeType(dataRow.Cell(j + 1).Value.ToString(), pi.PropertyType), null);
                                 
                                 
                             }
@@ -218,7 +233,7 @@ namespace WebSite.Controllers.Bidding
                 Galsavel.Milefen.UI.WebAdmin.Helpers.BiddingSystemConstants.WorkspaceId,
                 reportSegmentation.Id, generateTokenRequestParameters));
             
-            var workbook = new XLWorkbook(path + ("BiddingSystem_"+Id.ToString()).ToString()+".csv");
+            var workbook = new XLWorkbook(path + ("BiddingSystem_"+Id.ToString()).ToString()+".xlsx");
             var nonEmptyDataRows = workbook.Worksheet(1).RowsUsed();
             TempData["SolicitudCompra"] = "-";
             foreach (var dataRow in nonEmptyDataRows)
@@ -261,7 +276,7 @@ namespace WebSite.Controllers.Bidding
                 Galsavel.Milefen.UI.WebAdmin.Helpers.BiddingSystemConstants.WorkspaceId,
                 reportSegmentation.Id, generateTokenRequestParameters));
             
-            var workbook = new XLWorkbook(path + "Calidad_"+Id.ToString()+".csv");
+            var workbook = new XLWorkbook(path + "Calidad_"+Id.ToString()+".xlsx");
             var nonEmptyDataRows = workbook.Worksheet(1).RowsUsed();
             TempData["SolicitudCompra"] = "-";
             foreach (var dataRow in nonEmptyDataRows)
@@ -305,6 +320,7 @@ namespace WebSite.Controllers.Bidding
             modelsBiddingProduct = new List<BiddingProduct<Guid>>();
             //CASTEO CABCEERA TABLA BD
             var data = (await _service.ObtenerPorBiddingOrder(auditLog, BiddingID)).Select(item => new BiddingProduct<Guid>(){
+                BiddingProductID = item.BiddingProductID,
                 Product = new Product<Guid>(){ProductID = item.Product.ProductID, ProductSKU = item.Product.ProductSKU, ProductName = item.Product.ProductName, Manufacturer = item.Product.Manufacturer},
                 ManufacturerID = item.Product.Manufacturer.ManufacturerID
             }).ToList();
@@ -321,7 +337,7 @@ namespace WebSite.Controllers.Bidding
             foreach (var dataRow in nonEmptyDataRows)
             {
                 if(dataRow.RowNumber() == 1){
-                    int numCol = 0;
+                    int numCol = 1;
                     foreach(IXLCell item in dataRow.Cells()){
                         properties.Add(excelWorkbook.Worksheet(1).Cell(dataRow.RowNumber(), numCol)
                             .Value.ToString());
@@ -369,7 +385,7 @@ namespace WebSite.Controllers.Bidding
                 Galsavel.Milefen.UI.WebAdmin.Helpers.BiddingSystemConstants.WorkspaceId,
                 reportSegmentation.Id, generateTokenRequestParameters));
             if(IsSimulated){
-                var workbook = new XLWorkbook(path + "Simulacion_"+Id.ToString()+".csv");
+                var workbook = new XLWorkbook(path + "Simulacion_"+Id.ToString()+".xlsx");
                 var nonEmptyDataRows = workbook.Worksheet(1).RowsUsed();
                 TempData["SolicitudCompra"] = "-";
                 foreach (var dataRow in nonEmptyDataRows)
@@ -395,7 +411,7 @@ namespace WebSite.Controllers.Bidding
                     }
                 }
             }else{
-                var workbook = new XLWorkbook(path + "Rehabilitacion_"+Id.ToString()+".csv");
+                var workbook = new XLWorkbook(path + "Rehabilitacion_"+Id.ToString()+".xlsx");
                 var nonEmptyDataRows = workbook.Worksheet(1).RowsUsed();
                 TempData["SolicitudCompra"] = "-";
                 foreach (var dataRow in nonEmptyDataRows)
@@ -463,7 +479,7 @@ namespace WebSite.Controllers.Bidding
             foreach (var dataRow in nonEmptyDataRows)
             {
                 if(dataRow.RowNumber() == 1){
-                    int numCol = 0;
+                    int numCol = 1;
                     foreach(IXLCell item in dataRow.Cells()){
                         if(item.Value.ToString().Equals("SKU")){
                             Sku = numCol;
@@ -518,8 +534,7 @@ namespace WebSite.Controllers.Bidding
                     auditLog.SetValues(auditLog, Entity.BiddingProduct, Action.Update);
                     await _service.Update(auditLog, model);
                 }
-                return await SelectData<Galsavel.Milefen.Core.Domain.Bidding.BiddingProduct<Guid>>(request, 
-                new ProductEnterpriseFilter() { Deleted = false, BiddingID = model.Bidding.BiddingID }, "GetProductNotOffered", "BiddingSystem");
+                return (ActionResult)await GetProductsNotOffered(request, model.Bidding.BiddingID);
             }
             catch (FaultException<Galsavel.Milefen.Core.Rules.RuleException<Galsavel.Milefen.Core.Domain.Bidding.Bidding<Guid>>> dce)
             {
@@ -531,13 +546,29 @@ namespace WebSite.Controllers.Bidding
             }
         }
 
+		public async Task<IActionResult> GetProductsNotOffered(DataSourceRequest request, Guid BiddingID)
+		{
+			List<string> textsearch = new List<string>() { "ProductSKU", "ProductName", "CategoryName", "BiddingProductDeliveryDate", "BiddingProductQuantity", "BiddingProductComment", "Marca","Marca Requerida" };
+			// Same as GetProductsOffered, but "Sin Oferta" selects products without offers, and brand columns
+			// are searchable too.
+			GridResult<BiddingProduct<System.Guid>> Result = await _service.GetListByOtherValues(auditLog, BiddingID, Guid.Empty, "Sin Oferta", _GridInfraestructure.CreateOptionsFromRequest(request, textsearch));
+
+			DataSourceResult result = new DataSourceResult
+			{
+				Data = Result.Data,
+				Total = Result.Total
+			};
+
+			return Json(result);
+		}
+
         [HttpPost]
         public async Task<IActionResult> DeleteBiddingWorkData([FromBody] BiddingProductViewModel model)
         {
             try
             {
                 auditLog.SetValues(auditLog, Entity.BiddingWorkData, Action.Delete);
-                await _serviceBiddingWorkData.Remove(auditLog, model.Domain);
+                await _BiddingWorkDataService.Remove(auditLog, model.Domain);
 
                 return StatusCode((int)HttpStatusCode.NoContent);
             }
@@ -550,14 +581,6 @@ namespace WebSite.Controllers.Bidding
                 return StatusCode(500, dce.Message);
             }
             
-        }
-
-        [AcceptVerbs("Post")]
-        public async Task<IActionResult> UpdateBiddingWorkData([DataSourceRequest]DataSourceRequest request,
-                Galsavel.Milefen.Core.Domain.Bidding.BiddingProduct<Guid> model)
-        {
-            
-            return await UpdateForm(model,"Post", request);
         }
     }
 }

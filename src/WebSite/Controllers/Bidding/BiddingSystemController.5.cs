@@ -1,13 +1,9 @@
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.Core.Domain.Bidding;
-using Galsavel.Milefen.Core.Domain.Catalog;
 using Galsavel.Milefen.Core.Domain.Customer;
 using Galsavel.Milefen.Core.Domain.IFF;
 using Galsavel.Milefen.Core.Domain.Membership;
-using Galsavel.Milefen.Core.Domain.Organization;
-using Galsavel.Milefen.Core.Domain.Report;
-using Galsavel.Milefen.Core.Domain.World;
 using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Microsoft.AspNetCore.Mvc;
@@ -16,7 +12,6 @@ using System;
 using System.Collections.Generic;
 using WebSite.Models;
 using WebSite.Models.Extender;
-using WebSite.Models.RouteExtender;
 using Core = Galsavel.Milefen.Core;
 
 namespace WebSite.Controllers.Bidding

@@ -3,14 +3,11 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-using Galsavel.Milefen.Core.Services;
 using Galsavel.Milefen.Core.Data;
-using Galsavel.Milefen.Core.Services.Bidding;
 using Galsavel.Milefen.Core.Domain.Bidding;
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Domain.Membership;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
-using Galsavel.Milefen.Core.Services.Customer;
 using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.Core.Domain.Customer;
 using WebSite.Models.Extender;

@@ -4,11 +4,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using WebSite.Models.Extender;
-using Galsavel.Milefen.Core.Infrastructure.Services.EntityServices;
 using Galsavel.Milefen.Core.Domain.IFF;
 using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.Core.Domain.Bidding;
-using Galsavel.Milefen.Data.Services.EntityServices;
 using Microsoft.AspNetCore.Http;
 using System.Net;
 using Newtonsoft.Json;
@@ -18,9 +16,6 @@ namespace WebSite.Controllers.Bidding
 {
     public partial class BiddingSystemController : BaseController
     {
-        private IServices.IBiddingWorkDataService _BiddingWorkDataService;
-        private IPodiumCriteriaService _PodiumCriteriaService;
-        private IBiddingPodiumCriteriaService _BiddingPodiumCriteriaService;
         /// <summary>
         /// Saves a criterion straight to the bidding, after checking the tie-break rule and the
         /// 100% total weight.

@@ -5,21 +5,12 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
 using Galsavel.Milefen.Core;
 using Galsavel.Milefen.Core.Audit;
-using Galsavel.Milefen.Core.Services;
 using Galsavel.Milefen.Core.Domain;
 using Galsavel.Milefen.Core.Domain.Bidding;
 using Galsavel.Milefen.Core.Infrastructure;
-using Galsavel.Milefen.Core.Helpers;
 using Galsavel.Milefen.UI.Services;
-using Galsavel.Milefen.UI.Services.IFF;
 using Galsavel.Milefen.UI.WebAdmin.Controllers;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
-using Galsavel.Milefen.UI.WebAdmin.HtmlHelpers;
-using DevExpress.AspNetCore.Mvc;
-using DevExpress.Data;
-using DevExpress.Data.Filtering;
-using DevExpress.Data.Linq;
-using DevExpress.Data.Linq.Helpers;
 using WebSite.Models.Extender;
 using Newtonsoft.Json;
 using Kendo.Mvc.UI;
@@ -124,15 +115,10 @@ namespace WebSite.Controllers.Bidding
                         if (vbpc.Where(pc => pc.BiddingPodiumCriteriaSecondUnequal == true).Count() > 0)
                             vSecondUnequal = vbpc.Where(pc => pc.BiddingPodiumCriteriaSecondUnequal == true).FirstOrDefault().PodiumCriteria.PodiumCriteriaID;
 
-                        // Every stored item is compared with every template item, so a template
-                        // criterion whose ID differs from n stored items is added n times. For
-                        // example, with stored A and B and template A and C, C is added twice and
-                        // A once, because A differs from B.
-                        foreach (var item in vbpc)
-                        {
+                        // A template criterion is added only when no stored item has its ID.
                             foreach (var itemTPC in resultTPC.Data)
                             {
-                                if (item.PodiumCriteria.PodiumCriteriaID != itemTPC.PodiumCriteria.PodiumCriteriaID)
+                                if (!vbpc.Any(item => item.PodiumCriteria.PodiumCriteriaID == itemTPC.PodiumCriteria.PodiumCriteriaID))
                                 {
                                     // Template criteria already holding the first or second
                                     // unequal flag in the draft are skipped, so the flags are not
@@ -156,7 +142,6 @@ namespace WebSite.Controllers.Bidding
                                     }
                                 }
                             }
-                        }
                     }
                     else
                     {

@@ -7,7 +7,7 @@ using Galsavel.Milefen.Core.Domain.Membership;
 using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
-using WebSite.Models.Filters;
+using Core = Galsavel.Milefen.Core;
 using WebSite.Models.Extender;
 using Microsoft.AspNetCore.Http;
 
@@ -74,9 +74,7 @@ namespace WebSite.Controllers.Bidding
                             { second = criteria.Data.Where(pc => pc.BiddingPodiumCriteriaSecondUnequal == true).FirstOrDefault().PodiumCriteria.PodiumCriteriaID; }
 
 
-                            foreach (var DomainCriteria2 in criteria.Data)
-                            {
-                                if (DomainCriteria2.PodiumCriteria.PodiumCriteriaID != DomainCriteria.PodiumCriteria.PodiumCriteriaID)
+                                if (!criteria.Data.Any(c => c.PodiumCriteria.PodiumCriteriaID == DomainCriteria.PodiumCriteria.PodiumCriteriaID))
                                 {
                                     // Template criteria that match the tender's current
                                     // first-unequal or second-unequal criterion are never inserted
@@ -103,7 +101,6 @@ namespace WebSite.Controllers.Bidding
                                     }
                                 }
 
-                            }
                         }
                         else
                         {
@@ -261,10 +258,10 @@ namespace WebSite.Controllers.Bidding
                 model.Identifier = Id;
 
                 var searchCompanySupplier = await _serviceBidding.GetByIdOptionTwo(this.auditLog, model.Identifier);
-                model.Domain =  searchCompanySupplier;
+                model.Domain =  Newtonsoft.Json.JsonConvert.DeserializeObject<BiddingModel>(Newtonsoft.Json.JsonConvert.SerializeObject(searchCompanySupplier));
 
-                var searchCompany = await _BiddingCompanyService.GetById( Id, null);
-                model.Company = searchCompany.Data;
+                var searchCompany = await _CompanyService.GetFirst(this.auditLog);
+                model.Company = searchCompany;
 
                 model.MemberShip = await _serviceMemberShip.GetInformation(this.auditLog,
                     User.GetADUserRole(), Modulos.BiddingManagement, Vistas.Bidding, null);
@@ -272,7 +269,7 @@ namespace WebSite.Controllers.Bidding
                     var searchSupplier = await _BiddingsupplierService.GetListById(this.auditLog, Id);
                                      model.BiddingSupplier = searchSupplier.Data;
 
-                    var searchBiddingProduct = await _BiddingProductService.GetById(
+                    var searchBiddingProduct = await _service.GetById(
                Id, null);
                     model.BiddingProductBiddings = searchBiddingProduct.Data;
 

@@ -23,5 +23,13 @@ namespace Galsavel.Milefen.Core.Domain.Bidding
         public virtual int BiddingProductUnsolvedQuantity { get; set; }
         public virtual string BiddingProductQualityAssurance { get; set; }
         public virtual double BiddingProductEffectiveWages { get; set; }
+        public virtual int RowID { get; set; }
+        public virtual string ProductSKU { get; set; }
+        public virtual Guid BiddingID { get; set; }
+        public virtual string ManufacturerIDname { get; set; }
+        public virtual string PriceXml { get; set; }
+        public virtual double BiddingProductVSPrice { get; set; }
+        public virtual string BiddingProductDeliveryDateStr { get; set; }
+        public virtual Guid SupplierID { get; set; }
     }
 }

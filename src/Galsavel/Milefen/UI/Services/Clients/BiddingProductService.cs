@@ -1,3 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Galsavel.Milefen.Core.Audit;
+using Galsavel.Milefen.Core.Domain.Bidding;
+using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.UI.Services.Configuration;
 using Galsavel.Milefen.UI.Services.Contracts;
 
@@ -8,5 +14,19 @@ namespace Galsavel.Milefen.UI.Services
         public BiddingProductService(string endpoint, ProxyConfig proxyConfig) : base(endpoint, proxyConfig)
         {
         }
+
+        public Task<BiddingProduct<Guid>> Add(AuditLog auditLog, BiddingProduct<Guid> entity) => Call(c => c.Add(auditLog, entity));
+
+        public Task Update(AuditLog auditLog, BiddingProduct<Guid> entity) => Call(c => c.Update(auditLog, entity));
+
+        public Task<List<BiddingProduct<Guid>>> ObtenerPorBiddingOrder(AuditLog auditLog, Guid BiddingID) => Call(c => c.ObtenerPorBiddingOrder(auditLog, BiddingID));
+
+        public Task UpdateSimulated(AuditLog auditLog, BiddingProduct<Guid> entity) => Call(c => c.UpdateSimulated(auditLog, entity));
+
+        public Task UpdateOffered(AuditLog auditLog, BiddingProduct<Guid> entity) => Call(c => c.UpdateOffered(auditLog, entity));
+
+        public Task<GridResult<BiddingProduct<Guid>>> GetListByOtherValues(AuditLog auditLog, Guid BiddingID, Guid Id, string Value, GridOptions options = null) => Call(c => c.GetListByOtherValues(auditLog, BiddingID, Id, Value, options));
+
+        public Task<GridResult<BiddingProduct<Guid>>> GetById(Guid Id, GridOptions options) => Call(c => c.GetById(Id, options));
     }
 }

@@ -15,5 +15,9 @@ namespace Galsavel.Milefen.UI.Services
         }
 
         public Task<GridResult<Bidding<Guid>>> GetListByOtherValues(AuditLog auditLog, Guid BiddingStatusID, Guid CategoryID, string Value, GridOptions options = null) => Call(c => c.GetListByOtherValues(auditLog, BiddingStatusID, CategoryID, Value, options));
+
+        public Task<Bidding<Guid>> Get(AuditLog auditLog, Guid Id) => Call(c => c.Get(auditLog, Id));
+
+        public Task<Bidding<Guid>> GetByIdOptionTwo(AuditLog auditLog, Guid Id) => Call(c => c.GetByIdOptionTwo(auditLog, Id));
     }
 }

@@ -1,3 +1,8 @@
+using System;
+using System.Threading.Tasks;
+using Galsavel.Milefen.Core.Audit;
+using Galsavel.Milefen.Core.Domain.Bidding;
+using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.UI.Services.Configuration;
 using Galsavel.Milefen.UI.Services.Contracts;
 
@@ -8,5 +13,9 @@ namespace Galsavel.Milefen.UI.Services
         public BiddingSupplierService(string endpoint, ProxyConfig proxyConfig) : base(endpoint, proxyConfig)
         {
         }
+
+        public Task<BiddingSupplier<Guid>> Add(AuditLog auditLog, BiddingSupplier<Guid> entity) => Call(c => c.Add(auditLog, entity));
+
+        public Task<GridResult<BiddingSupplier<Guid>>> GetListById(AuditLog auditLog, Guid Id) => Call(c => c.GetListById(auditLog, Id));
     }
 }

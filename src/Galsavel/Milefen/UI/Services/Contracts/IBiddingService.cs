@@ -12,5 +12,9 @@ namespace Galsavel.Milefen.UI.Services.Contracts
     {
         [OperationContract]
         Task<GridResult<Bidding<Guid>>> GetListByOtherValues(AuditLog auditLog, Guid BiddingStatusID, Guid CategoryID, string Value, GridOptions options = null);
+        [OperationContract]
+        Task<Bidding<Guid>> Get(AuditLog auditLog, Guid Id);
+        [OperationContract]
+        Task<Bidding<Guid>> GetByIdOptionTwo(AuditLog auditLog, Guid Id);
     }
 }

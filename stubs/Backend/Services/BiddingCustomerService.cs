@@ -1,0 +1,27 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Galsavel.Milefen.Core.Audit;
+using Galsavel.Milefen.Core.Domain.Bidding;
+using Galsavel.Milefen.Core.Infrastructure;
+using Galsavel.Milefen.UI.Services.Contracts;
+
+namespace Galsavel.Milefen.Backend.Services
+{
+    public class BiddingCustomerService : CrudService<BiddingCustomer<Guid>>, IBiddingCustomerService
+    {
+        public BiddingCustomerService(Store store) : base(store)
+        {
+        }
+
+        /// <summary>
+        /// A customer is linked to a bidding once.
+        /// </summary>
+        public override Task<BiddingCustomer<Guid>> Add(AuditLog auditLog, BiddingCustomer<Guid> entity)
+        {
+            if (Store.All<BiddingCustomer<Guid>>().Any(r => r.Bidding?.BiddingID == entity.Bidding?.BiddingID && r.Customer?.CustomerID == entity.Customer?.CustomerID))
+                throw Store.Fault("El cliente ya está agregado");
+            return base.Add(auditLog, entity);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using Galsavel.Milefen.Core.Domain.IFF;
+using Galsavel.Milefen.UI.Services.Contracts;
+
+namespace Galsavel.Milefen.Backend.Services
+{
+    public class BiddingStatusService : CrudService<BiddingStatus<Guid>>, IBiddingStatusService
+    {
+        public BiddingStatusService(Store store) : base(store)
+        {
+        }
+    }
+}
