@@ -29,12 +29,12 @@ namespace Galsavel.Milefen.Backend.Services
         }
 
         /// <summary>
-        /// Takes the product out of every draft list of products that holds it.
+        /// Takes the product out of every draft list of bidding products that holds it.
         /// </summary>
         public Task Remove(AuditLog auditLog, BiddingProduct<Guid> entity)
         {
             var removed = false;
-            foreach (var row in Store.All<BiddingWorkData<Guid>>())
+            foreach (var row in Store.All<BiddingWorkData<Guid>>().Where(w => w.BiddingWorkDataEntity?.StartsWith("BiddingProduct") == true))
             {
                 List<BiddingProduct<Guid>> products;
                 try { products = JsonConvert.DeserializeObject<List<BiddingProduct<Guid>>>(row.BiddingWorkDataValue ?? ""); }

@@ -331,7 +331,7 @@ namespace WebSite.Controllers.Bidding
             ExcelPackage readFile = new ExcelPackage(stream);
 
             var properties = new List<string>();
-            var excelWorkbook = new XLWorkbook(readFile.Stream);
+            var excelWorkbook = new XLWorkbook(stream);
             //Obtenemos el worksheet que corresponda
             var nonEmptyDataRows = excelWorkbook.Worksheet(1).RowsUsed();
             foreach (var dataRow in nonEmptyDataRows)
@@ -470,7 +470,7 @@ namespace WebSite.Controllers.Bidding
             ExcelPackage readFile = new ExcelPackage(stream);
 
             var properties = new List<string>();
-            var excelWorkbook = new XLWorkbook(readFile.Stream);
+            var excelWorkbook = new XLWorkbook(stream);
             //Obtenemos el worksheet que corresponda
             var nonEmptyDataRows = excelWorkbook.Worksheet(1).RowsUsed();
             int Sku = 0;

@@ -15,5 +15,7 @@ namespace Galsavel.Milefen.UI.Services
         }
 
         public Task<Customer<Guid>> Get(AuditLog auditLog, Guid Id) => Call(c => c.Get(auditLog, Id));
+
+        public Task<GridResult<Customer<Guid>>> GetList() => Call(c => c.GetList());
     }
 }

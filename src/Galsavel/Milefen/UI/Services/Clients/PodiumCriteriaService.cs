@@ -15,5 +15,7 @@ namespace Galsavel.Milefen.UI.Services
         }
 
         public Task<PodiumCriteria<Guid>> Get(Guid Id) => Call(c => c.Get(Id));
+
+        public Task<GridResult<PodiumCriteria<Guid>>> GetList() => Call(c => c.GetList());
     }
 }

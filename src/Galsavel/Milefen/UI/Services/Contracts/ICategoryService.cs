@@ -12,5 +12,7 @@ namespace Galsavel.Milefen.UI.Services.Contracts
     {
         [OperationContract]
         Task<Category<Guid>> Get(Guid Id);
+        [OperationContract]
+        Task<GridResult<Category<Guid>>> GetList();
     }
 }

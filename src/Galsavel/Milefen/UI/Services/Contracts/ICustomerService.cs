@@ -12,5 +12,7 @@ namespace Galsavel.Milefen.UI.Services.Contracts
     {
         [OperationContract(Name = "GetAudit")]
         Task<Customer<Guid>> Get(AuditLog auditLog, Guid Id);
+        [OperationContract]
+        Task<GridResult<Customer<Guid>>> GetList();
     }
 }

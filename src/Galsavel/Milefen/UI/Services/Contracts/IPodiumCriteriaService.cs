@@ -12,5 +12,7 @@ namespace Galsavel.Milefen.UI.Services.Contracts
     {
         [OperationContract]
         Task<PodiumCriteria<Guid>> Get(Guid Id);
+        [OperationContract]
+        Task<GridResult<PodiumCriteria<Guid>>> GetList();
     }
 }

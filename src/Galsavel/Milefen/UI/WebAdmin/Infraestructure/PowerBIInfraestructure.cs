@@ -58,7 +58,7 @@ namespace Galsavel.Milefen.UI.WebAdmin.Infraestructure
             // Swaps the "common" segment of the authority for the tenant id, so the app-only token
             // is issued by that tenant.
             string authorityUri = this.powerBISettings.AuthorityUri.Replace("common", this.powerBISettings.TenantId);
-            var authContext = new AuthenticationContext(authorityUri);
+            var authContext = new AuthenticationContext(authorityUri, false);
 
             // Client-credential flow: signs in as the application with its id and secret, with no
             // user involved.

@@ -125,10 +125,13 @@ var milefen = (function () {
         return result;
     }
 
-    // Posts the form as JSON to its data-post action; shows the validation or fault message.
+    // Posts the form as JSON to its data-post action, or as form fields (files included) to its
+    // data-post-form action; shows the validation or fault message.
     function postJson(form) {
         var message = form.querySelector(".form-message");
-        return fetch(form.dataset.post, {
+        return fetch(form.dataset.postForm || form.dataset.post, form.dataset.postForm ? {
+            method: "POST", credentials: "same-origin", body: new FormData(form)
+        } : {
             method: "POST", credentials: "same-origin",
             headers: { "Content-Type": "application/json" },
             body: JSON.stringify(formObject(form))
@@ -161,7 +164,7 @@ var milefen = (function () {
 
     function init(root) {
         root.querySelectorAll("table.grid[data-url]").forEach(grid);
-        root.querySelectorAll("form[data-post]").forEach(function (form) {
+        root.querySelectorAll("form[data-post], form[data-post-form]").forEach(function (form) {
             form.addEventListener("submit", function (e) { e.preventDefault(); postJson(form).catch(function () { }); });
         });
         root.querySelectorAll("[data-load]").forEach(function (el) { load(el.dataset.load, el); });
