@@ -150,14 +150,14 @@ namespace Galsavel.Milefen.Backend
         }
 
         /// <summary>
-        /// The value of the member with this name on the row, or else on the entities it
-        /// references, nearest first.
+        /// The value of the member with this name on the row, or else (when the row has none or
+        /// it is empty) on the entities it references, nearest first.
         /// </summary>
         private static object Find(object row, string field, int depth)
         {
             if (row == null || depth > 3) return null;
-            var property = row.GetType().GetProperty(field);
-            if (property != null) return property.GetValue(row);
+            var own = row.GetType().GetProperty(field)?.GetValue(row);
+            if (own != null) return own;
             foreach (var nested in Properties(row.GetType()).Where(p => IsEntity(p.PropertyType)))
             {
                 var value = Find(nested.GetValue(row), field, depth + 1);

@@ -301,7 +301,7 @@ namespace Galsavel.Milefen.Tests
             var product = new Dictionary<string, string>
             {
                 { "BiddingProductID", Guid.Empty.ToString() }, { "Bidding.BiddingID", Bidding.ToString() }, { "Product.ProductID", Id(5, 3).ToString() },
-                { "ManufacturerID", Id(4, 2).ToString() }, { "BiddingProductQuantity", "75" }, { "page", "1" }, { "pageSize", "10" }
+                { "ManufacturerID", Id(4, 2).ToString() }, { "BiddingProductQuantity", "75" }, { "page", "1" }, { "pageSize", "10" }, { "filter", "ProductSKU~contains~'CUR'" }
             };
             var response = await Post(client, "UpdateProductNotOffered", product);
             var added = _fixture.Store.All<BiddingProduct<Guid>>().SingleOrDefault(p => p.BiddingProductQuantity == 75);
@@ -309,10 +309,9 @@ namespace Galsavel.Milefen.Tests
             {
                 Assert.Equal(HttpStatusCode.OK, response.StatusCode);
                 var grid = JsonConvert.DeserializeObject<GridResult>(await response.Content.ReadAsStringAsync());
-                // MED-001 has an offer; the others and the new row have none.
-                Assert.DoesNotContain(grid.Data, p => p.BiddingProductID == Id(6, 1));
-                Assert.Contains(grid.Data, p => p.BiddingProductID == Id(6, 2));
-                Assert.Contains(grid.Data, p => p.BiddingProductID == added.BiddingProductID);
+                // Of the bidding's products without an offer, the two of SKU CUR-001: the seeded
+                // one and the new row.
+                Assert.Equal(new[] { Id(6, 3), added.BiddingProductID }.OrderBy(g => g), grid.Data.Select(p => p.BiddingProductID).OrderBy(g => g));
             }
             finally
             {
