@@ -1,5 +1,5 @@
-using System;
 using System.Threading.Tasks;
+using System;
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Domain.Company;
 using Galsavel.Milefen.Core.Infrastructure;

@@ -1,5 +1,5 @@
-using System;
 using System.Threading.Tasks;
+using System;
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Domain.Customer;
 using Galsavel.Milefen.Core.Infrastructure;
@@ -23,5 +23,7 @@ namespace Galsavel.Milefen.UI.Services
         public Task Update(AuditLog auditLog, Customer<Guid> entity) => Call(c => c.Update(auditLog, entity));
 
         public Task Delete(AuditLog auditLog, Customer<Guid> entity) => Call(c => c.Delete(auditLog, entity));
+
+        public Task<GridResult<Customer<Guid>>> GetList() => Call(c => c.GetList());
     }
 }

@@ -1,6 +1,6 @@
-using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using System;
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Domain.IFF;
 using Galsavel.Milefen.Core.Infrastructure;
@@ -26,5 +26,7 @@ namespace Galsavel.Milefen.UI.Services
         public Task Delete(AuditLog auditLog, Manufacturer<Guid> entity) => Call(c => c.Delete(auditLog, entity));
 
         public IEnumerable<Manufacturer<Guid>> ManufacturerList => GetList(null).GetAwaiter().GetResult().Data;
+
+        public Task<GridResult<Manufacturer<Guid>>> GetList() => Call(c => c.GetList());
     }
 }

@@ -1,5 +1,5 @@
-using System;
 using System.Threading.Tasks;
+using System;
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Domain.Supplier;
 using Galsavel.Milefen.Core.Infrastructure;
@@ -21,5 +21,7 @@ namespace Galsavel.Milefen.UI.Services
         public Task<SupplierFormula> GetFormula() => Call(c => c.GetFormula());
 
         public Task SaveFormula(string formula) => Call(c => c.SaveFormula(formula));
+
+        public Task<GridResult<Supplier<Guid>>> GetList() => Call(c => c.GetList());
     }
 }

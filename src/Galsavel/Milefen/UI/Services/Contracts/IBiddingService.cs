@@ -1,6 +1,6 @@
-using System;
 using System.ServiceModel;
 using System.Threading.Tasks;
+using System;
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Domain.Bidding;
 using Galsavel.Milefen.Core.Infrastructure;
@@ -14,5 +14,7 @@ namespace Galsavel.Milefen.UI.Services.Contracts
         Task<GridResult<Bidding<Guid>>> GetListByOtherValues(AuditLog auditLog, Guid BiddingStatusID, Guid CategoryID, string Value, GridOptions options = null);
         [OperationContract(Name = "GetAudit")]
         Task<Bidding<Guid>> Get(AuditLog auditLog, Guid Id);
+        [OperationContract]
+        Task<Bidding<Guid>> GetByIdOptionTwo(AuditLog auditLog, Guid Id);
     }
 }
