@@ -49,7 +49,7 @@ namespace Galsavel.Milefen.Tests
             var list = await _fixture.Page(client, "/PodiumCriteriaTemplate/ViewPodiumCriteriaTemplate");
             Assert.Contains("data-url=\"/PodiumCriteriaTemplate/GetListPodiumCriteriaTemplate\"", list);
 
-            var grid = JObject.Parse(await (await client.PostAsync("/PodiumCriteriaTemplate/GetListPodiumCriteriaTemplate", Grid("PodiumCriteriaTemplateName~contains~'estándar'"))).Content.ReadAsStringAsync());
+            var grid = JObject.Parse(await (await client.PostAsync("/PodiumCriteriaTemplate/GetListPodiumCriteriaTemplate", Grid("PodiumCriteriaTemplateName~contains~'Plantilla estándar'"))).Content.ReadAsStringAsync());
             Assert.Equal(1, (int)grid["Total"]);
             Assert.Equal(Standard, (Guid)grid["Data"][0]["PodiumCriteriaTemplateID"]);
 

@@ -1,10 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using System;
 using Galsavel.Milefen.Core.Domain.Company;
 using Galsavel.Milefen.Core.Domain.Feature;
 using Galsavel.Milefen.Core.Domain.Supplier;

@@ -1,5 +1,5 @@
-using System.Threading.Tasks;
 using System;
+using System.Threading.Tasks;
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Domain.IFF;
 using Galsavel.Milefen.Core.Infrastructure;

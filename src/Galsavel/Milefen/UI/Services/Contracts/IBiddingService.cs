@@ -1,6 +1,6 @@
+using System;
 using System.ServiceModel;
 using System.Threading.Tasks;
-using System;
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Domain.Bidding;
 using Galsavel.Milefen.Core.Infrastructure;

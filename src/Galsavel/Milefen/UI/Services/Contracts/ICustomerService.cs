@@ -1,6 +1,6 @@
+using System;
 using System.ServiceModel;
 using System.Threading.Tasks;
-using System;
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Domain.Customer;
 using Galsavel.Milefen.Core.Infrastructure;
@@ -20,7 +20,7 @@ namespace Galsavel.Milefen.UI.Services.Contracts
         Task Update(AuditLog auditLog, Customer<Guid> entity);
         [OperationContract]
         Task Delete(AuditLog auditLog, Customer<Guid> entity);
-        [OperationContract]
+        [OperationContract(Name = "GetAll")]
         Task<GridResult<Customer<Guid>>> GetList();
     }
 }

@@ -1,7 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.ServiceModel;
 using System.Threading.Tasks;
-using System;
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Domain.IFF;
 using Galsavel.Milefen.Core.Infrastructure;
@@ -23,7 +23,7 @@ namespace Galsavel.Milefen.UI.Services.Contracts
         Task Delete(AuditLog auditLog, Manufacturer<Guid> entity);
         // Every manufacturer, read synchronously; not an operation of the service.
         IEnumerable<Manufacturer<Guid>> ManufacturerList { get; }
-        [OperationContract]
+        [OperationContract(Name = "GetAll")]
         Task<GridResult<Manufacturer<Guid>>> GetList();
     }
 }

@@ -1,6 +1,6 @@
+using System;
 using System.ServiceModel;
 using System.Threading.Tasks;
-using System;
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Domain.Supplier;
 using Galsavel.Milefen.Core.Infrastructure;
@@ -18,7 +18,7 @@ namespace Galsavel.Milefen.UI.Services.Contracts
         Task<SupplierFormula> GetFormula();
         [OperationContract]
         Task SaveFormula(string formula);
-        [OperationContract]
+        [OperationContract(Name = "GetAll")]
         Task<GridResult<Supplier<Guid>>> GetList();
     }
 }
