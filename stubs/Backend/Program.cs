@@ -64,6 +64,7 @@ namespace Galsavel.Milefen.Backend
             {
                 lock (events) return Results.Text(JsonConvert.SerializeObject(events.Select(e => new { e.DateEvent, e.Message, e.System, e.Type }).ToList()), "application/json");
             });
+            FileManagerFunction.Map(app);
             return app;
         }
     }

@@ -14,12 +14,17 @@ namespace DevExpress.XtraReports.UI
         public string DataMember { get; set; }
 
         /// <summary>Writes the report's definition (name, data member, data source type) as XML.</summary>
-        public void SaveLayoutToXml(string fileName)
+        public void SaveLayoutToXml(string fileName) => Layout().Save(fileName);
+
+        /// <summary>Writes the same definition to a stream.</summary>
+        public void SaveLayoutToXml(System.IO.Stream stream) => Layout().Save(stream);
+
+        private XDocument Layout()
         {
-            new XDocument(new XElement("XtraReport",
+            return new XDocument(new XElement("XtraReport",
                 new XAttribute("Name", Name ?? ""),
                 new XAttribute("DataMember", DataMember ?? ""),
-                new XAttribute("DataSource", DataSource?.GetType().FullName ?? ""))).Save(fileName);
+                new XAttribute("DataSource", DataSource?.GetType().FullName ?? "")));
         }
     }
 }

@@ -30,8 +30,11 @@ namespace Galsavel.Milefen.Tests
         public WebApplication SignIn { get; private set; }
         public string SignInUrl { get; private set; }
 
+        public AzuriteProcess Azurite { get; private set; }
+
         public async Task InitializeAsync()
         {
+            Azurite = await AzuriteProcess.StartAsync();
             Backend = Galsavel.Milefen.Backend.Program.Build(new[] { "--urls", "http://127.0.0.1:0" });
             await Backend.StartAsync();
             BackendUrl = Backend.Urls.First();
@@ -45,6 +48,7 @@ namespace Galsavel.Milefen.Tests
             Dispose();
             await Backend.StopAsync();
             await SignIn.StopAsync();
+            Azurite.Dispose();
         }
 
         protected override void ConfigureWebHost(IWebHostBuilder builder)

@@ -52,6 +52,11 @@ namespace Galsavel.Milefen.Backend.Services
             var rows = _store.All<Contract<Guid>>().Where(c => ContractStatusID == Guid.Empty || c.ContractStatus?.ContractStatusID == ContractStatusID);
             return Task.FromResult(Store.Grid(rows, options));
         }
+
+        public Task<Contract<Guid>> Get(AuditLog auditLog, Guid Id)
+        {
+            return Task.FromResult(_store.Get<Contract<Guid>>(Id));
+        }
     }
 
     public class PurchaseOrderService : IPurchaseOrderService
@@ -70,6 +75,11 @@ namespace Galsavel.Milefen.Backend.Services
         {
             var rows = _store.All<PurchaseOrder<Guid>>().Where(p => PurchaseOrderStatusID == Guid.Empty || p.PurchaseOrderStatus?.PurchaseOrderStatusID == PurchaseOrderStatusID);
             return Task.FromResult(Store.Grid(rows, options));
+        }
+
+        public Task<PurchaseOrder<Guid>> Get(AuditLog auditLog, Guid Id)
+        {
+            return Task.FromResult(_store.Get<PurchaseOrder<Guid>>(Id));
         }
     }
 

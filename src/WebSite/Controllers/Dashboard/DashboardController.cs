@@ -1,12 +1,8 @@
 using Galsavel.Milefen.Core.Audit;
-using Galsavel.Milefen.Core.Common.Exceptions;
 using Galsavel.Milefen.Core.Data;
-using Galsavel.Milefen.Core.Domain.Inventory.Common;
 using Galsavel.Milefen.UI.Services.Contracts;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Galsavel.Milefen.UI.WebAdmin.Models;
-using Galsavel.Milefen.UI.WebAdmin.Models.Dashboard;
-using Galsavel.Milefen.UI.WebAdmin.Resources;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;

@@ -9,16 +9,7 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
-using DevExpress.AspNetCore.Reporting.WebDocumentViewer;
-using DevExpress.AspNetCore.Reporting.QueryBuilder;
 using System.ServiceModel;
-using DevExpress.AspNetCore.Reporting;
-using DevExpress.AspNetCore.Reporting.QueryBuilder.Native.Services;
-using DevExpress.DataAccess.ConnectionParameters;
-using DevExpress.DataAccess.Sql;
-using DevExpress.DataAccess.Web;
-using DevExpress.DataAccess.DataFederation;
-using DevExpress.DataAccess.Excel;
 using WebSite.Models.Extender;
 using Galsavel.Milefen.UI.Services.Contracts;
 using DevExpress.XtraReports.UI;
@@ -26,19 +17,9 @@ using DevExpress.DataAccess.ObjectBinding;
 using Microsoft.Extensions.Caching.Memory;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Galsavel.Milefen.Core.Audit;
-using Galsavel.Milefen.UI.WebAdmin.Services;
-using DevExpress.Xpo;
-using DevExpress.Xpo.DB;
-using Galsavel.Milefen.Core.Domain.CatalogType;
-using Galsavel.Milefen.Core.Domain.Catalog;
 using Galsavel.Milefen.Core.Domain.Company;
-using Galsavel.Milefen.Core.Domain.User;
-using Galsavel.Milefen.Core.Domain.App;
-using Galsavel.Milefen.UI.WebAdmin.Reports;
-using DevExpress.XtraReports.Web.ClientControls;
 
 using AppResources = Galsavel.Milefen.UI.WebAdmin;
-using AppResource = Galsavel.Milefen.UI.WebAdmin.Resources.Language;
 using Core = Galsavel.Milefen.Core;
 
 namespace WebSite.Controllers.DevExpressReporting

@@ -17,7 +17,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
 using WebSite.Models.Extender;
 using WebSite.Controllers;
-using Microsoft.AspNetCore.Http.Internal;
 using Microsoft.WindowsAzure.Storage;
 using Microsoft.WindowsAzure.Storage.Blob;
 using Galsavel.Milefen.UI.WebAdmin.Extensions;
@@ -87,7 +86,7 @@ namespace WebSite.Controllers.Document
         public async Task<IActionResult> DeleteFile(Guid Id)
         {
             var domain = await _service.Get(Id);
-            System.IO.File.Delete(domain.TemplatePath);
+            await new CloudBlockBlob(new Uri(domain.TemplatePath), CloudStorageAccount.Parse(docsAzureBlobStorage.Value.Connection).Credentials).DeleteIfExistsAsync();
             return this.Ok();
         }
         [HttpPost]
@@ -103,7 +102,7 @@ namespace WebSite.Controllers.Document
                    
                     if (!model.Domain.HasTemplate && !string.IsNullOrEmpty(model.Domain.TemplatePath))
                     {
-                        System.IO.File.Delete(model.Domain.TemplatePath);
+                        await new CloudBlockBlob(new Uri(model.Domain.TemplatePath), CloudStorageAccount.Parse(docsAzureBlobStorage.Value.Connection).Credentials).DeleteIfExistsAsync();
                         model.Domain.TemplatePath = string.Empty;
                     }
 
@@ -174,7 +173,7 @@ namespace WebSite.Controllers.Document
                         await blob.UploadFromStreamAsync(fileStream);
                     }
 
-                    this.HttpContext.Session.SetString("Path", "NULL");
+                    this.HttpContext.Session.SetString("Path", blob.Uri.ToString());
                     this.HttpContext.Session.SetString("FileName", Path.GetFileName(FileNameWithEXT));
                     return this.Ok();
 

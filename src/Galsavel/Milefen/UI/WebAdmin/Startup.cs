@@ -347,8 +347,8 @@ namespace Galsavel.Milefen.UI.WebAdmin
             if (IsAzureDeploy)
             {
                 // Report layouts are stored in blob storage through the connection string
-                // initialised in ConfigureServices.
-                DevExpress.XtraReports.Web.Extensions.ReportStorageWebExtension.RegisterExtensionGlobal(new Extensions.ReportStorageWebExtension(MyBlobStorage.ConnectionString));
+                // initialised in ConfigureServices; the extension still takes the local folder.
+                DevExpress.XtraReports.Web.Extensions.ReportStorageWebExtension.RegisterExtensionGlobal(new Extensions.ReportStorageWebExtension(System.IO.Path.Combine(env.WebRootPath, "DevExpressReports")));
             }
             else
             {

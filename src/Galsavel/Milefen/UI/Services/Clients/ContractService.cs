@@ -15,5 +15,7 @@ namespace Galsavel.Milefen.UI.Services
         }
 
         public Task<GridResult<Contract<Guid>>> GetListParent(AuditLog auditLog, Guid ContractStatusID, GridOptions options = null) => Call(c => c.GetListParent(auditLog, ContractStatusID, options));
+
+        public Task<Contract<Guid>> Get(AuditLog auditLog, Guid Id) => Call(c => c.Get(auditLog, Id));
     }
 }

@@ -12,5 +12,7 @@ namespace Galsavel.Milefen.UI.Services.Contracts
     {
         [OperationContract]
         Task<GridResult<Contract<Guid>>> GetListParent(AuditLog auditLog, Guid ContractStatusID, GridOptions options = null);
+        [OperationContract(Name = "GetAudit")]
+        Task<Contract<Guid>> Get(AuditLog auditLog, Guid Id);
     }
 }

@@ -12,5 +12,7 @@ namespace Galsavel.Milefen.UI.Services.Contracts
     {
         [OperationContract]
         Task<GridResult<PurchaseOrder<Guid>>> GetListParent(AuditLog auditLog, Guid PurchaseOrderStatusID, GridOptions options = null);
+        [OperationContract(Name = "GetAudit")]
+        Task<PurchaseOrder<Guid>> Get(AuditLog auditLog, Guid Id);
     }
 }

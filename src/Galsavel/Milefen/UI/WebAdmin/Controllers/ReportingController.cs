@@ -5,13 +5,11 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using Galsavel.Milefen.Core.Authentication;
 using Galsavel.Milefen.UI.Services.Contracts;
 using Galsavel.Milefen.Core.Domain.Supplier;
 using Galsavel.Milefen.Core.Domain.Bidding;
 using Galsavel.Milefen.Core.Domain.Contract;
 using Galsavel.Milefen.Core.Domain.PurchaseOrder;
-using Galsavel.Milefen.Core.Domain.Office;
 using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.Core.Infrastructure;
 using System.Security.Claims;
@@ -23,7 +21,6 @@ using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using WebSite.Models.Extender;
 using Microsoft.AspNetCore.Authentication.OpenIdConnect;
 using Microsoft.Extensions.Options;
-using Microsoft.VisualStudio.Web.BrowserLink;
 
 namespace Galsavel.Milefen.UI.WebAdmin.Controllers
 {

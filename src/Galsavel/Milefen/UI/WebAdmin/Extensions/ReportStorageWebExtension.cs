@@ -73,11 +73,28 @@ namespace Galsavel.Milefen.UI.WebAdmin.Extensions
 
         public override Dictionary<string, string> GetUrls()
         {
+            if (Infraestructure.MyBlobStorage.IsAzureDeploy)
+            {
+                CloudBlobContainer container = new CloudBlobContainer(Infraestructure.MyBlobStorage.GetContainerUri(), Infraestructure.MyBlobStorage.GetCredentials());
+                return container.ListBlobsSegmentedAsync(null, true, BlobListingDetails.None, null, null, null, null).Result.Results.OfType<CloudBlockBlob>()
+                    .Where(x => x.Name.EndsWith(FileExtension)).Select(x => Path.GetFileNameWithoutExtension(x.Name)).ToDictionary(x => x, x => x);
+            }
             return Directory.GetFiles(reportDirectory, "*" + FileExtension).Select(Path.GetFileNameWithoutExtension).ToDictionary(x => x, x => x);
         }
 
         public override void SetData(DevExpress.XtraReports.UI.XtraReport report, string url)
         {
+            if (Infraestructure.MyBlobStorage.IsAzureDeploy)
+            {
+                CloudBlobContainer container = new CloudBlobContainer(Infraestructure.MyBlobStorage.GetContainerUri(), Infraestructure.MyBlobStorage.GetCredentials());
+                using (var stream = new MemoryStream())
+                {
+                    report.SaveLayoutToXml(stream);
+                    stream.Position = 0;
+                    container.GetBlockBlobReference(url + FileExtension).UploadFromStreamAsync(stream).Wait();
+                }
+                return;
+            }
             report.SaveLayoutToXml(Path.Combine(reportDirectory, url + FileExtension));
         }
 

@@ -58,7 +58,7 @@ namespace Galsavel.Milefen.UI.WebAdmin.Infraestructure
             // Swaps the "common" segment of the authority for the tenant id, so the app-only token
             // is issued by that tenant.
             string authorityUri = this.powerBISettings.AuthorityUri.Replace("common", this.powerBISettings.TenantId);
-            var authContext = new AuthenticationContext(authorityUri);
+            var authContext = new AuthenticationContext(authorityUri, false);
 
             // Client-credential flow: signs in as the application with its id and secret, with no
             // user involved.
@@ -79,11 +79,10 @@ namespace Galsavel.Milefen.UI.WebAdmin.Infraestructure
             {
                 AuthenticationResult = await this.DoAuthentication();
             }
-            catch (AggregateException E)
+            catch (AdalException E)
             {
-                // Only an AggregateException is caught here; other failures from the awaited call
-                // pass on to the caller.
-                this.ErrorMessage = E.InnerException.Message;
+                // A token the authority refuses or cannot issue leaves the reason here.
+                this.ErrorMessage = E.Message;
                 return false;
             }
 

@@ -24,7 +24,8 @@ namespace Galsavel.Milefen.UI.WebAdmin.Infraestructure
             }
 
             _powerBIInfraestructure.getCredentialsResult = Task.Run(() => _powerBIInfraestructure.GetTokenCredentials()).Result;
-            _powerBIInfraestructure._ODataResponseListReport = Task.Run(() => _powerBIInfraestructure.GetReports()).Result;
+            if (_powerBIInfraestructure.getCredentialsResult)
+                _powerBIInfraestructure._ODataResponseListReport = Task.Run(() => _powerBIInfraestructure.GetReports()).Result;
         }
 
     }

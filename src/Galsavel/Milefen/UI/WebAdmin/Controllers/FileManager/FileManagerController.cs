@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.FileManager;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
-using Galsavel.Milefen.UI.WebAdmin.WebSite.Controllers;
+using WebSite.Controllers;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;

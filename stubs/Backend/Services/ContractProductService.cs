@@ -1,0 +1,31 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Galsavel.Milefen.Core.Audit;
+using Galsavel.Milefen.Core.Domain.Contract;
+using Galsavel.Milefen.Core.Infrastructure;
+using Galsavel.Milefen.UI.Services.Contracts;
+
+namespace Galsavel.Milefen.Backend.Services
+{
+    public class ContractProductService : CrudService<ContractProduct<Guid>>, IContractProductService
+    {
+        public ContractProductService(Store store) : base(store)
+        {
+        }
+
+        /// <summary>
+        /// The product lines of a contract for one supplier (the contract's supplier, or the one of
+        /// the line's awarded offer); a product id in Value keeps that product's line only.
+        /// </summary>
+        public Task<GridResult<ContractProduct<Guid>>> GetListByOtherValues(AuditLog auditLog, Guid SupplierID, Guid ContractID, string Value = null, GridOptions options = null)
+        {
+            var product = Guid.TryParse(Value, out var id) ? id : Guid.Empty;
+            var rows = Store.All<ContractProduct<Guid>>()
+                .Where(p => p.Contract?.ContractID == ContractID)
+                .Where(p => SupplierID == Guid.Empty || p.Contract.Supplier?.SupplierID == SupplierID || p.BiddingOfferSupplier?.BiddingSupplier?.Supplier?.SupplierID == SupplierID)
+                .Where(p => product == Guid.Empty || p.Product?.ProductID == product);
+            return Task.FromResult(Store.Grid(rows, options));
+        }
+    }
+}
