@@ -66,9 +66,15 @@ namespace Galsavel.Milefen.Tests
                 var blob = Blobs.GetContainerReference("documents").GetBlockBlobReference("Plantilla9.docx");
                 Assert.Equal(blob.Uri.ToString(), stored.TemplatePath);
                 Assert.True(await blob.ExistsAsync());
-                Assert.Contains("<span id=\"TemplateFileName\">Plantilla9.docx</span>", await _fixture.Page(_admin, "/Document/DocumentGet?Id=" + id));
                 var list = await Grid("/Document/GetList", "DocumentName~contains~'nueve'~and~HasTemplate~eq~true");
                 Assert.Equal(id, (Guid)list["Data"].Single()["DocumentID"]);
+
+                // A new document opened after it does not take (and so remove) its template.
+                await _fixture.Page(_admin, "/Document/DocumentGet?Id=" + Guid.Empty);
+                _fixture.Store.Delete<Document<Guid>>((Guid)(await PostDocument(Guid.Empty, "Otro nueve", false))["Domain"]["DocumentID"]);
+                Assert.True(await blob.ExistsAsync());
+
+                Assert.Contains("<span id=\"TemplateFileName\">Plantilla9.docx</span>", await _fixture.Page(_admin, "/Document/DocumentGet?Id=" + id));
 
                 await PostDocument(id, "Plantilla nueve", false);
                 Assert.False(await blob.ExistsAsync());

@@ -60,6 +60,11 @@ namespace WebSite.Controllers.Document
                 {
                     this.HttpContext.Session.SetString("Path", domain.TemplatePath);
                 }
+                else
+                {
+                    // A new document must not take the path of the one opened before it.
+                    this.HttpContext.Session.SetString("Path", string.Empty);
+                }
                 return this.PartialView(new DocumentViewModel()
                 {
                     FileName = Path.GetFileName(domain.TemplatePath),
