@@ -162,6 +162,11 @@ namespace Galsavel.Milefen.Backend.Services
             var rows = _store.All<PurchaseOrder<Guid>>().Where(p => PurchaseOrderStatusID == Guid.Empty || p.PurchaseOrderStatus?.PurchaseOrderStatusID == PurchaseOrderStatusID);
             return Task.FromResult(Store.Grid(rows, options));
         }
+
+        public Task<PurchaseOrder<Guid>> Get(AuditLog auditLog, Guid Id)
+        {
+            return Task.FromResult(_store.Get<PurchaseOrder<Guid>>(Id));
+        }
     }
 
     public class RoleService : IRoleService

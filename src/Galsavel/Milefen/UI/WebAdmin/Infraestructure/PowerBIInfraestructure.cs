@@ -79,11 +79,10 @@ namespace Galsavel.Milefen.UI.WebAdmin.Infraestructure
             {
                 AuthenticationResult = await this.DoAuthentication();
             }
-            catch (AggregateException E)
+            catch (AdalException E)
             {
-                // Only an AggregateException is caught here; other failures from the awaited call
-                // pass on to the caller.
-                this.ErrorMessage = E.InnerException.Message;
+                // A token the authority refuses or cannot issue leaves the reason here.
+                this.ErrorMessage = E.Message;
                 return false;
             }
 
