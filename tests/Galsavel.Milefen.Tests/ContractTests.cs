@@ -88,7 +88,7 @@ namespace Galsavel.Milefen.Tests
         [Fact]
         public async Task ListFiltersAndSortsTheContractsOfAStatus()
         {
-            var json = await Grid("/ContractSystem/JsonList_", $"contractStatusId={Registered}", "ContractCode-desc", "ContractName~contains~'curación'");
+            var json = await Grid("/ContractSystem/JsonList_", $"contractStatusId={Registered}", "ContractCode-desc", "ContractName~contains~'curación - '");
 
             Assert.Contains("\"Total\":2", json);
             Assert.True(json.IndexOf("CON-0012") < json.IndexOf("CON-0011"));
