@@ -2,11 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.Core.Domain.Bidding;
 using Galsavel.Milefen.Core.Domain.Contract;
+using Galsavel.Milefen.Core.Domain.Customer;
+using Galsavel.Milefen.Core.Domain.Feature;
+using Galsavel.Milefen.Core.Domain.IFF;
 using Galsavel.Milefen.Core.Domain.Membership;
+using Galsavel.Milefen.Core.Domain.Product;
 using Galsavel.Milefen.Core.Domain.PurchaseOrder;
 using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.UI.Services.Contracts;
@@ -52,15 +57,26 @@ namespace Galsavel.Milefen.Backend.Services
             var rows = _store.All<Contract<Guid>>().Where(c => ContractStatusID == Guid.Empty || c.ContractStatus?.ContractStatusID == ContractStatusID);
             return Task.FromResult(Store.Grid(rows, options));
         }
+
+        /// <summary>
+        /// The contracts a purchase order can be made on: those not cancelled.
+        /// </summary>
+        public Task<GridResult<Contract<Guid>>> GetContractsforPurchaseOrderCreate(AuditLog auditLog, GridOptions options = null)
+        {
+            var rows = _store.All<Contract<Guid>>().Where(c => c.ContractStatus?.ContractStatusCancel != true);
+            return Task.FromResult(Store.Grid(rows, options));
+        }
     }
 
     public class PurchaseOrderService : IPurchaseOrderService
     {
         private readonly Store _store;
+        private readonly List<Event> _events;
 
-        public PurchaseOrderService(Store store)
+        public PurchaseOrderService(Store store, List<Event> events)
         {
             _store = store;
+            _events = events;
         }
 
         /// <summary>
@@ -68,8 +84,235 @@ namespace Galsavel.Milefen.Backend.Services
         /// </summary>
         public Task<GridResult<PurchaseOrder<Guid>>> GetListParent(AuditLog auditLog, Guid PurchaseOrderStatusID, GridOptions options = null)
         {
-            var rows = _store.All<PurchaseOrder<Guid>>().Where(p => PurchaseOrderStatusID == Guid.Empty || p.PurchaseOrderStatus?.PurchaseOrderStatusID == PurchaseOrderStatusID);
+            var rows = _store.All<PurchaseOrder<Guid>>().Where(p => PurchaseOrderStatusID == Guid.Empty || p.PurchaseOrderStatus?.PurchaseOrderStatusID == PurchaseOrderStatusID).Select(Fill);
             return Task.FromResult(Store.Grid(rows, options));
+        }
+
+        public Task<PurchaseOrder<Guid>> Get(AuditLog auditLog, Guid Id)
+        {
+            return Task.FromResult(Fill(Find(Id)));
+        }
+
+        /// <summary>
+        /// The order with its product lines.
+        /// </summary>
+        public Task<PurchaseOrder<Guid>> GetPurchaseOrderById(AuditLog auditLog, Guid Id)
+        {
+            var order = Fill(Find(Id));
+            order.ListPurchaseOrderProduct = _store.All<PurchaseOrderProduct<Guid>>().Where(l => l.PurchaseOrder?.PurchaseOrderID == Id).ToList();
+            foreach (var line in order.ListPurchaseOrderProduct) line.PurchaseOrder = null;
+            return Task.FromResult(order);
+        }
+
+        /// <summary>
+        /// Creates the order on its contract, in the default status unless another is given, with
+        /// the lines that carry a quantity (none above the contract's). The code is numbered when
+        /// the company's "ConsecutivoAutomaticoOrdenDeCompra" setting is "1" and none is given;
+        /// a code another order has is refused.
+        /// </summary>
+        public Task<PurchaseOrder<Guid>> Add(AuditLog auditLog, PurchaseOrder<Guid> entity)
+        {
+            var contract = entity.Contract == null ? null : _store.Get<Contract<Guid>>(entity.Contract.ContractID);
+            if (contract == null) throw Store.Fault("Seleccione el contrato de la orden de compra");
+            var lines = Lines(contract, entity.ListPurchaseOrderProduct);
+            if (string.IsNullOrEmpty(entity.PurchaseOrderCode) && _store.All<FeatureConfigurationCompany<Guid>>().Any(f => f.Key == "ConsecutivoAutomaticoOrdenDeCompra" && f.FeatureConfigurationCompanyValue == "1"))
+            {
+                var codes = _store.All<PurchaseOrder<Guid>>().Select(p => p.PurchaseOrderCode).ToList();
+                var next = codes.Count + 1;
+                while (codes.Contains($"OC-{next:0000}")) next++;
+                entity.PurchaseOrderCode = $"OC-{next:0000}";
+            }
+            CheckCode(entity);
+            if (entity.Supplier == null || entity.Supplier.SupplierID == Guid.Empty) entity.Supplier = contract.Supplier;
+            entity.PurchaseOrderStatus ??= _store.All<PurchaseOrderStatus<Guid>>().FirstOrDefault(s => s.PurchaseOrderStatusDefault);
+            if (entity.PurchaseOrderDate == default) entity.PurchaseOrderDate = DateTime.Now;
+            entity.ListPurchaseOrderProduct = null;
+            var order = _store.Add(entity);
+            foreach (var line in lines)
+            {
+                line.PurchaseOrder = new PurchaseOrder<Guid> { PurchaseOrderID = order.PurchaseOrderID };
+                _store.Add(line);
+            }
+            return Task.FromResult(Fill(order));
+        }
+
+        /// <summary>
+        /// Saves the order. A new status may come as the reference or as PurchaseOrderStatusID; a
+        /// cancellation is refused unless the order is still open (default, created, read or
+        /// agreed). Members left empty keep their stored value.
+        /// </summary>
+        public Task Update(AuditLog auditLog, PurchaseOrder<Guid> entity)
+        {
+            var stored = Find(entity.PurchaseOrderID);
+            var current = stored.PurchaseOrderStatus?.PurchaseOrderStatusID ?? Guid.Empty;
+            var byReference = entity.PurchaseOrderStatus != null && entity.PurchaseOrderStatus.PurchaseOrderStatusID != current;
+            if (!byReference && entity.PurchaseOrderStatusID != Guid.Empty && entity.PurchaseOrderStatusID != current)
+            {
+                entity.PurchaseOrderStatus = new PurchaseOrderStatus<Guid> { PurchaseOrderStatusID = entity.PurchaseOrderStatusID };
+            }
+            var status = entity.PurchaseOrderStatus == null ? null : _store.Get<PurchaseOrderStatus<Guid>>(entity.PurchaseOrderStatus.PurchaseOrderStatusID);
+            if (status != null && status.PurchaseOrderStatusCancel && status.PurchaseOrderStatusID != current && !Open(stored.PurchaseOrderStatus))
+            {
+                throw Store.Fault($"La orden de compra {stored.PurchaseOrderCode} no se puede cancelar en estado {stored.PurchaseOrderStatus?.PurchaseOrderStatusName}");
+            }
+            CheckCode(entity);
+            if (entity.PurchaseOrderDate == default) entity.PurchaseOrderDate = stored.PurchaseOrderDate;
+            entity.ListPurchaseOrderProduct = null;
+            _store.Update(entity);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Confirms the orders the list names (PurchaseOrder elements with a PurchaseOrderID): they
+        /// pass to the agreed status with the delivery address and reason given. Only orders in
+        /// the default or created status can be confirmed.
+        /// </summary>
+        public Task ConfirmPurchaseOrder(AuditLog auditLog, List<XElement> PurchaseOrders, Guid AddressID, Guid PurchaseOrderReasonID, string PurchaseOrderReasonComment)
+        {
+            var orders = PurchaseOrders.SelectMany(x => x.DescendantsAndSelf("PurchaseOrder"))
+                .Select(x => Find(Guid.Parse((string)x.Attribute("PurchaseOrderID")))).ToList();
+            var pending = orders.FirstOrDefault(o => !(o.PurchaseOrderStatus?.PurchaseOrderStatusDefault == true || o.PurchaseOrderStatus?.PurchaseOrderStatusCreated == true));
+            if (pending != null) throw Store.Fault($"La orden de compra {pending.PurchaseOrderCode} no está pendiente de confirmación");
+            var agree = _store.All<PurchaseOrderStatus<Guid>>().First(s => s.PurchaseOrderStatusAgree);
+            foreach (var order in orders)
+            {
+                order.PurchaseOrderStatus = agree;
+                if (AddressID != Guid.Empty) order.CustomerAddress = new CustomerAddress<Guid> { CustomerAddressID = AddressID };
+                if (PurchaseOrderReasonID != Guid.Empty) order.PurchaseOrderReason = new PurchaseOrderReason<Guid> { PurchaseOrderReasonID = PurchaseOrderReasonID };
+                order.PurchaseOrderReasonComment = PurchaseOrderReasonComment;
+                _store.Update(order);
+            }
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Creates the orders of a spreadsheet load: the rows are grouped by order name, each SKU
+        /// is looked up among the products of the contracts not cancelled (of the supplier the row
+        /// names, if any), and each group becomes one order per contract. The outcome is sent to
+        /// the user; this stand-in has no mail, so it goes to the activity registry.
+        /// </summary>
+        public Task CargueArchivo(AuditLog auditLog, List<PurchaseOrderProduct<Guid>> orders, Guid Identifier, string email)
+        {
+            var products = _store.All<ContractProduct<Guid>>().Where(p => p.Contract?.ContractStatus?.ContractStatusCancel != true).ToList();
+            var missing = new List<string>();
+            var created = new List<string>();
+            foreach (var group in orders.GroupBy(o => o.PurchaseOrder?.PurchaseOrderName ?? ""))
+            {
+                var matched = new List<(ContractProduct<Guid> Product, PurchaseOrderProduct<Guid> Row)>();
+                foreach (var row in group)
+                {
+                    var supplier = row.PurchaseOrder?.Supplier?.SupplierName;
+                    var product = products.FirstOrDefault(p => p.Product?.ProductSKU == row.Product?.ProductSKU
+                        && (string.IsNullOrEmpty(supplier) || string.Equals(p.Contract.Supplier?.SupplierName, supplier, StringComparison.OrdinalIgnoreCase)));
+                    if (product == null) missing.Add(row.Product?.ProductSKU);
+                    else matched.Add((product, row));
+                }
+                foreach (var byContract in matched.GroupBy(m => m.Product.Contract.ContractID))
+                {
+                    var first = byContract.First().Row.PurchaseOrder;
+                    var reason = _store.All<PurchaseOrderReason<Guid>>().FirstOrDefault(r => string.Equals(r.PurchaseOrderReasonName, first?.PurchaseOrderReason?.PurchaseOrderReasonName, StringComparison.OrdinalIgnoreCase));
+                    var address = _store.All<CustomerAddress<Guid>>().FirstOrDefault(a => !string.IsNullOrEmpty(a.AddressNumber) && a.AddressNumber == first?.CustomerAddress?.AddressNumber);
+                    var order = Add(auditLog, new PurchaseOrder<Guid>
+                    {
+                        PurchaseOrderID = Guid.NewGuid(),
+                        PurchaseOrderName = group.Key,
+                        Contract = byContract.First().Product.Contract,
+                        PurchaseOrderReason = reason,
+                        PurchaseOrderReasonComment = first?.PurchaseOrderReasonComment,
+                        CustomerAddress = address,
+                        Identifier = Identifier,
+                        ListPurchaseOrderProduct = byContract.Select(m => new PurchaseOrderProduct<Guid>
+                        {
+                            Product = m.Product.Product,
+                            ContractProduct = m.Product,
+                            PurchaseOrderProductQuantity = m.Row.PurchaseOrderProductQuantity,
+                            PurchaseOrderProductComment = m.Row.PurchaseOrderProductComment
+                        }).ToList()
+                    }).Result;
+                    created.Add(order.PurchaseOrderCode ?? order.PurchaseOrderName);
+                }
+            }
+            Notify(email, $"Carga de órdenes de compra: {created.Count} creadas ({string.Join(", ", created)})"
+                + (missing.Count > 0 ? $"; SKU sin contrato vigente: {string.Join(", ", missing)}" : ""));
+            if (created.Count == 0) throw Store.Fault("Ningún producto del archivo pertenece a un contrato vigente");
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Sends the spreadsheet template for loading orders to the user; this stand-in has no
+        /// mail, so the sending goes to the activity registry.
+        /// </summary>
+        public Task GeneratePurchaseOrderTemplate(AuditLog auditLog, string email)
+        {
+            if (string.IsNullOrEmpty(email)) throw Store.Fault("El usuario no tiene correo");
+            Notify(email, "Plantilla de creación masiva de órdenes de compra enviada");
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// The lines of a new order: those with a quantity, each a product of the contract and
+        /// within its quantity.
+        /// </summary>
+        private List<PurchaseOrderProduct<Guid>> Lines(Contract<Guid> contract, List<PurchaseOrderProduct<Guid>> lines)
+        {
+            var products = _store.All<ContractProduct<Guid>>().Where(p => p.Contract?.ContractID == contract.ContractID).ToList();
+            var result = new List<PurchaseOrderProduct<Guid>>();
+            foreach (var line in (lines ?? new List<PurchaseOrderProduct<Guid>>()).Where(l => l.PurchaseOrderProductQuantity > 0))
+            {
+                var product = products.FirstOrDefault(p => p.ContractProductID == (line.ContractProduct?.ContractProductID ?? Guid.Empty))
+                    ?? products.FirstOrDefault(p => p.Product?.ProductID == (line.Product?.ProductID ?? Guid.Empty));
+                if (product == null) throw Store.Fault($"El producto {line.Product?.ProductSKU} no pertenece al contrato {contract.ContractCode}");
+                if (line.PurchaseOrderProductQuantity > product.ContractProductQuantity)
+                {
+                    throw Store.Fault($"La cantidad de {product.Product?.ProductName} supera la del contrato ({product.ContractProductQuantity})");
+                }
+                result.Add(new PurchaseOrderProduct<Guid>
+                {
+                    PurchaseOrderProductID = Guid.NewGuid(),
+                    Product = new Product<Guid> { ProductID = product.Product.ProductID },
+                    ContractProduct = new ContractProduct<Guid> { ContractProductID = product.ContractProductID },
+                    PurchaseOrderProductQuantity = line.PurchaseOrderProductQuantity,
+                    PurchaseOrderProductQuantityAvailable = product.ContractProductQuantity,
+                    PurchaseOrderProductComment = line.PurchaseOrderProductComment,
+                    Identifier = line.Identifier,
+                    IsActive = true
+                });
+            }
+            if (result.Count == 0) throw Store.Fault("Indique la cantidad de al menos un producto");
+            return result;
+        }
+
+        private void CheckCode(PurchaseOrder<Guid> entity)
+        {
+            if (!string.IsNullOrEmpty(entity.PurchaseOrderCode) && _store.All<PurchaseOrder<Guid>>().Any(p => p.PurchaseOrderID != entity.PurchaseOrderID && p.PurchaseOrderCode == entity.PurchaseOrderCode))
+            {
+                throw Store.Fault($"Ya existe una orden de compra con el código {entity.PurchaseOrderCode}");
+            }
+        }
+
+        private PurchaseOrder<Guid> Find(Guid id)
+        {
+            return _store.Get<PurchaseOrder<Guid>>(id) ?? throw Store.Fault("La orden de compra no existe");
+        }
+
+        private static bool Open(PurchaseOrderStatus<Guid> status)
+        {
+            return status == null || status.PurchaseOrderStatusDefault || status.PurchaseOrderStatusCreated || status.PurchaseOrderStatusRead || status.PurchaseOrderStatusAgree;
+        }
+
+        /// <summary>
+        /// The status id and name a reader looks for beside the status itself.
+        /// </summary>
+        private static PurchaseOrder<Guid> Fill(PurchaseOrder<Guid> order)
+        {
+            order.PurchaseOrderStatusID = order.PurchaseOrderStatus?.PurchaseOrderStatusID ?? Guid.Empty;
+            order.PurchaseOrderStatusName = order.PurchaseOrderStatus?.PurchaseOrderStatusName;
+            return order;
+        }
+
+        private void Notify(string email, string message)
+        {
+            lock (_events) _events.Add(new Event { DateEvent = DateTime.Now, Message = $"{message} ({email})", System = "Milefen", Type = TypeEvent.Information });
         }
     }
 

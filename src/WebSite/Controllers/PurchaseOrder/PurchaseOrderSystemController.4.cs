@@ -16,13 +16,8 @@ using System.Text;
 using Microsoft.Extensions.Caching.Memory;
 using Galsavel.Milefen.Core.Infrastructure;
 using OfficeOpenXml;
-using WebSite.Helper;
 using OfficeOpenXml.Style;
-using Microsoft.Extensions.PlatformAbstractions;
-using DevExpress.AspNetCore.Reporting.QueryBuilder;
 using System.Data;
-using DevExpress.AspNetCore.Reporting.ReportDesigner;
-using DevExpress.XtraReports.Web.ClientControls;
 
 
 namespace WebSite.Controllers.PurchaseOrder

@@ -4,40 +4,26 @@ using System.IO;
 using System.Linq;
 using System.ServiceModel;
 using System.Threading.Tasks;
-using DevExpress.AspNetCore.Reporting.DocumentViewer.Native.Services;
-using DevExpress.XtraReports.Native;
 using DevExpress.XtraReports.UI;
 using ExcelDataReader;
 using Galsavel.Milefen.Core.Audit;
-using Galsavel.Milefen.Core.Constants;
 using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.Core.Domain.PurchaseOrder;
-using Galsavel.Milefen.Core.Impl;
 using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Galsavel.Milefen.Core.Domain.Membership;
-using Galsavel.Milefen.UI.Services.ExceptionManager;
-using Galsavel.Milefen.UI.Services.Infrastructure;
 using Galsavel.Milefen.UI.WebAdmin.Extensions;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
-using DevExpress.XtraPrinting;
-using DevExpress.XtraReports.Parameters;
-using Galsavel.Milefen.UI.Services.Infraestructure.Helpers;
-using WebSite.Helpers;
 using WebSite.Models.Extender;
 using Galsavel.Milefen.Core.Domain.Product;
-using Galsavel.Milefen.UI.Services.PurchaseOrder;
-using Galsavel.Milefen.UI.Services.PurchaseOrders.Interfaces;
-using Galsavel.Milefen.UI.Services.WebAdmin.Interfaces;
 using Galsavel.Milefen.Core.Domain.Feature;
 using System.Collections.Generic;
-using Galsavel.Milefen.Core.Domain.Budget;
+using OfficeOpenXml;
+using OfficeOpenXml.Style;
+using OfficeOpenXml.DataValidation;
 using Galsavel.Milefen.Core.Domain.Company;
-using Galsavel.Milefen.Core.Domain.PaymentMethod;
-using Galsavel.Milefen.Core.Domain.Facilities;
-using Galsavel.Milefen.Core.Domain.Seco;
 using Action = Galsavel.Milefen.Core.Audit.Action;
 namespace WebSite.Controllers.PurchaseOrder
 {
@@ -133,11 +119,63 @@ namespace WebSite.Controllers.PurchaseOrder
             auditLog.SetValues(auditLog, Entity.PurchaseOrder, Action.List, Fact.Success, User.GetADUserEmail());
             await _service.GeneratePurchaseOrderTemplate(auditLog, User.GetADUserEmail());
         }
+        public IActionResult GetTemplate()
+        {
+            
+            string fileName = "Plantilla Creación Masiva de Ordenes de Compra.xlsx";
+            var workbook = new MemoryStream();
+
+                    using (ExcelPackage excel = new ExcelPackage(workbook))
+                    {
+                        var memoryStream = new MemoryStream();
+
+                        ExcelWorksheet worksheet = excel.Workbook.Worksheets.Add("Productos");
+
+                        // The columns ExtractProducts reads (UploadAsync).
+                        worksheet.Cells[1, 1].Value = "SKU Producto";
+                        worksheet.Cells[1, 2].Value = "Cantidad";
+                        worksheet.Cells[1, 3].Value = "Comentario";
+                        worksheet.Cells[1, 4].Value = "Proveedor";
+                        worksheet.Cells[1, 5].Value = "Orden de compra";
+                        worksheet.Cells[1, 6].Value = "Motivo";
+                        worksheet.Cells[1, 7].Value = "Comentario motivo";
+
+                        for (int i = 1; i < 8; i++)
+                        {
+                            worksheet.Cells[1, i].Style.Fill.PatternType = ExcelFillStyle.Solid;
+                            worksheet.Cells[1, i].Style.Fill.BackgroundColor.SetColor(System.Drawing.Color.DarkBlue);
+                            worksheet.Cells[1, i].Style.Font.Color.SetColor(System.Drawing.Color.White);
+                        }
+
+                        var validation = worksheet.DataValidations.AddIntegerValidation("B2:B8000");
+
+                        // Integer only
+                        validation.ShowErrorMessage = true;
+                        validation.ErrorStyle = ExcelDataValidationWarningStyle.stop;
+                        validation.ErrorTitle = "Dato Inválido";
+                        validation.Error = "Cantidad no entera";
+                        validation.Operator = ExcelDataValidationOperator.greaterThanOrEqual;
+                        validation.Formula.Value = 1;
+                        //set the first row as filter
+                        worksheet.Cells["A1:G1"].AutoFilter = true;
+
+                        //Manually adjust columns width
+                        worksheet.Column(1).Width = 30;
+                        worksheet.Column(2).Width = 100;
+                        worksheet.Column(3).Width = 20;
+                        worksheet.Column(4).Width = 80;
+
+                        excel.SaveAs(workbook);
+
+                        return File(workbook.ToArray(), "application/excel", fileName);
+                    }
+        }
+
         public async Task<IActionResult> GetFormatPurchaseOrderFile()
         {
             // The call is not awaited or observed, so "ok" is returned whatever the outcome of
             // building the format file.
-            ExecuteGetFormatPurchaseOrderFile();
+            GeneratePurchaseOrderTemplate();
 
             return Json("ok");
         }
@@ -201,6 +239,7 @@ namespace WebSite.Controllers.PurchaseOrder
             }
         }
 
+        [HttpGet("[controller]/[action]/{Id}")]
         public async Task<IActionResult> Edit(Guid Id)
         {
             try

@@ -5,28 +5,22 @@ using Galsavel.Milefen.Core.Domain.Membership;
 using Galsavel.Milefen.Core.Domain.Product;
 using Galsavel.Milefen.Core.Domain.PurchaseOrder;
 using Galsavel.Milefen.Core.Infrastructure;
-using Galsavel.Milefen.Core.Infrastructure.DomainService.PurchaseOrder;
-using Galsavel.Milefen.Core.Infrastructure.Repository;
-using Galsavel.Milefen.UI.Services.Bidding.Interfaces;
-using Galsavel.Milefen.UI.Services.Currency.Interfaces;
-using Galsavel.Milefen.UI.Services.Membership.Interfaces;
-using Galsavel.Milefen.UI.Services.Role.Interfaces;
-using Galsavel.Milefen.UI.Services.UnitMeasure.Interfaces;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using WebSite.Models.Extender;
-using Galsavel.Milefen.UI.Services.PurchaseOrder.Interfaces;
 using System.Collections.Generic;
 using ExcelDataReader;
 using System.Linq;
 using System.Data;
 using Newtonsoft.Json;
-using Galsavel.Milefen.UI.Services.Contract.Interfaces;
 using System.ServiceModel;
 using Galsavel.Milefen.Core.Domain.Contract;
-using Galsavel.Milefen.UI.Services.Supplier.Interfaces;
 using System.Text;
 using Galsavel.Milefen.Core.Domain.Bidding;
+using Galsavel.Milefen.Core.Domain.Customer;
+using Galsavel.Milefen.Core.Domain.Supplier;
+using Galsavel.Milefen.Core.Domain.IFF;
+using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
 using Microsoft.AspNetCore.Hosting;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
@@ -261,7 +255,7 @@ namespace WebSite.Controllers.PurchaseOrder
 
                         // The returned task, if any, is not awaited, so Ok() is sent before order
                         // creation finishes. Failures inside it do not reach the catch below.
-                        ExecuteCreatePurchaseOrder(product2GenerateOrders);
+                        UploadProducts(product2GenerateOrders);
 
                         return Ok();
                     }
@@ -297,9 +291,8 @@ namespace WebSite.Controllers.PurchaseOrder
                 if (Excel)
                 {
                     View.ExcelMode = true;
-                    // If "Err" has not been set in session, GetString returns null and the chained
-                    // calls throw. The catch then answers 500.
-                    if (HttpContext.Session.GetString("Err").ToString().Equals("Error"))
+                    // Nothing on this path sets "Err", so an unset key reads as no error.
+                    if (HttpContext.Session.GetString("Err") == "Error")
                     {
                         View.ExcelError = true;
                     }
@@ -328,5 +321,148 @@ namespace WebSite.Controllers.PurchaseOrder
             }
         }
         #endregion
+
+        #region Helpers
+
+        public List<XElement> GetXML(List<PurchaseOrderProduct<Guid>>  List)
+        {
+            List<XElement> xElements = new List<XElement>();
+            PurchaseOrderProduct<Guid>[] objetos = List.ToArray();
+            int num = objetos.Count();
+            List<XElement> PurchaseOrderProductList = new List<XElement>();
+            for (int i = 0; i < num; i++)
+            {
+
+                PurchaseOrderProduct<Guid> thiselement = objetos.ElementAt(i);
+
+                List<XAttribute> attributes = new List<XAttribute>
+                {
+                    new XAttribute("ProductSKU", thiselement.Product.ProductSKU),
+                    new XAttribute("ProductName", thiselement.Product.ProductName),
+                    new XAttribute("PurchaseOrderProductQuantity", thiselement.PurchaseOrderProductQuantity),
+                    new XAttribute("PurchaseOrderProductComment", thiselement.PurchaseOrderProductComment),
+                    new XAttribute("ContractID", Guid.Parse(HttpContext.Session.GetString("ContractID").ToString())),
+                    new XAttribute("SupplierID", Guid.Parse(HttpContext.Session.GetString("SupplierID").ToString())),
+                    new XAttribute("Price", thiselement.ContractProduct.BiddingOfferSupplier.ProductSupplierProduct.Price),
+                    new XAttribute("PurchaseOrderProductQuantityAvailable", thiselement.PurchaseOrderProductQuantityAvailable),
+                    new XAttribute("Token", thiselement.Identifier),
+                    new XAttribute("ContractName", thiselement.ContractProduct.Contract.ContractName)
+                };
+                
+                XElement xXml = new XElement("PurchaseOrderProduct", attributes);
+
+                PurchaseOrderProductList.Add(xXml);
+            }
+            XElement orderList = new XElement("PurchaseOrderProductList", PurchaseOrderProductList);
+            xElements.Add(orderList);
+
+            return PurchaseOrderProductList;
+        }
+
+        #endregion
+
+        public List<PurchaseOrderProduct<Guid>> ExtractProducts(DataTable firstTable)
+        {
+            var Order = new List<PurchaseOrderProduct<Guid>>();
+            var identityId = IdentityExtensions.GetADIdentifier(this.User);
+            string Comment = string.Empty;
+            string reason = string.Empty;
+            bool reasonFrame = false;
+            string Name = string.Empty;
+            foreach (DataRow row in firstTable.Rows)
+            {
+                
+                try
+                {
+                    if(string.IsNullOrEmpty(row[firstTable.Columns[0].ColumnName].ToString()) 
+                        || string.IsNullOrEmpty(row[firstTable.Columns[1].ColumnName].ToString())
+                        || string.IsNullOrEmpty(row[firstTable.Columns[4].ColumnName].ToString()) )
+                    {
+                        continue;
+                    }
+
+                    Comment = string.Empty;
+                    reason = string.Empty;
+                    reasonFrame = false;
+                    CustomerAddress<Guid> address = new CustomerAddress<Guid>();
+                    var selectfirstRow = Order.Find(p => p.Product.ProductSKU.Equals(row[firstTable.Columns[0].ColumnName].ToString()));
+                    if (selectfirstRow != null)
+                    {
+                        continue;
+                    }
+                    if (!string.IsNullOrEmpty(row[firstTable.Columns[2].ColumnName].ToString()))
+                    {
+                        Comment = row[firstTable.Columns[2].ColumnName].ToString();
+                    }
+                    if (!string.IsNullOrEmpty(row[firstTable.Columns[3].ColumnName].ToString()))
+                    {
+                        reasonFrame = true;
+                        reason = row[firstTable.Columns[3].ColumnName].ToString();
+                    }
+                    if (!string.IsNullOrEmpty(row[firstTable.Columns[4].ColumnName].ToString()))
+                    {
+                        Name = row[firstTable.Columns[4].ColumnName].ToString();
+                    }
+                    if (firstTable.Columns.Count > 7 && !string.IsNullOrEmpty(row[firstTable.Columns[7].ColumnName].ToString()))
+                    {
+                        string aux = row[firstTable.Columns[7].ColumnName].ToString();
+                        var init = aux.IndexOf('|');
+                        if(init > -1)
+                        {
+                            aux = aux.Substring(init + 2,aux.IndexOf(',') - 1 - (init + 2));
+                        }
+                        
+
+                        address = new CustomerAddress<Guid>
+                        {
+                            AddressNumber = aux
+                        };
+                    }
+
+                    string motive = string.Empty, motiveComment = string.Empty;
+                    if (!string.IsNullOrEmpty(row[firstTable.Columns[5].ColumnName].ToString()))
+                    {
+                        motive = row[firstTable.Columns[5].ColumnName].ToString();
+                    }
+                    if (!string.IsNullOrEmpty(row[firstTable.Columns[6].ColumnName].ToString()))
+                    {
+                        motiveComment = row[firstTable.Columns[6].ColumnName].ToString();
+                    }
+
+                    Order.Add(new PurchaseOrderProduct<Guid>
+                    {
+                        PurchaseOrderProductID = Guid.NewGuid(),
+                        Product = new Product<Guid>
+                        {
+                            ProductSKU = row[firstTable.Columns[0].ColumnName].ToString()
+                        },
+                        PurchaseOrderProductQuantity = int.Parse(row[firstTable.Columns[1].ColumnName].ToString()),
+                        PurchaseOrderProductComment = Comment,
+                        PurchaseOrder = new Galsavel.Milefen.Core.Domain.PurchaseOrder.PurchaseOrder<Guid>
+                        {
+                            CustomerAddress = address,
+                            Supplier = new Supplier<Guid>
+                            {
+                                SupplierName = reason
+                            },
+                            PurchaseOrderName = Name,
+                            PurchaseOrderReason = new PurchaseOrderReason<Guid>
+                            {
+                                PurchaseOrderReasonName = motive
+                            },
+                            PurchaseOrderReasonComment = motiveComment
+                        },
+                        IsActive = reasonFrame,
+                        Identifier = identityId
+                    });
+                    
+                }
+                catch (Exception ex)
+                {
+                    throw new ApplicationException("Hubo un problema al leer el archivo.", ex);
+                }
+            }
+            return Order;
+        }
     }
 }

@@ -7,12 +7,11 @@ using Kendo.Mvc.UI;
 using WebSite.Models.Extender;
 
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Http;
 using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.Core.Domain;
-using Galsavel.Milefen.Core.Extensions;
 using Microsoft.AspNetCore.Hosting;
-using Galsavel.Milefen.Core.Notification;
 using Newtonsoft.Json;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Galsavel.Milefen.Core.Domain.PurchaseOrder;
@@ -20,7 +19,7 @@ using Galsavel.Milefen.Core.Domain.Company;
 
 namespace WebSite.Controllers.PurchaseOrder
 {
-    public class PurchaseOrderSystemController : BaseController
+    public partial class PurchaseOrderSystemController : BaseController
     {
         #region IndexPurchaseOrder
         public async Task<IActionResult> IndexPurchaseOrder()
@@ -194,6 +193,10 @@ namespace WebSite.Controllers.PurchaseOrder
             // context. This action has no try/catch, so a service failure is not mapped to a
             // status code here.
             var ContractProductList = await _servicecontractproduct.GetListByOtherValues(auditLog, SupplierID, ContractID, "PurchaseOrder");
+            // The chosen contract and supplier are kept for the template and spreadsheet actions,
+            // which read them from session.
+            HttpContext.Session.SetString("SupplierID", SupplierID.ToString());
+            HttpContext.Session.SetString("ContractID", ContractID.ToString());
 
             List<PurchaseOrderProduct<Guid>> purchaseOrderProducts = new List<PurchaseOrderProduct<Guid>>();
             foreach (var item in ContractProductList.Data)
@@ -202,7 +205,7 @@ namespace WebSite.Controllers.PurchaseOrder
                 purchaseOrderProduct.Product = item.Product;
                 // The contract's quantity becomes the available amount, and the ordered quantity
                 // starts at 0, so every product appears in the grid with nothing requested yet.
-                purchaseOrderProduct.PurchaseOrderProductQuantityAvailable = item.PurchaseOrderProductQuantity;
+                purchaseOrderProduct.PurchaseOrderProductQuantityAvailable = item.ContractProductQuantity;
                 purchaseOrderProduct.PurchaseOrderProductQuantity = 0;
                 purchaseOrderProduct.PurchaseOrderProductComment = item.ContractProductComment;
                 // Keeps the source contract product on each row so the grid can relate an ordered

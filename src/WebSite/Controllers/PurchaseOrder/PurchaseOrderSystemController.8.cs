@@ -6,31 +6,17 @@ using Microsoft.AspNetCore.Mvc;
 using Kendo.Mvc.UI;
 using Kendo.Mvc.Extensions;
 
-using Galsavel.Milefen.Core.Domain.Promotion;
-using Galsavel.Milefen.Core.Domain.Catalog;
 using Galsavel.Milefen.Core.Audit;
-using Galsavel.Milefen.Core.Infrastructure.Maintenance;
-using Galsavel.Milefen.Core.Service.Promotion;
-using Galsavel.Milefen.Core.Service.Catalog;
 
-using Galsavel.Milefen.UI.WebAdmin.Infraestructure.Grid;
 using WebSite.Models.Extender;
-using WebSite.Models.Catalog;
 
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
-using Galsavel.Milefen.UI.Services.Menu;
-using Galsavel.Milefen.UI.Services.Tracing;
 using Galsavel.Milefen.Core.Infrastructure;
-using Galsavel.Milefen.UI.WebAdmin.Infraestructure.Entity;
 using OfficeOpenXml;
 
 using Galsavel.Milefen.Core.Domain.PurchaseOrder;
 using Galsavel.Milefen.Core.Domain.Contract;
-using Galsavel.Milefen.Core.Service.PurchaseOrder;
-using Galsavel.Milefen.Core.Service.Contract;
-using WebSite.Models.PurchaseOrder;
 using System.ServiceModel;
-using Galsavel.Milefen.Core.Service.IFF;
 using Galsavel.Milefen.Core.Domain.IFF;
 
 using AuditEntity = Galsavel.Milefen.Core.Audit.Entity;

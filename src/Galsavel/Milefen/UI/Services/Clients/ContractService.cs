@@ -15,5 +15,7 @@ namespace Galsavel.Milefen.UI.Services
         }
 
         public Task<GridResult<Contract<Guid>>> GetListParent(AuditLog auditLog, Guid ContractStatusID, GridOptions options = null) => Call(c => c.GetListParent(auditLog, ContractStatusID, options));
+
+        public Task<GridResult<Contract<Guid>>> GetContractsforPurchaseOrderCreate(AuditLog auditLog, GridOptions options = null) => Call(c => c.GetContractsforPurchaseOrderCreate(auditLog, options));
     }
 }

@@ -2,7 +2,7 @@
 // GetList-style action, post a form as JSON and call delete actions.
 var milefen = (function () {
     function fill(template, row) {
-        return template.replace(/\{(\w+)\}/g, function (_, field) { return row[field] == null ? "" : encodeURIComponent(row[field]); });
+        return template.replace(/\{([\w.]+)\}/g, function (_, field) { var v = value(row, field); return v == null ? "" : encodeURIComponent(v); });
     }
 
     function text(value) {
