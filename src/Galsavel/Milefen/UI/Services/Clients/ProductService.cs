@@ -15,5 +15,9 @@ namespace Galsavel.Milefen.UI.Services
         }
 
         public Task<GridResult<Product<Guid>>> GetList(AuditLog auditLog, GridOptions options) => Call(c => c.GetList(auditLog, options));
+
+        public Task<Product<Guid>> Get(AuditLog auditLog, Guid Id) => Call(c => c.Get(auditLog, Id));
+
+        public Task Update(AuditLog auditLog, Product<Guid> entity) => Call(c => c.Update(auditLog, entity));
     }
 }

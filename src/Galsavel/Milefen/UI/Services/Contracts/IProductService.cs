@@ -12,5 +12,9 @@ namespace Galsavel.Milefen.UI.Services.Contracts
     {
         [OperationContract]
         Task<GridResult<Product<Guid>>> GetList(AuditLog auditLog, GridOptions options);
+        [OperationContract]
+        Task<Product<Guid>> Get(AuditLog auditLog, Guid Id);
+        [OperationContract]
+        Task Update(AuditLog auditLog, Product<Guid> entity);
     }
 }
