@@ -193,7 +193,7 @@ namespace Galsavel.Milefen.Tests
         public async Task ExtraContractForALockedProductGoesToAnotherSupplierAndIsLiftedOnUnlock()
         {
             var product = _fixture.Store.Get<ContractProduct<Guid>>(ContractProduct1);
-            var offer = _fixture.Store.All<BiddinOfferSupplier<Guid>>().Single(o => o.BiddingSupplier.Supplier.SupplierID == Supplier3 && o.BiddingProduct.Product.ProductID == Product1);
+            var offer = _fixture.Store.All<BiddinOfferSupplier<Guid>>().Single(o => o.BiddingSupplier?.Supplier?.SupplierID == Supplier3 && o.BiddingProduct?.Product?.ProductID == Product1);
             var html = await _fixture.Page(_admin, $"/ContractSystem/GetView?BiddingID={Bidding1}&ProductID={Product1}&ContractID={Contract1}");
             Assert.Contains("Contrato adicional para Gasa estéril 10x10", html);
             Assert.Contains($"<option value=\"{Supplier3}\">Distribuciones Quirúrgicas (450)</option>", html);

@@ -13,8 +13,11 @@ namespace Galsavel.Milefen.Backend.Services
 {
     public class PurchaseOrderProductService : CrudService<PurchaseOrderProduct<Guid>>, IPurchaseOrderProductService
     {
-        public PurchaseOrderProductService(Store store) : base(store)
+        private readonly List<Event> _events;
+
+        public PurchaseOrderProductService(Store store, List<Event> events) : base(store)
         {
+            _events = events;
         }
 
         /// <summary>
@@ -24,13 +27,6 @@ namespace Galsavel.Milefen.Backend.Services
         {
             var rows = Store.All<PurchaseOrderProduct<Guid>>().Where(p => p.PurchaseOrder?.PurchaseOrderID == PurchaseOrderID);
             return Task.FromResult(Store.Grid(rows, options));
-        }
-
-        private readonly List<Event> _events;
-
-        public PurchaseOrderProductService(Store store, List<Event> events) : base(store)
-        {
-            _events = events;
         }
 
         /// <summary>
