@@ -23,5 +23,13 @@ namespace Galsavel.Milefen.Backend.Services
                 throw Store.Fault("La categoría ya está agregada");
             return base.Add(auditLog, entity);
         }
+
+        /// <summary>
+        /// The category links of one bidding.
+        /// </summary>
+        public Task<GridResult<BiddingCategory<Guid>>> GetListByIdOptionTwo(AuditLog auditLog, Guid Id, GridOptions options = null)
+        {
+            return Task.FromResult(Store.Grid(Store.All<BiddingCategory<Guid>>().Where(r => r.Bidding?.BiddingID == Id), options));
+        }
     }
 }

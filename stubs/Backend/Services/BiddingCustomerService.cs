@@ -23,5 +23,13 @@ namespace Galsavel.Milefen.Backend.Services
                 throw Store.Fault("El cliente ya está agregado");
             return base.Add(auditLog, entity);
         }
+
+        /// <summary>
+        /// The customer links of one bidding.
+        /// </summary>
+        public Task<GridResult<BiddingCustomer<Guid>>> GetListByIdOptionTwo(AuditLog auditLog, Guid Id, GridOptions options = null)
+        {
+            return Task.FromResult(Store.Grid(Store.All<BiddingCustomer<Guid>>().Where(r => r.Bidding?.BiddingID == Id), options));
+        }
     }
 }

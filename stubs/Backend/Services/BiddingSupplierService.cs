@@ -31,5 +31,13 @@ namespace Galsavel.Milefen.Backend.Services
         {
             return Task.FromResult(Store.Grid(Store.All<BiddingSupplier<Guid>>().Where(r => r.Bidding?.BiddingID == Id), null));
         }
+
+        /// <summary>
+        /// The supplier links of one bidding.
+        /// </summary>
+        public Task<GridResult<BiddingSupplier<Guid>>> GetListByIdOptionTwo(AuditLog auditLog, Guid Id, GridOptions options = null)
+        {
+            return Task.FromResult(Store.Grid(Store.All<BiddingSupplier<Guid>>().Where(r => r.Bidding?.BiddingID == Id), options));
+        }
     }
 }

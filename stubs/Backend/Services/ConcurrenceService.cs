@@ -34,5 +34,13 @@ namespace Galsavel.Milefen.Backend.Services
             }).Where(c => c.DocumentMaster == Code);
             return Task.FromResult(Store.Grid(rows, options));
         }
+
+        /// <summary>
+        /// The lock on a document; a new, empty one (no id) when nobody holds it.
+        /// </summary>
+        public Task<Concurrence<Guid>> GetByDocument(AuditLog auditLog, Guid DocumentID)
+        {
+            return Task.FromResult(Store.All<Concurrence<Guid>>().FirstOrDefault(c => c.ConcurrenceDocumentID == DocumentID && c.ConcurrenceLock) ?? new Concurrence<Guid>());
+        }
     }
 }

@@ -6,10 +6,14 @@ using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.Core.Domain.Bidding;
 using Galsavel.Milefen.Core.Domain.Contract;
+using Galsavel.Milefen.Core.Domain.Feature;
+using Galsavel.Milefen.Core.Domain.IFF;
 using Galsavel.Milefen.Core.Domain.Membership;
+using Galsavel.Milefen.Core.Domain.Product;
 using Galsavel.Milefen.Core.Domain.PurchaseOrder;
 using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.UI.Services.Contracts;
+using Newtonsoft.Json;
 
 namespace Galsavel.Milefen.Backend.Services
 {
@@ -34,9 +38,18 @@ namespace Galsavel.Milefen.Backend.Services
             return Task.FromResult(Store.Grid(rows, options));
         }
 
+        /// <summary>
+        /// The bidding; its status carries the statuses it may move to (those of a later order).
+        /// </summary>
         public Task<Bidding<Guid>> Get(AuditLog auditLog, Guid Id)
         {
-            return Task.FromResult(_store.Get<Bidding<Guid>>(Id) ?? throw Store.Fault("La licitación no existe"));
+            var bidding = _store.Get<Bidding<Guid>>(Id) ?? throw Store.Fault("La licitación no existe");
+            if (bidding.BiddingStatus != null)
+            {
+                bidding.BiddingStatus.BiddingStatusOption = _store.All<BiddingStatus<Guid>>()
+                    .Where(s => s.BiddingStatusOrder > bidding.BiddingStatus.BiddingStatusOrder).OrderBy(s => s.BiddingStatusOrder).ToList();
+            }
+            return Task.FromResult(bidding);
         }
 
         /// <summary>
@@ -46,6 +59,88 @@ namespace Galsavel.Milefen.Backend.Services
         {
             var bidding = _store.Get<Bidding<Guid>>(Id) ?? _store.All<Bidding<Guid>>().FirstOrDefault(b => b.Identifier == Id);
             return Task.FromResult(bidding ?? throw Store.Fault("La licitación no existe"));
+        }
+
+        /// <summary>
+        /// Creates the bidding the user (UserID) drafted: the header kept as work data "Bidding",
+        /// with the drafted categories, customers, podium criteria, invited suppliers and products;
+        /// the drafts are then cleared. An empty status gives the drafted or else the default one; an empty code the
+        /// next consecutive one when the company's setting ConsecutivoAutomaticoSolicitudDeCompra is "1".
+        /// </summary>
+        public Task<Bidding<Guid>> Add(AuditLog auditLog, Bidding<Guid> entity)
+        {
+            var drafts = _store.All<BiddingWorkData<Guid>>().Where(w => w.BiddingWorkDataUserID == entity.UserID).ToList();
+            List<T> Draft<T>(string name) => drafts.Where(w => w.BiddingWorkDataEntity == name)
+                .Select(w => JsonConvert.DeserializeObject<List<T>>(w.BiddingWorkDataValue) ?? new List<T>()).LastOrDefault() ?? new List<T>();
+            var header = drafts.LastOrDefault(w => w.BiddingWorkDataEntity == "Bidding");
+            if (header == null) throw Store.Fault("Debe guardar la información de la licitación");
+            var bidding = JsonConvert.DeserializeObject<Bidding<Guid>>(header.BiddingWorkDataValue);
+            if (string.IsNullOrWhiteSpace(bidding.BiddingName)) throw Store.Fault("Debe escribir el nombre de la licitación");
+            if (string.IsNullOrEmpty(bidding.BiddingCode))
+            {
+                var automatic = _store.All<FeatureConfigurationCompany<Guid>>().FirstOrDefault(f => f.Key == "ConsecutivoAutomaticoSolicitudDeCompra");
+                if (automatic?.FeatureConfigurationCompanyValue != "1") throw Store.Fault("Debe escribir el código de la licitación");
+                var last = _store.All<Bidding<Guid>>().Select(b => int.TryParse((b.BiddingCode ?? "").Replace("LIC-", ""), out var n) ? n : 0).DefaultIfEmpty(0).Max();
+                bidding.BiddingCode = "LIC-" + (last + 1).ToString("0000");
+            }
+            if (_store.All<Bidding<Guid>>().Any(b => b.BiddingCode == bidding.BiddingCode)) throw Store.Fault("Ya existe una licitación con el código " + bidding.BiddingCode);
+            var statuses = _store.All<BiddingStatus<Guid>>();
+            bidding.BiddingStatus = statuses.FirstOrDefault(s => s.BiddingStatusID == entity.BiddingStatus?.BiddingStatusID) ?? statuses.FirstOrDefault(s => s.BiddingStatusID == bidding.BiddingStatus?.BiddingStatusID) ?? statuses.FirstOrDefault(s => s.BiddingStatusDefault);
+            if (bidding.BiddingID == Guid.Empty || _store.Get<Bidding<Guid>>(bidding.BiddingID) != null) bidding.BiddingID = Guid.NewGuid();
+            bidding.BiddingCreationDate = DateTime.Now;
+            bidding.BiddingCreationUser = entity.UserID;
+            bidding.UserID = entity.UserID;
+            var added = _store.Add(bidding);
+            var reference = new Bidding<Guid> { BiddingID = added.BiddingID };
+            foreach (var item in Draft<BiddingCategory<Guid>>("BiddingCategory"))
+                _store.Add(new BiddingCategory<Guid> { Bidding = reference, Category = item.Category });
+            foreach (var item in Draft<BiddingCustomer<Guid>>("BiddingCustomer"))
+                _store.Add(new BiddingCustomer<Guid> { Bidding = reference, Customer = item.Customer });
+            foreach (var item in Draft<BiddingPodiumCriteria<Guid>>("BiddingPodiumCriteria"))
+                _store.Add(new BiddingPodiumCriteria<Guid> { Bidding = reference, PodiumCriteria = item.PodiumCriteria, BiddingPodiumCriteriaWeight = item.BiddingPodiumCriteriaWeight, BiddingPodiumCriteriaFirstUnequal = item.BiddingPodiumCriteriaFirstUnequal, BiddingPodiumCriteriaSecondUnequal = item.BiddingPodiumCriteriaSecondUnequal });
+            foreach (var item in Draft<BiddingSupplier<Guid>>("BiddingSupplier"))
+                _store.Add(new BiddingSupplier<Guid> { Bidding = reference, Supplier = item.Supplier });
+            var products = _store.All<Product<Guid>>();
+            foreach (var item in drafts.Where(w => w.BiddingWorkDataEntity == "BiddingProductIndividual").SelectMany(w => JsonConvert.DeserializeObject<List<BiddingProduct<Guid>>>(w.BiddingWorkDataValue) ?? new List<BiddingProduct<Guid>>()))
+            {
+                var product = products.FirstOrDefault(p => p.ProductID == item.Product?.ProductID) ?? products.FirstOrDefault(p => p.ProductSKU == item.Product?.ProductSKU);
+                if (product == null) continue;
+                item.BiddingProductID = Guid.NewGuid();
+                item.Bidding = reference;
+                item.Product = new Product<Guid> { ProductID = product.ProductID };
+                _store.Add(item);
+            }
+            foreach (var draft in drafts.Where(w => Drafts.Contains(w.BiddingWorkDataEntity))) _store.Delete<BiddingWorkData<Guid>>(draft.BiddingWorkDataID);
+            return Get(auditLog, added.BiddingID);
+        }
+
+        private static readonly string[] Drafts = { "Bidding", "BiddingCategory", "BiddingCustomer", "BiddingPodiumCriteria", "BiddingSupplier", "BiddingDelete", "BiddingProductIndividual", "BiddingProduct" };
+
+        /// <summary>
+        /// Saves the bidding (e.g. its new status); the options listed with its status are not kept.
+        /// </summary>
+        public Task Update(AuditLog auditLog, Bidding<Guid> entity)
+        {
+            if (entity.BiddingStatus != null) entity.BiddingStatus.BiddingStatusOption = null;
+            _store.Update(entity);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// The bidding's products to the export folder (BiddingSystem_&lt;Id&gt;.xlsx), read by the
+        /// Power BI charge screen: header in row 1, one product per row, the bidding's code (the
+        /// purchase request) in column 9.
+        /// </summary>
+        public Task ExportBidding(AuditLog auditLog, Guid Id, string email)
+        {
+            var bidding = _store.Get<Bidding<Guid>>(Id) ?? throw Store.Fault("La licitación no existe");
+            var rows = _store.All<BiddingProduct<Guid>>().Where(p => p.Bidding?.BiddingID == Id).Select(p => new object[]
+            {
+                p.Product?.ProductSKU, p.Product?.ProductName, p.BiddingProductQuantity, p.BiddingProductComment, p.BiddingProductDeliveryDate?.ToString("yyyy-MM-dd"),
+                _store.Get<Manufacturer<Guid>>(p.ManufacturerID)?.ManufacturerName, p.ManufacturerRequired ? "SI" : "NO", Id.ToString(), bidding.BiddingCode
+            });
+            ExcelFiles.Write(ExcelFiles.Export("BiddingSystem_", Id), new object[] { "SKU", "PRODUCTO", "CANTIDAD", "COMENTARIO", "FECHA_ENTREGA", "FABRICANTE", "MARCA_REQUERIDA", "LICITACION", "SOLICITUD" }, rows);
+            return Task.CompletedTask;
         }
     }
 
@@ -70,6 +165,15 @@ namespace Galsavel.Milefen.Backend.Services
         public Task<Contract<Guid>> Get(AuditLog auditLog, Guid Id)
         {
             return Task.FromResult(_store.Get<Contract<Guid>>(Id));
+        }
+
+        /// <summary>
+        /// "ContractsByBidding": the contracts made from a bidding.
+        /// </summary>
+        public Task<GridResult<Contract<Guid>>> GetListByOtherValues(AuditLog auditLog, Guid BiddingID, Guid Id, string Value, GridOptions options = null)
+        {
+            var rows = _store.All<Contract<Guid>>().Where(c => c.Bidding?.BiddingID == BiddingID);
+            return Task.FromResult(Store.Grid(rows, options));
         }
 
         public Task Update(AuditLog auditLog, Contract<Guid> entity)

@@ -3,27 +3,18 @@ using System.Linq;
 using System.ServiceModel;
 using System.Threading.Tasks;
 using Galsavel.Milefen.Core.Audit;
-using Galsavel.Milefen.Core.Audit.Alerts;
-using Galsavel.Milefen.Core.Audit.Extensions;
 using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.Core.Infrastructure;
-using Galsavel.Milefen.Services.Orquestador.Bidding;
 using Kendo.Mvc;
 using Kendo.Mvc.UI;
 //Referencia a las entidades de negocios
-using Galsavel.Milefen.Core.Domain.Approval;
 using Galsavel.Milefen.Core.Domain.Bidding;
 using Galsavel.Milefen.Core.Domain.Company;
 using Galsavel.Milefen.Core.Domain.Concurrence;
-using Galsavel.Milefen.Core.Domain.Currency;
 using Galsavel.Milefen.Core.Domain.IFF;
 using Galsavel.Milefen.Core.Domain.Membership;
 using Galsavel.Milefen.Core.Domain.Product;
-using Galsavel.Milefen.Core.Domain.Regions;
 using Galsavel.Milefen.Core.Domain.Supplier;
-using Galsavel.Milefen.Core.Infrastructure.Paginator.Grid;
-using Galsavel.Milefen.Core.Infrastructure.Shared;
-using Galsavel.Milefen.UI.Implementation.Extensions;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -180,7 +171,7 @@ namespace WebSite.Controllers.Bidding
                 _BiddingOfferSupplierViewModel = new BiddingOfferSupplierViewModel();
 
                 //Consulta prouducto
-                GridResult<BiddinOfferSupplier<Guid>> oProduct = await _serviceBiddingOfferSupplier.GetOfferSupplierByProductIDAndBiddingID(auditLog, ProductID, BiddingID, BiddingProductID);
+                GridResult<BiddinOfferSupplier<Guid>> oProduct = await _BiddingOfferSupplier.GetOfferSupplierByProductIDAndBiddingID(auditLog, ProductID, BiddingID, BiddingProductID);
                 
                 // BiddingProductID and BiddingID are copied from the request, while the product
                 // fields all come from the first offer returned.

@@ -1,11 +1,8 @@
 using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.Core.Domain.Bidding;
-using DevExpress.Spreadsheet;
-using DevExpress.XtraSpreadsheet.Model;
 using Galsavel.Milefen.Core;
 using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
-using DevExpress.Office.Utils;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -17,15 +14,14 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Galsavel.Milefen.Core.Domain.Membership;
-using DevExpress.Data.Helpers;
 using System.ServiceModel;
 using Galsavel.Milefen.Core.Domain.Concurrence;
 using Galsavel.Milefen.Core.Domain.IFF;
 using Galsavel.Milefen.Core.Domain.Supplier;
 using WebSite.Models.Extender;
 using Newtonsoft.Json.Linq;
-using static Galsavel.Milefen.Core.Audit;
-using ML = Galsavel.Milefen.Core.Domain.MasterTable;
+using Galsavel.Milefen.Core.Audit;
+using Action = Galsavel.Milefen.Core.Audit.Action;
 
 namespace WebSite.Controllers.Bidding
 {
@@ -245,12 +241,12 @@ namespace WebSite.Controllers.Bidding
                 auditLog.SetValues(auditLog, Entity.ServiceObject, Action.Read, Fact.CRDST, User.GetADUserEmail());
                 var view = new BiddingProductViewModel
                 {
-                    Domain = new Galsavel.Milefen.Core.Domain.Bidding.BiddingProduct<Guid>
+                    Domain = new BiddingProductModel
                     {
                         BiddingProductID = BiddingProductID,
                         Bidding = new Galsavel.Milefen.Core.Domain.Bidding.Bidding<Guid>
                         { BiddingID = BiddindID },
-                        Product = new Galsavel.Milefen.Core.Domain.CatalogProduct.Product<Guid>
+                        Product = new Galsavel.Milefen.Core.Domain.Product.Product<Guid>
                         { ProductID = ProductID },
                     }
                 };

@@ -6,30 +6,21 @@ using Galsavel.Milefen.Core.Domain.Bidding;
 using Galsavel.Milefen.Core.Domain.IFF;
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Infrastructure;
-using Galsavel.Milefen.Core.Infrastructure.Helpers;
 using Kendo.Mvc.UI;
 using Microsoft.AspNetCore.Hosting;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using WebSite.Models.Extender;
-using WebSite.Helpers;
 using Galsavel.Milefen.Core.Data;
 using Microsoft.AspNetCore.Http;
 using Galsavel.Milefen.Core.Domain.Membership;
-using Galsavel.Milefen.Core.Types;
-using Galsavel.Milefen.Core.Domain.SystemFeature;
 using Galsavel.Milefen.Core.Domain.Feature;
 using Galsavel.Milefen.Core.Domain.Company;
-using Galsavel.Milefen.Core.Domain.FNR;
 using Galsavel.Milefen.UI.WebAdmin.Models;
 using System.IO;
 using OfficeOpenXml;
 using System.ServiceModel;
 using OfficeOpenXml.Style;
 using System.Text;
-using Galsavel.Milefen.Core.Utility;
-using WebSite.Helpers.FilterSimple;
-using Galsavel.Milefen.Core.Domain.Fnr;
-using Galsavel.Milefen.Core.Domain.Providers;
 using Newtonsoft.Json;
 
 namespace WebSite.Controllers.Bidding
@@ -42,11 +33,11 @@ namespace WebSite.Controllers.Bidding
         public async Task<IActionResult> _Bidding()
         {
             var _Bidding = new BiddingViewModel();
-            // The new tender gets a freshly generated status ID and is owned by the current
+            // The new tender starts with an empty status ID and is owned by the current
             // directory user.
             _Bidding.Domain = new BiddingModel()
             {
-                BiddingStatus = new BiddingStatus<Guid>() { BiddingStatusID = Guid.NewGuid() },
+                BiddingStatus = new BiddingStatus<Guid>() { BiddingStatusID = Guid.Empty },
                 UserID = User.GetADIdentifier(),
             };
             try

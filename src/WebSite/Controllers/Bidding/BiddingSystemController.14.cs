@@ -1,30 +1,16 @@
 using ClosedXML.Excel;
 using DevExpress.AspNetCore;
-using DevExpress.DataAccess.Sql;
-using DevExpress.Utils.Extensions;
 using DevExpress.XtraReports.UI;
-using DevExpress.XtraReports.Web.WebDocumentViewer;
-using DevExpress.Xpo;
 using ExcelDataReader;
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.Core.Domain.Bidding;
 using Galsavel.Milefen.Core.Domain.Company;
-using Galsavel.Milefen.Core.Domain.Document;
-using Galsavel.Milefen.Core.Domain.Freight;
-using Galsavel.Milefen.Core.Domain.Localization;
-using Galsavel.Milefen.Core.Domain.Lookup;
 using Galsavel.Milefen.Core.Domain.Membership;
-using Galsavel.Milefen.Core.Domain.PalletsTransfer;
 using Galsavel.Milefen.Core.Domain.Product;
-using Galsavel.Milefen.Core.Domain.Purchasing;
-using Galsavel.Milefen.Core.Domain.Sale;
 using Galsavel.Milefen.Core.Domain.Supplier;
-using Galsavel.Milefen.Core.Domain.Transportation;
 using Galsavel.Milefen.Core.Infrastructure;
-using Galsavel.Milefen.Core.Logging;
 using Galsavel.Milefen.UI.Services;
-using Galsavel.Milefen.UI.WebAdmin.Controllers.Companies;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Kendo.Mvc.UI;
 using Microsoft.AspNetCore.Mvc;
@@ -32,7 +18,6 @@ using Microsoft.WindowsAzure.Storage;
 using Microsoft.WindowsAzure.Storage.Blob;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Serilog.Context;
 using System;
 using System.Data;
 using System.Linq;
@@ -41,7 +26,6 @@ using System.Threading.Tasks;
 using WebSite;
 using WebSite.Models;
 using WebSite.Models.Extender;
-using static Galsavel.Milefen.UI.Services.Services.BiddingWorkDataService;
 
 namespace WebSite.Controllers.Bidding
 {

@@ -10,14 +10,7 @@ using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Galsavel.Milefen.Core.Domain.Bidding;
 using Galsavel.Milefen.Core.Domain.Product;
-using Galsavel.Milefen.Core.Domain.BiddingProduct;
-using Galsavel.Milefen.Core.Domain.Provider;
-using Galsavel.Milefen.Core.Domain.Shopper;
-using Galsavel.Milefen.Core.Domain.ProductCategory;
-using Galsavel.Milefen.Core.Domain.CreateAward;
-using Galsavel.Milefen.Core.Domain.CreateOffer;
 using System.Data;
-using Galsavel.Milefen.Core.Domain.BiddingOfferSupplier;
 
 namespace WebSite.Controllers.Bidding
 {
@@ -56,7 +49,7 @@ namespace WebSite.Controllers.Bidding
             // The file is stored in blob storage first, and only its token is passed on. The
             // service then reads the spreadsheet from the blob rather than from the request
             // stream.
-            Guid _fileToken = await generalFunctions.UploadFiletoBlob(files);
+            Guid _fileToken = await generalFunctions.UploadFiletoBlob(files, string.Empty);
             // The handler carries the audit log, identity and token together, so the service can
             // attribute each row change to this user.
             BlobStorageFileHandler fileHandler = new BlobStorageFileHandler();
@@ -72,7 +65,7 @@ namespace WebSite.Controllers.Bidding
 
             auditLog.SetValues(auditLog, Entity.BiddingOfferSupplier, Galsavel.Milefen.Core.Audit.Action.Select, Fact.FileExport, this.User.GetADUserEmail());
 
-            Guid _fileToken = await generalFunctions.UploadFiletoBlob(files);
+            Guid _fileToken = await generalFunctions.UploadFiletoBlob(files, string.Empty);
             BlobStorageFileHandler fileHandler = new BlobStorageFileHandler();
             fileHandler.auditLog = auditLog;
             fileHandler.Email = this.User.GetADUserEmail();
@@ -90,7 +83,7 @@ namespace WebSite.Controllers.Bidding
 
             auditLog.SetValues(auditLog, Entity.BiddingOfferSupplier, Galsavel.Milefen.Core.Audit.Action.Select, Fact.FileExport, this.User.GetADUserEmail());
 
-            Guid _fileToken = await generalFunctions.UploadFiletoBlob(files);
+            Guid _fileToken = await generalFunctions.UploadFiletoBlob(files, string.Empty);
             BlobStorageFileHandler fileHandler = new BlobStorageFileHandler();
             fileHandler.auditLog = auditLog;
             fileHandler.Email = this.User.GetADUserEmail();

@@ -18,7 +18,6 @@ using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.Core.Domain.Product;
-using Microsoft.AspNetCore.Http.Authentication;
 using System.Security.Claims;
 using System.ServiceModel;
 using Microsoft.AspNetCore.Authentication.Cookies;
@@ -197,7 +196,8 @@ namespace WebSite.Controllers.Bidding
             try
             {
 
-                await GenerateExcel();
+                // The product template is built by the product service (GenerateExcel of .3 is the other copy's).
+                await _ProductService.CreateTemplate(auditLog, User.GetADUserEmail(), false);
                 return Json("ok");
 
             }
@@ -212,7 +212,8 @@ namespace WebSite.Controllers.Bidding
 
         public async Task<IActionResult> ExecuteGetProducsFile()
         {
-            GetProductsFile();
+            // The file of the catalogue's products, built by the product service.
+            await _ProductService.CreateTemplate(auditLog, User.GetADUserEmail(), true);
             return Json("ok");
         }
 

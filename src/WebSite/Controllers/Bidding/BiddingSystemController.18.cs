@@ -4,10 +4,8 @@ using System.ServiceModel;
 using System.Threading.Tasks;
 using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.Core.Domain.IFF;
-using Galsavel.Milefen.Core.Domain.Order;
 using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
-using Galsavel.Milefen.UI.WebAdmin.Services;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 

@@ -2,20 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using DevExpress.AspNetCore.Reporting;
-using Galsavel.Milefen.Core.Domain.Avanzada;
 using Galsavel.Milefen.Core.Domain.Bidding;
-using Galsavel.Milefen.Core.Domain.Category;
 using Galsavel.Milefen.Core.Domain.Customer;
-using Galsavel.Milefen.Core.Domain.Identity;
-using Galsavel.Milefen.Core.Domain.Manufacturer;
 using Galsavel.Milefen.Core.Domain.Product;
-using Galsavel.Milefen.Core.Domain.Scheme;
-using Galsavel.Milefen.Core.Domain.Status;
 using Galsavel.Milefen.Core.Infrastructure;
-using Galsavel.Milefen.Core.Infrastructure.AuditEntities;
 using Galsavel.Milefen.UI.Services;
-using Galsavel.Milefen.UI.WebAdmin.Areas.Bidding.Reports;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
@@ -23,7 +14,6 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.Extensions.Configuration;
-using Microsoft.PowerBI.Api.Models;
 using Newtonsoft.Json;
 
 namespace WebSite.Controllers.Bidding

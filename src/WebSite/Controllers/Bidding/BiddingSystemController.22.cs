@@ -20,8 +20,6 @@ namespace WebSite.Controllers.Bidding
     using Galsavel.Milefen.Core.Data;
     using Microsoft.AspNetCore.Authorization;
     using Microsoft.Extensions.Options;
-    using Galsavel.Milefen.Core.Infrastructure.Application;
-    using Galsavel.Milefen.Core.Infrastructure.Configuration;
     using System.Security.Claims;
     #endregion
 

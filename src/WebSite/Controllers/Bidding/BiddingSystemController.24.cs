@@ -5,18 +5,15 @@ using System.Net;
 using System.ServiceModel;
 using System.Threading.Tasks;
 using Galsavel.Milefen.Core.Audit;
-using Galsavel.Milefen.Core.Business.Library.Services;
 using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.Core.Domain.Bidding;
 using Galsavel.Milefen.Core.Domain.Company;
 using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
-using Galsavel.Milefen.UI.WebAdmin.Infraestructure.Behavior;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure.Extensions;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using WebSite.Models.Extender;
-using WebSite.Models.Helpers;
 using Action = Galsavel.Milefen.Core.Audit.Action;
 
 

@@ -1,11 +1,7 @@
 using ExcelDataReader;
 using Galsavel.Milefen.Core.Domain.Bidding;
-using Galsavel.Milefen.Core.Domain.DataAccessLayer;
 using Galsavel.Milefen.Core.Domain.Membership;
-using Galsavel.Milefen.Core.Domain.UdAndBrand;
 using Galsavel.Milefen.Core.Infrastructure;
-using Galsavel.Milefen.UI.Services.Services.Bidding;
-using Galsavel.Milefen.UI.Services.Services.DataAccessLayer;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;

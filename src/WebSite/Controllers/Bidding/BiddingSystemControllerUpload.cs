@@ -1,7 +1,6 @@
 using ExcelDataReader;
 using Galsavel.Milefen.Core.Domain.Bidding;
 using Galsavel.Milefen.Core.Infrastructure;
-using Galsavel.Milefen.UI.Services.Services.Media;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
@@ -15,7 +14,6 @@ using System.Security.Cryptography;
 using System.Threading.Tasks;
 using WebSite.Models.Extender;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
-using static WebSite.Extensions.ExcelExtensions;
 
 namespace WebSite.Controllers.Bidding
 {
@@ -375,13 +373,13 @@ namespace WebSite.Controllers.Bidding
         private void ExcecuteUploadCreateProducts(List<BiddingProduct<Guid>> biddingProducts, bool ethermal)
         {
             auditLog.SetValues(auditLog, Galsavel.Milefen.Core.Audit.Entity.BiddingProduct, Galsavel.Milefen.Core.Audit.Action.UPDATE, Galsavel.Milefen.Core.Audit.Fact.SuccessSave, User.GetADUserEmail());
-            _BiddingProductService.UploadCreateProducts(auditLog, biddingProducts);
+            _service.UploadCreateProducts(auditLog, biddingProducts);
         }
 
         private void ExcecuteUploadEditProducts(List<BiddingProduct<Guid>> iBiddingProducts, bool ethermal)
         {
             auditLog.SetValues(auditLog, Galsavel.Milefen.Core.Audit.Entity.BiddingProduct, Galsavel.Milefen.Core.Audit.Action.UPDATE, Galsavel.Milefen.Core.Audit.Fact.SuccessSave, User.GetADUserEmail());
-            _BiddingProductService.UploadEditProducts(auditLog, iBiddingProducts);
+            _service.UploadEditProducts(auditLog, iBiddingProducts);
         }
 
         #endregion

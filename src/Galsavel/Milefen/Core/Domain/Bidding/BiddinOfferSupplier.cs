@@ -22,5 +22,6 @@ namespace Galsavel.Milefen.Core.Domain.Bidding
         public virtual string AwardChangeComment { get; set; }
         public virtual IFF.AwardChangeReason<T> AwardChangeReason { get; set; }
         public virtual bool IsActive { get; set; }
+        public virtual Product.Product<T> Product { get; set; }
     }
 }

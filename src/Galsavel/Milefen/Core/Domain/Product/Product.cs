@@ -25,5 +25,8 @@ namespace Galsavel.Milefen.Core.Domain.Product
         public virtual List<ProductVariable<T>> VariablesOfProduct { get; set; }
         public virtual string ArrayOfVariables { get; set; }
         public virtual Guid Identifier { get; set; }
+        public virtual string ExtCode { get; set; }
+        public virtual string Description { get; set; }
+        public virtual Classification<T> Classification { get; set; }
     }
 }

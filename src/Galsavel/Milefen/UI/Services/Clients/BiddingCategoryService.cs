@@ -15,5 +15,9 @@ namespace Galsavel.Milefen.UI.Services
         }
 
         public Task<BiddingCategory<Guid>> Add(AuditLog auditLog, BiddingCategory<Guid> entity) => Call(c => c.Add(auditLog, entity));
+
+        public Task<GridResult<BiddingCategory<Guid>>> GetListByIdOptionTwo(AuditLog auditLog, Guid Id, GridOptions options = null) => Call(c => c.GetListByIdOptionTwo(auditLog, Id, options));
+
+        public Task Delete(AuditLog auditLog, BiddingCategory<Guid> entity) => Call(c => c.Delete(auditLog, entity));
     }
 }

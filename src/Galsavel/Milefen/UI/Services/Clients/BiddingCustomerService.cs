@@ -15,5 +15,9 @@ namespace Galsavel.Milefen.UI.Services
         }
 
         public Task<BiddingCustomer<Guid>> Add(AuditLog auditLog, BiddingCustomer<Guid> entity) => Call(c => c.Add(auditLog, entity));
+
+        public Task<GridResult<BiddingCustomer<Guid>>> GetListByIdOptionTwo(AuditLog auditLog, Guid Id, GridOptions options = null) => Call(c => c.GetListByIdOptionTwo(auditLog, Id, options));
+
+        public Task Delete(AuditLog auditLog, BiddingCustomer<Guid> entity) => Call(c => c.Delete(auditLog, entity));
     }
 }

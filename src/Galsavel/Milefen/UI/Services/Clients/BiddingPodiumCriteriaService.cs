@@ -17,5 +17,7 @@ namespace Galsavel.Milefen.UI.Services
         public Task<GridResult<BiddingPodiumCriteria<Guid>>> GetListByIdOptionTwo(AuditLog auditLog, Guid Id, GridOptions options = null) => Call(c => c.GetListByIdOptionTwo(auditLog, Id, options));
 
         public Task<BiddingPodiumCriteria<Guid>> Add(AuditLog auditLog, BiddingPodiumCriteria<Guid> entity) => Call(c => c.Add(auditLog, entity));
+
+        public Task Delete(AuditLog auditLog, BiddingPodiumCriteria<Guid> entity) => Call(c => c.Delete(auditLog, entity));
     }
 }

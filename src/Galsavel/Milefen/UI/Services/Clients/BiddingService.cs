@@ -19,5 +19,11 @@ namespace Galsavel.Milefen.UI.Services
         public Task<Bidding<Guid>> Get(AuditLog auditLog, Guid Id) => Call(c => c.Get(auditLog, Id));
 
         public Task<Bidding<Guid>> GetByIdOptionTwo(AuditLog auditLog, Guid Id) => Call(c => c.GetByIdOptionTwo(auditLog, Id));
+
+        public Task<Bidding<Guid>> Add(AuditLog auditLog, Bidding<Guid> entity) => Call(c => c.Add(auditLog, entity));
+
+        public Task Update(AuditLog auditLog, Bidding<Guid> entity) => Call(c => c.Update(auditLog, entity));
+
+        public Task ExportBidding(AuditLog auditLog, Guid Id, string email) => Call(c => c.ExportBidding(auditLog, Id, email));
     }
 }

@@ -17,5 +17,11 @@ namespace Galsavel.Milefen.UI.Services
         public Task<BiddingSupplier<Guid>> Add(AuditLog auditLog, BiddingSupplier<Guid> entity) => Call(c => c.Add(auditLog, entity));
 
         public Task<GridResult<BiddingSupplier<Guid>>> GetListById(AuditLog auditLog, Guid Id) => Call(c => c.GetListById(auditLog, Id));
+
+        public Task Update(AuditLog auditLog, BiddingSupplier<Guid> entity) => Call(c => c.Update(auditLog, entity));
+
+        public Task Delete(AuditLog auditLog, BiddingSupplier<Guid> entity) => Call(c => c.Delete(auditLog, entity));
+
+        public Task<GridResult<BiddingSupplier<Guid>>> GetListByIdOptionTwo(AuditLog auditLog, Guid Id, GridOptions options = null) => Call(c => c.GetListByIdOptionTwo(auditLog, Id, options));
     }
 }

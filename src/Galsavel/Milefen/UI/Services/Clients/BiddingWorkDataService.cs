@@ -21,5 +21,13 @@ namespace Galsavel.Milefen.UI.Services
         public Task Update(AuditLog auditLog, BiddingWorkData<Guid> updateValues) => Call(c => c.Update(auditLog, updateValues));
 
         public Task Remove(AuditLog auditLog, BiddingProduct<Guid> entity) => Call(c => c.Remove(auditLog, entity));
+
+        public Task Delete(AuditLog auditLog, BiddingWorkData<Guid> entity) => Call(c => c.Delete(auditLog, entity));
+
+        public Task InsertBiddingWorkDataIndividualProduct(AuditLog auditLog, BiddingProduct<Guid> entity) => Call(c => c.InsertBiddingWorkDataIndividualProduct(auditLog, entity));
+
+        public Task UpdateBiddingWorkDataIndividualProduct(AuditLog auditLog, BiddingProduct<Guid> entity) => Call(c => c.UpdateBiddingWorkDataIndividualProduct(auditLog, entity));
+
+        public Task DeleteBiddingWorkDataIndividualProduct(AuditLog auditLog, BiddingProduct<Guid> entity) => Call(c => c.DeleteBiddingWorkDataIndividualProduct(auditLog, entity));
     }
 }

@@ -19,5 +19,7 @@ namespace Galsavel.Milefen.UI.Services
         public Task<CompanySupplier<Guid>> Get(AuditLog auditLog, Guid Id) => Call(c => c.Get(auditLog, Id));
 
         public Task Update(AuditLog auditLog, CompanySupplier<Guid> entity) => Call(c => c.Update(auditLog, entity));
+
+        public Task<GridResult<CompanySupplier<Guid>>> GetSupplierActiveByCategory(AuditLog auditLog, Guid UserID, Guid BiddingID, string Value) => Call(c => c.GetSupplierActiveByCategory(auditLog, UserID, BiddingID, Value));
     }
 }

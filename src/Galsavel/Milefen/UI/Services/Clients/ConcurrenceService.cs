@@ -17,5 +17,9 @@ namespace Galsavel.Milefen.UI.Services
         public Task<GridResult<Concurrence<Guid>>> GetByCode(AuditLog auditLog, string Code, GridOptions options = null) => Call(c => c.GetByCode(auditLog, Code, options));
 
         public Task Delete(AuditLog auditLog, Concurrence<Guid> entity) => Call(c => c.Delete(auditLog, entity));
+
+        public Task<Concurrence<Guid>> GetByDocument(AuditLog auditLog, Guid DocumentID) => Call(c => c.GetByDocument(auditLog, DocumentID));
+
+        public Task<Concurrence<Guid>> Add(AuditLog auditLog, Concurrence<Guid> entity) => Call(c => c.Add(auditLog, entity));
     }
 }

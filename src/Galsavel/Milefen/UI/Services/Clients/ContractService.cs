@@ -26,5 +26,7 @@ namespace Galsavel.Milefen.UI.Services
         public Task<List<Contract<Guid>>> Create(AuditLog auditLog, List<Contract<Guid>> entity) => Call(c => c.Create(auditLog, entity));
 
         public Task<GridResult<Contract<Guid>>> GetListParentOption(AuditLog auditLog, Guid BiddingID, GridOptions options = null) => Call(c => c.GetListParentOption(auditLog, BiddingID, options));
+
+        public Task<GridResult<Contract<Guid>>> GetListByOtherValues(AuditLog auditLog, Guid BiddingID, Guid Id, string Value, GridOptions options = null) => Call(c => c.GetListByOtherValues(auditLog, BiddingID, Id, Value, options));
     }
 }

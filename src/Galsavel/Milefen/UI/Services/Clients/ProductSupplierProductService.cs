@@ -1,3 +1,8 @@
+using System;
+using System.Threading.Tasks;
+using Galsavel.Milefen.Core.Audit;
+using Galsavel.Milefen.Core.Domain.Product;
+using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.UI.Services.Configuration;
 using Galsavel.Milefen.UI.Services.Contracts;
 
@@ -8,5 +13,9 @@ namespace Galsavel.Milefen.UI.Services
         public ProductSupplierProductService(string endpoint, ProxyConfig proxyConfig) : base(endpoint, proxyConfig)
         {
         }
+
+        public Task Update(AuditLog auditLog, ProductSupplierProduct<Guid> entity) => Call(c => c.Update(auditLog, entity));
+
+        public Task<GridResult<ProductSupplierProduct<Guid>>> GetList(AuditLog auditLog, GridOptions options) => Call(c => c.GetList(auditLog, options));
     }
 }

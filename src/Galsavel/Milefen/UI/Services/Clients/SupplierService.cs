@@ -23,5 +23,7 @@ namespace Galsavel.Milefen.UI.Services
         public Task SaveFormula(string formula) => Call(c => c.SaveFormula(formula));
 
         public Task<GridResult<Supplier<Guid>>> GetList() => Call(c => c.GetList());
+
+        public Task<Supplier<Guid>> Get(Guid Id) => Call(c => c.Get(Id));
     }
 }

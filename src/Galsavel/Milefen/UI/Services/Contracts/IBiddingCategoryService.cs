@@ -12,5 +12,9 @@ namespace Galsavel.Milefen.UI.Services.Contracts
     {
         [OperationContract]
         Task<BiddingCategory<Guid>> Add(AuditLog auditLog, BiddingCategory<Guid> entity);
+        [OperationContract]
+        Task<GridResult<BiddingCategory<Guid>>> GetListByIdOptionTwo(AuditLog auditLog, Guid Id, GridOptions options = null);
+        [OperationContract]
+        Task Delete(AuditLog auditLog, BiddingCategory<Guid> entity);
     }
 }

@@ -12,5 +12,9 @@ namespace Galsavel.Milefen.UI.Services.Contracts
     {
         [OperationContract]
         Task<BiddingCustomer<Guid>> Add(AuditLog auditLog, BiddingCustomer<Guid> entity);
+        [OperationContract]
+        Task<GridResult<BiddingCustomer<Guid>>> GetListByIdOptionTwo(AuditLog auditLog, Guid Id, GridOptions options = null);
+        [OperationContract]
+        Task Delete(AuditLog auditLog, BiddingCustomer<Guid> entity);
     }
 }

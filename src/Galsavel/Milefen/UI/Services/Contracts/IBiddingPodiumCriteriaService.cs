@@ -14,5 +14,7 @@ namespace Galsavel.Milefen.UI.Services.Contracts
         Task<GridResult<BiddingPodiumCriteria<Guid>>> GetListByIdOptionTwo(AuditLog auditLog, Guid Id, GridOptions options = null);
         [OperationContract]
         Task<BiddingPodiumCriteria<Guid>> Add(AuditLog auditLog, BiddingPodiumCriteria<Guid> entity);
+        [OperationContract]
+        Task Delete(AuditLog auditLog, BiddingPodiumCriteria<Guid> entity);
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ServiceModel;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using Galsavel.Milefen.Core.Audit;
 using Galsavel.Milefen.Core.Domain.Bidding;
 using Galsavel.Milefen.Core.Infrastructure;
@@ -25,5 +26,15 @@ namespace Galsavel.Milefen.UI.Services.Contracts
         Task<GridResult<BiddingProduct<Guid>>> GetListByOtherValues(AuditLog auditLog, Guid BiddingID, Guid Id, string Value, GridOptions options = null);
         [OperationContract]
         Task<GridResult<BiddingProduct<Guid>>> GetById(Guid Id, GridOptions options);
+        [OperationContract]
+        Task Delete(AuditLog auditLog, BiddingProduct<Guid> entity);
+        [OperationContract]
+        Task EditQuantityProducts(AuditLog auditLog, Dictionary<string, object> conditions);
+        [OperationContract]
+        Task<GridResult<BiddingProduct<Guid>>> CargueArchivo(AuditLog auditLog, List<XElement> products, Guid Id, bool IsCreate, string email, GridOptions options = null);
+        [OperationContract]
+        Task<GridResult<BiddingProduct<Guid>>> UploadCreateProducts(AuditLog auditLog, List<BiddingProduct<Guid>> products);
+        [OperationContract]
+        Task<GridResult<BiddingProduct<Guid>>> UploadEditProducts(AuditLog auditLog, List<BiddingProduct<Guid>> products);
     }
 }

@@ -16,5 +16,11 @@ namespace Galsavel.Milefen.UI.Services.Contracts
         Task<Bidding<Guid>> Get(AuditLog auditLog, Guid Id);
         [OperationContract]
         Task<Bidding<Guid>> GetByIdOptionTwo(AuditLog auditLog, Guid Id);
+        [OperationContract]
+        Task<Bidding<Guid>> Add(AuditLog auditLog, Bidding<Guid> entity);
+        [OperationContract]
+        Task Update(AuditLog auditLog, Bidding<Guid> entity);
+        [OperationContract]
+        Task ExportBidding(AuditLog auditLog, Guid Id, string email);
     }
 }

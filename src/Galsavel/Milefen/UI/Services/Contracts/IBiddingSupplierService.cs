@@ -14,5 +14,11 @@ namespace Galsavel.Milefen.UI.Services.Contracts
         Task<BiddingSupplier<Guid>> Add(AuditLog auditLog, BiddingSupplier<Guid> entity);
         [OperationContract]
         Task<GridResult<BiddingSupplier<Guid>>> GetListById(AuditLog auditLog, Guid Id);
+        [OperationContract]
+        Task Update(AuditLog auditLog, BiddingSupplier<Guid> entity);
+        [OperationContract]
+        Task Delete(AuditLog auditLog, BiddingSupplier<Guid> entity);
+        [OperationContract]
+        Task<GridResult<BiddingSupplier<Guid>>> GetListByIdOptionTwo(AuditLog auditLog, Guid Id, GridOptions options = null);
     }
 }

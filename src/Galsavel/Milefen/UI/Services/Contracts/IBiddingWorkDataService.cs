@@ -18,5 +18,13 @@ namespace Galsavel.Milefen.UI.Services.Contracts
         Task Update(AuditLog auditLog, BiddingWorkData<Guid> updateValues);
         [OperationContract]
         Task Remove(AuditLog auditLog, BiddingProduct<Guid> entity);
+        [OperationContract]
+        Task Delete(AuditLog auditLog, BiddingWorkData<Guid> entity);
+        [OperationContract]
+        Task InsertBiddingWorkDataIndividualProduct(AuditLog auditLog, BiddingProduct<Guid> entity);
+        [OperationContract]
+        Task UpdateBiddingWorkDataIndividualProduct(AuditLog auditLog, BiddingProduct<Guid> entity);
+        [OperationContract]
+        Task DeleteBiddingWorkDataIndividualProduct(AuditLog auditLog, BiddingProduct<Guid> entity);
     }
 }

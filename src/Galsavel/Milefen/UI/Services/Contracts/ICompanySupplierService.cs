@@ -16,5 +16,7 @@ namespace Galsavel.Milefen.UI.Services.Contracts
         Task<CompanySupplier<Guid>> Get(AuditLog auditLog, Guid Id);
         [OperationContract]
         Task Update(AuditLog auditLog, CompanySupplier<Guid> entity);
+        [OperationContract]
+        Task<GridResult<CompanySupplier<Guid>>> GetSupplierActiveByCategory(AuditLog auditLog, Guid UserID, Guid BiddingID, string Value);
     }
 }

@@ -14,5 +14,9 @@ namespace Galsavel.Milefen.UI.Services.Contracts
         Task<GridResult<Concurrence<Guid>>> GetByCode(AuditLog auditLog, string Code, GridOptions options = null);
         [OperationContract]
         Task Delete(AuditLog auditLog, Concurrence<Guid> entity);
+        [OperationContract]
+        Task<Concurrence<Guid>> GetByDocument(AuditLog auditLog, Guid DocumentID);
+        [OperationContract]
+        Task<Concurrence<Guid>> Add(AuditLog auditLog, Concurrence<Guid> entity);
     }
 }

@@ -23,5 +23,7 @@ namespace Galsavel.Milefen.UI.Services.Contracts
         Task<List<Contract<Guid>>> Create(AuditLog auditLog, List<Contract<Guid>> entity);
         [OperationContract]
         Task<GridResult<Contract<Guid>>> GetListParentOption(AuditLog auditLog, Guid BiddingID, GridOptions options = null);
+        [OperationContract]
+        Task<GridResult<Contract<Guid>>> GetListByOtherValues(AuditLog auditLog, Guid BiddingID, Guid Id, string Value, GridOptions options = null);
     }
 }

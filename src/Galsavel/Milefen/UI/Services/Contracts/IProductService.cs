@@ -12,5 +12,21 @@ namespace Galsavel.Milefen.UI.Services.Contracts
     {
         [OperationContract]
         Task<GridResult<Product<Guid>>> GetList(AuditLog auditLog, GridOptions options);
+        [OperationContract(Name = "GetAudit")]
+        Task<Product<Guid>> Get(AuditLog auditLog, Guid Id);
+        [OperationContract]
+        Task<Product<Guid>> Add(AuditLog auditLog, Product<Guid> entity);
+        [OperationContract]
+        Task Update(AuditLog auditLog, Product<Guid> entity);
+        [OperationContract]
+        Task<GridResult<Product<Guid>>> GetListParentOption(AuditLog auditLog, Guid BiddingID, string Value, GridOptions options = null);
+        [OperationContract]
+        Task<GridResult<Product<Guid>>> GetListByOtherValues(AuditLog auditLog, Guid UserID, Guid Id, string Value, GridOptions options = null);
+        [OperationContract]
+        Task CreateTemplate(AuditLog auditLog, string email, bool IsUpdate);
+        [OperationContract]
+        Task GenerateReport(AuditLog auditLog, string email);
+        [OperationContract]
+        Task InsertOrUpdateProducts(AuditLog auditLog, string email, Guid FileID, bool IsUpdate);
     }
 }

@@ -20,5 +20,7 @@ namespace Galsavel.Milefen.UI.Services.Contracts
         Task SaveFormula(string formula);
         [OperationContract(Name = "GetAll")]
         Task<GridResult<Supplier<Guid>>> GetList();
+        [OperationContract]
+        Task<Supplier<Guid>> Get(Guid Id);
     }
 }
