@@ -49,8 +49,8 @@ namespace Galsavel.Milefen.Backend.Services
         }
 
         /// <summary>
-        /// The products of a bidding: "Ofertados" those with an offer, "Sin Oferta" those without,
-        /// any other value all of them.
+        /// The products of a bidding (or loaded from a file with that token): "Ofertados" those
+        /// with an offer, "Sin Oferta" those without, any other value all of them.
         /// </summary>
         public Task<GridResult<BiddingProduct<Guid>>> GetListByOtherValues(AuditLog auditLog, Guid BiddingID, Guid Id, string Value, GridOptions options = null)
         {
@@ -177,7 +177,8 @@ namespace Galsavel.Milefen.Backend.Services
                     BiddingProductComment = row.BiddingProductComment,
                     BiddingProductDeliveryDate = row.BiddingProductDeliveryDate,
                     ManufacturerID = row.ManufacturerID,
-                    ManufacturerRequired = row.ManufacturerRequired
+                    ManufacturerRequired = row.ManufacturerRequired,
+                    Identifier = row.Identifier
                 });
             }
             stored.BiddingProductQuantity = row.BiddingProductQuantity;
@@ -190,7 +191,7 @@ namespace Galsavel.Milefen.Backend.Services
 
         private IEnumerable<BiddingProduct<Guid>> OfBidding(Guid BiddingID)
         {
-            return Store.All<BiddingProduct<Guid>>().Where(p => BiddingID == Guid.Empty || p.Bidding?.BiddingID == BiddingID);
+            return Store.All<BiddingProduct<Guid>>().Where(p => BiddingID == Guid.Empty || p.Bidding?.BiddingID == BiddingID || p.Identifier == BiddingID);
         }
 
         private BiddingProduct<Guid> Stored(BiddingProduct<Guid> entity)

@@ -48,12 +48,11 @@ namespace WebSite.Controllers.Bidding
                 Id = item.BiddingWorkDataID;
             }
 
-            // An empty or absent supplier list means the ID is not a saved supplier, so it is
+            // A supplier (by its ID) that is not in the draft list is not a drafted one, so it is
             // queued as a bidding to delete instead.
-            if (dataJson.Count > 0 ) {
-                int found = dataJson.FindIndex(i => i.BiddingSupplierID == ID);
-                // An ID not in the list leaves it unchanged, and the record is still written back.
-                if (found != -1) { dataJson.RemoveAt(found); }
+            int found = dataJson.FindIndex(i => i.Supplier.SupplierID == ID);
+            if (found != -1) {
+                dataJson.RemoveAt(found);
 
                 BiddingWorkData<Guid> newWorkData = new BiddingWorkData<Guid>
                 {

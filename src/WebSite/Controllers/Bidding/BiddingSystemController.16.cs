@@ -118,9 +118,8 @@ namespace WebSite.Controllers.Bidding
         }
         public async Task<IActionResult> ExportProductQuality()
         {
-            // The call is not awaited, so "Ok" is returned without waiting for the export to
-            // finish. Its outcome does not reach this response.
-            ExecuteGenerateExcel(Guid.Parse(this.HttpContext.Session.GetString("BiddingID")));
+            // "Ok" is returned once the export has been read.
+            await ExecuteGenerateExcel(Guid.Parse(this.HttpContext.Session.GetString("BiddingID")));
 
             return Json("Ok");
         }

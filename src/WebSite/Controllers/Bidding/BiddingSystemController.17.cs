@@ -229,7 +229,8 @@ namespace WebSite.Controllers.Bidding
 
                 model.MemberShip = await _serviceMemberShip.GetInformation(auditLog, User.GetADUserRole(), Modulos.References, Vistas.Bidding);
 
-                return PartialView(model);
+                // Its own view: "Information" is the product information of .9's action.
+                return PartialView("InformationBidding", model);
             }
 
             catch (FaultException<ExceptionDetail> ex)

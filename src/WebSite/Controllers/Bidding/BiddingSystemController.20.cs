@@ -61,7 +61,7 @@ namespace WebSite.Controllers.Bidding
 			}
 		}
 
-		public async Task<IActionResult> GetProductsOffered(DataSourceRequest request, Guid BiddingID)
+		public async Task<IActionResult> GetProductsOffered([DataSourceRequest] DataSourceRequest request, Guid BiddingID)
 		{
 			List<string> textsearch = new List<string>() { "ProductSKU", "ProductName", "CategoryName", "BiddingProductDeliveryDate", "BiddingProductQuantity", "BiddingProductComment" };
 			// The text-search fields are the columns the grid may filter by; "Ofertados" selects
@@ -77,7 +77,7 @@ namespace WebSite.Controllers.Bidding
 			return Json(result);
 		}
 
-		public async Task<IActionResult> GetProductsToEvaluation(DataSourceRequest request)
+		public async Task<IActionResult> GetProductsToEvaluation([DataSourceRequest] DataSourceRequest request)
 		{
 			// When an earlier step left the "Err" flag at "Error", the grid is refilled from the
 			// product list kept in session instead of from stored work data.

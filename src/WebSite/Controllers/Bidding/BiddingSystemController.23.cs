@@ -67,7 +67,7 @@ namespace WebSite.Controllers.Bidding
                     BiddingProduct = new Galsavel.Milefen.Core.Domain.Bidding.BiddingProduct<Guid> { BiddingProductID = model.BiddingProductID },
                     BiddingSupplier = new Galsavel.Milefen.Core.Domain.Bidding.BiddingSupplier<Guid> { BiddingSupplierID = model.SupplierIDOption1 },
                     AwardedOption = new AwardedOption<Guid> { AwardedOptionName = "Opcion 1" },
-                    ProductSupplierProduct = new Galsavel.Milefen.Core.Domain.Product.ProductSupplierProduct<Guid> { ProductQuality = new ProductQuality<Guid> { ProductQualityID = (Guid)model.BiddingID } },
+                    ProductSupplierProduct = new Galsavel.Milefen.Core.Domain.Product.ProductSupplierProduct<Guid> { ProductQuality = new ProductQuality<Guid> { ProductQualityID = model.Domain.ProductSupplierProduct.ProductQuality.ProductQualityID } },
                     RehabilitateReason = new RehabilitateReason<Guid>() { RehabilitateReasonID = Guid.Empty },
                     AwardChangeComment = model.Domain.AwardChangeComment,
                     AwardChangeReason = model.Domain.AwardChangeReason
@@ -82,7 +82,7 @@ namespace WebSite.Controllers.Bidding
                     BiddingProduct = new Galsavel.Milefen.Core.Domain.Bidding.BiddingProduct<Guid> { BiddingProductID = model.BiddingProductID },
                     BiddingSupplier = new Galsavel.Milefen.Core.Domain.Bidding.BiddingSupplier<Guid> { BiddingSupplierID = model.SupplierIDOption2 },
                     AwardedOption = new AwardedOption<Guid> { AwardedOptionName = "Opcion 2" },
-                    ProductSupplierProduct = new Galsavel.Milefen.Core.Domain.Product.ProductSupplierProduct<Guid> { ProductQuality = new ProductQuality<Guid> { ProductQualityID = (Guid)model.BiddingID } },
+                    ProductSupplierProduct = new Galsavel.Milefen.Core.Domain.Product.ProductSupplierProduct<Guid> { ProductQuality = new ProductQuality<Guid> { ProductQualityID = model.Domain.ProductSupplierProduct.ProductQuality.ProductQualityID } },
                     RehabilitateReason = new RehabilitateReason<Guid>() { RehabilitateReasonID = Guid.Empty },
                     AwardChangeComment = model.Domain.AwardChangeComment,
                     AwardChangeReason = model.Domain.AwardChangeReason
@@ -97,7 +97,7 @@ namespace WebSite.Controllers.Bidding
                     BiddingProduct = new Galsavel.Milefen.Core.Domain.Bidding.BiddingProduct<Guid> { BiddingProductID = model.BiddingProductID },
                     BiddingSupplier = new Galsavel.Milefen.Core.Domain.Bidding.BiddingSupplier<Guid> { BiddingSupplierID = model.SupplierIDOption3 },
                     AwardedOption = new AwardedOption<Guid> { AwardedOptionName = "Opcion 3" },
-                    ProductSupplierProduct = new Galsavel.Milefen.Core.Domain.Product.ProductSupplierProduct<Guid> { ProductQuality = new ProductQuality<Guid> { ProductQualityID = (Guid)model.BiddingID } },
+                    ProductSupplierProduct = new Galsavel.Milefen.Core.Domain.Product.ProductSupplierProduct<Guid> { ProductQuality = new ProductQuality<Guid> { ProductQualityID = model.Domain.ProductSupplierProduct.ProductQuality.ProductQualityID } },
                     RehabilitateReason = new RehabilitateReason<Guid>() { RehabilitateReasonID = Guid.Empty },
                     AwardChangeComment = model.Domain.AwardChangeComment,
                     AwardChangeReason = model.Domain.AwardChangeReason
@@ -206,7 +206,7 @@ namespace WebSite.Controllers.Bidding
                 await _ProductSupplierProductService.Update(auditLog, item.ProductSupplierProduct);
             }
             //En caso de que el producto ya sea adjudicado (ordenado), no se debería ejecutar proceso de re-adjudicación automático
-            if (!Awarded) _BiddingOfferSupplier.AwardAutomaticProcess(auditLog, BiddingID, BiddingProductID);               
+            if (!Awarded) await _BiddingOfferSupplier.AwardAutomaticProcess(auditLog, BiddingID, BiddingProductID);               
             return Json(model);
         }
     }

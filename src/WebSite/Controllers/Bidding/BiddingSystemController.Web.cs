@@ -41,10 +41,10 @@ namespace WebSite.Controllers.Bidding
                 list = JsonConvert.DeserializeObject<List<BiddingCategory<Guid>>>(data.BiddingWorkDataValue);
                 id = data.BiddingWorkDataID;
             }
-            // Only the first entry with this ID is removed, so any duplicates stay in the draft.
-            // An ID that is not in the list leaves it unchanged, but the draft is still written
-            // back below.
-            var exterminado = list.FindIndex(x => x.BiddingCategoryID == ID);
+            // Draft entries carry no link ID yet, so the entry is found by its category's ID. Only
+            // the first match is removed. An ID that is not in the list leaves it unchanged, but
+            // the draft is still written back below.
+            var exterminado = list.FindIndex(x => x.Category.CategoryID == ID);
             if (exterminado != -1)
             {
                 list.RemoveAt(exterminado);
@@ -92,8 +92,8 @@ namespace WebSite.Controllers.Bidding
         }
 
         /// <summary>
-        /// Removes one ranking criterion from the current user's saved criteria draft, using the
-        /// same read, remove and write-back steps as the category draft.
+        /// Removes one ranking criterion (by its criterion's ID) from the current user's saved
+        /// criteria draft, using the same read, remove and write-back steps as the category draft.
         /// </summary>
         public async Task<IActionResult> AddBiddingPodiumCriteria(Guid ID)
         {
@@ -107,7 +107,7 @@ namespace WebSite.Controllers.Bidding
                 list = JsonConvert.DeserializeObject<List<BiddingPodiumCriteria<Guid>>>(data.BiddingWorkDataValue);
                 id = data.BiddingWorkDataID;
             }
-            var exterminado = list.FindIndex(x => x.BiddingPodiumCriteriaID == ID);
+            var exterminado = list.FindIndex(x => x.PodiumCriteria.PodiumCriteriaID == ID);
             if (exterminado != -1)
             {
                 list.RemoveAt(exterminado);
@@ -161,7 +161,7 @@ namespace WebSite.Controllers.Bidding
         }
 
         /// <summary>
-        /// Removes one customer from the current user's saved customer draft.
+        /// Removes one customer (by the customer's ID) from the current user's saved customer draft.
         /// </summary>
         public async Task<IActionResult> AddBiddingCustomer(Guid ID)
         {
@@ -175,7 +175,7 @@ namespace WebSite.Controllers.Bidding
                 list = JsonConvert.DeserializeObject<List<BiddingCustomer<Guid>>>(data.BiddingWorkDataValue);
                 id = data.BiddingWorkDataID;
             }
-            var exterminado = list.FindIndex(x => x.BiddingCustomerID == ID);
+            var exterminado = list.FindIndex(x => x.Customer.CustomerID == ID);
             if (exterminado != -1)
             {
                 list.RemoveAt(exterminado);

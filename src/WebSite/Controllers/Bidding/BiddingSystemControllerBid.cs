@@ -38,7 +38,7 @@ namespace WebSite.Controllers.Bidding
                         // ID in the file. Only the award path compares it with BiddingID.
                         if (valid.Item2.Columns.Count >= 7)
                         {
-                            ExecuteChangeQuantityMassive(files, BiddingID);
+                            await ExecuteChangeQuantityMassive(files, BiddingID);
                         }
                         else
                         {
@@ -49,20 +49,23 @@ namespace WebSite.Controllers.Bidding
                     {
                         var BiddingIDfile = valid.Item2.Rows[0][valid.Item2.Columns[6].ColumnName].ToString();
 
-                        // If the IDs differ, nothing happens and the method returns Ok() without
-                        // any error.
+                        // A file of another tender is refused.
                         if (BiddingID.Equals(Guid.Parse(BiddingIDfile)))
                         {
                             // The award template needs at least 14 columns, while the conflict
                             // template needs at least 7.
                             if (valid.Item2.Columns.Count >= 14)
                             {
-                                ExecuteAwardMassive(files, BiddingID);
+                                await ExecuteAwardMassive(files, BiddingID);
                             }
                             else
                             {
                                 throw new ApplicationException("La plantilla no corresponde a la adjudicación del producto");
                             }
+                        }
+                        else
+                        {
+                            throw new ApplicationException("El archivo no corresponde con la licitación actual");
                         }
                     }
                 }

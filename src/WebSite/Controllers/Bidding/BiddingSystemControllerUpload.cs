@@ -49,9 +49,8 @@ namespace WebSite.Controllers.Bidding
                 {
                     var biddingProducts = await GetDataFromFileBidding(files);
 
-                    // The call is not awaited, so any work the service does after returning is not
-                    // covered by this catch block.
-                    ExcecuteUploadCreateProducts(biddingProducts, true);
+                    // Rows the service refuses end in the catch block with their message.
+                    await ExcecuteUploadCreateProducts(biddingProducts, true);
 
                     return Json(new
                     {
@@ -105,7 +104,7 @@ namespace WebSite.Controllers.Bidding
                 if (files.FileName.EndsWith("xls") || files.FileName.EndsWith("xlsx"))
                 {
                     var biddingProducts = await GetDataFromFileBidding(files);
-                    ExcecuteUploadEditProducts(biddingProducts, false);
+                    await ExcecuteUploadEditProducts(biddingProducts, false);
 
                     return Json(new
                     {
@@ -169,14 +168,18 @@ namespace WebSite.Controllers.Bidding
                         // The sheet is read a second time with the header row as column names, so
                         // Rows[7] is the eighth data row after the header.
                         var dt = result.Tables[0];
+                        // A value of length 73 in that cell marks the non-bidder template; it is
+                        // checked before anything is processed. A sheet with fewer than eight data
+                        // rows makes the indexer throw.
+                        if (dt.Rows[7][dt.Columns[6].ColumnName].ToString().Length == 73)
+                        {
+                            throw new ApplicationException("La plantilla corresponde a proveedores que no ofertaron");
+                        }
                         if (BiddingID.Equals(Guid.Parse(BiddingIDfile)))
                         {
                             if (valid.Item2.Columns.Count == 7)
                             {
-                                // The rehabilitation runs before the template-type check below. A
-                                // sheet meant for non-bidders is processed first and only then
-                                // rejected.
-                                ExecuteProductRehabilitateMassive(files, BiddingID, false);
+                                await ExecuteProductRehabilitateMassive(files, BiddingID, false);
                             }
                             else
                             {
@@ -186,13 +189,6 @@ namespace WebSite.Controllers.Bidding
                         else
                         {
                             throw new ApplicationException("El archivo no corresponde con la licitación actual");
-                        }
-                        // A value of length 73 in that cell marks the non-bidder template. If the
-                        // sheet has fewer than eight data rows, the indexer throws after the
-                        // rehabilitation has already been done.
-                        if (dt.Rows[7][dt.Columns[6].ColumnName].ToString().Length == 73)
-                        {
-                            throw new ApplicationException("La plantilla corresponde a proveedores que no ofertaron");
                         }
                     }
                 }
@@ -234,11 +230,17 @@ namespace WebSite.Controllers.Bidding
                                 });
                             }
                             var dt = result.Tables[0];
+                            // The check is inverted compared with the bidder endpoint; it also runs
+                            // before the rehabilitation.
+                            if (dt.Rows[7][dt.Columns[6].ColumnName].ToString().Length != 73)
+                            {
+                                throw new ApplicationException("La plantilla corresponde a proveedores que si ofertaron");
+                            }
                             if (BiddingID.Equals(Guid.Parse(BiddingIDfile)))
                             {
                                 if (valid.Item2.Columns.Count == 7)
                                 {
-                                    ExecuteProductRehabilitateMassive(filesNot, BiddingID, true);
+                                    await ExecuteProductRehabilitateMassive(filesNot, BiddingID, true);
                                 }
                                 else
                                 {
@@ -248,12 +250,6 @@ namespace WebSite.Controllers.Bidding
                             else
                             {
                                 throw new ApplicationException("El archivo no corresponde con la licitación actual");
-                            }
-                            // The check is inverted compared with the bidder endpoint, and it also
-                            // runs only after the rehabilitation has been executed.
-                            if (dt.Rows[7][dt.Columns[6].ColumnName].ToString().Length != 73)
-                            {
-                                throw new ApplicationException("La plantilla corresponde a proveedores que si ofertaron");
                             }
                         }
                     }
@@ -370,16 +366,16 @@ namespace WebSite.Controllers.Bidding
         /// ethermal is not read. Both helpers set the audit entry just before the service call,
         /// because the service takes the audit log as it is at that moment.
         /// </summary>
-        private void ExcecuteUploadCreateProducts(List<BiddingProduct<Guid>> biddingProducts, bool ethermal)
+        private async Task ExcecuteUploadCreateProducts(List<BiddingProduct<Guid>> biddingProducts, bool ethermal)
         {
             auditLog.SetValues(auditLog, Galsavel.Milefen.Core.Audit.Entity.BiddingProduct, Galsavel.Milefen.Core.Audit.Action.UPDATE, Galsavel.Milefen.Core.Audit.Fact.SuccessSave, User.GetADUserEmail());
-            _service.UploadCreateProducts(auditLog, biddingProducts);
+            await _service.UploadCreateProducts(auditLog, biddingProducts);
         }
 
-        private void ExcecuteUploadEditProducts(List<BiddingProduct<Guid>> iBiddingProducts, bool ethermal)
+        private async Task ExcecuteUploadEditProducts(List<BiddingProduct<Guid>> iBiddingProducts, bool ethermal)
         {
             auditLog.SetValues(auditLog, Galsavel.Milefen.Core.Audit.Entity.BiddingProduct, Galsavel.Milefen.Core.Audit.Action.UPDATE, Galsavel.Milefen.Core.Audit.Fact.SuccessSave, User.GetADUserEmail());
-            _service.UploadEditProducts(auditLog, iBiddingProducts);
+            await _service.UploadEditProducts(auditLog, iBiddingProducts);
         }
 
         #endregion

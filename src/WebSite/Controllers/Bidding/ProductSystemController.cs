@@ -128,9 +128,9 @@ namespace WebSite.Controllers.Bidding
         }
 
         #region Templates
-        public IActionResult CreateTemplate()
+        public async Task<IActionResult> CreateTemplate()
         {
-            ExecuteCreateTemplate(IsUpdate: false);
+            await ExecuteCreateTemplate(IsUpdate: false);
 
             return Json("Ok");
         }
@@ -175,9 +175,9 @@ namespace WebSite.Controllers.Bidding
             catch (Exception ex)
             { return StatusCode(500, ex); }
         }
-        public IActionResult GetProducts()
+        public async Task<IActionResult> GetProducts()
         {
-            ExecuteCreateTemplate(IsUpdate: true);
+            await ExecuteCreateTemplate(IsUpdate: true);
 
             return Json("Ok");
         }
@@ -192,9 +192,9 @@ namespace WebSite.Controllers.Bidding
         #endregion
 
         #region Reports
-        public IActionResult Report()
+        public async Task<IActionResult> Report()
         {
-            GenerateReport();
+            await GenerateReport();
 
             return Json("OK");
         }
@@ -431,7 +431,7 @@ namespace WebSite.Controllers.Bidding
             var idFile = File;
             // IsUpdate tells the service whether the stored file is a new-product load (false) or
             // an update of existing products (true).
-            _service.InsertOrUpdateProducts(auditLog, HttpContext.User.GetADUserEmail(), idFile, IsUpdate);
+            await _service.InsertOrUpdateProducts(auditLog, HttpContext.User.GetADUserEmail(), idFile, IsUpdate);
         }
         [HttpPost]
         public async Task<IActionResult> LoadProducts(IFormFile files)

@@ -1,3 +1,8 @@
+using System;
+using System.Threading.Tasks;
+using Galsavel.Milefen.Core.Audit;
+using Galsavel.Milefen.Core.Domain.IFF;
+using Galsavel.Milefen.Core.Infrastructure;
 using Galsavel.Milefen.UI.Services.Configuration;
 using Galsavel.Milefen.UI.Services.Contracts;
 
@@ -8,5 +13,7 @@ namespace Galsavel.Milefen.UI.Services
         public AwardChangeReasonService(string endpoint, ProxyConfig proxyConfig) : base(endpoint, proxyConfig)
         {
         }
+
+        public Task<GridResult<AwardChangeReason<Guid>>> GetList(GridOptions options) => Call(c => c.GetList(options));
     }
 }

@@ -18,9 +18,9 @@ namespace Galsavel.Milefen.UI.Services
 
         public Task<Product<Guid>> Get(AuditLog auditLog, Guid Id) => Call(c => c.Get(auditLog, Id));
 
-        public Task<Product<Guid>> Add(AuditLog auditLog, Product<Guid> entity) => Call(c => c.Add(auditLog, entity));
-
         public Task Update(AuditLog auditLog, Product<Guid> entity) => Call(c => c.Update(auditLog, entity));
+
+        public Task<Product<Guid>> Add(AuditLog auditLog, Product<Guid> entity) => Call(c => c.Add(auditLog, entity));
 
         public Task<GridResult<Product<Guid>>> GetListParentOption(AuditLog auditLog, Guid BiddingID, string Value, GridOptions options = null) => Call(c => c.GetListParentOption(auditLog, BiddingID, Value, options));
 

@@ -12,12 +12,12 @@ namespace Galsavel.Milefen.UI.Services.Contracts
     {
         [OperationContract]
         Task<GridResult<Product<Guid>>> GetList(AuditLog auditLog, GridOptions options);
-        [OperationContract(Name = "GetAudit")]
+        [OperationContract]
         Task<Product<Guid>> Get(AuditLog auditLog, Guid Id);
         [OperationContract]
-        Task<Product<Guid>> Add(AuditLog auditLog, Product<Guid> entity);
-        [OperationContract]
         Task Update(AuditLog auditLog, Product<Guid> entity);
+        [OperationContract]
+        Task<Product<Guid>> Add(AuditLog auditLog, Product<Guid> entity);
         [OperationContract]
         Task<GridResult<Product<Guid>>> GetListParentOption(AuditLog auditLog, Guid BiddingID, string Value, GridOptions options = null);
         [OperationContract]

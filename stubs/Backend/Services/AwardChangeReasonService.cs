@@ -1,0 +1,13 @@
+using System;
+using Galsavel.Milefen.Core.Domain.IFF;
+using Galsavel.Milefen.UI.Services.Contracts;
+
+namespace Galsavel.Milefen.Backend.Services
+{
+    public class AwardChangeReasonService : CrudService<AwardChangeReason<Guid>>, IAwardChangeReasonService
+    {
+        public AwardChangeReasonService(Store store) : base(store)
+        {
+        }
+    }
+}
