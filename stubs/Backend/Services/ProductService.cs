@@ -23,6 +23,14 @@ namespace Galsavel.Milefen.Backend.Services
         }
 
         /// <summary>
+        /// The product; an empty id gives a new, empty product (the form of a new one).
+        /// </summary>
+        public new Task<Product<Guid>> Get(AuditLog auditLog, Guid Id)
+        {
+            return Task.FromResult(Id == Guid.Empty ? new Product<Guid>() : Store.Get<Product<Guid>>(Id));
+        }
+
+        /// <summary>
         /// A SKU names one product of the catalogue.
         /// </summary>
         public override Task<Product<Guid>> Add(AuditLog auditLog, Product<Guid> entity)

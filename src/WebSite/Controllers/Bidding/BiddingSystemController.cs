@@ -322,7 +322,7 @@ namespace WebSite.Controllers.Bidding
                     new XAttribute("BiddingID",mtx.Bidding.BiddingID),
                     new XAttribute("ProductSKU",mtx.Product.ProductSKU),
                     new XAttribute("BiddingProductQuantity",mtx.BiddingProductQuantity),
-                    new XAttribute("BiddingProductComment",mtx.BiddingProductComment),
+                    new XAttribute("BiddingProductComment",mtx.BiddingProductComment ?? string.Empty), // a posted empty comment binds as null
                     new XAttribute("BiddingProductDeliveryDate",mtx.BiddingProductDeliveryDate),
                     new XAttribute("ManufacturerID", mtx.ManufacturerID),
                     new XAttribute("ManufacturerRequired", mtx.ManufacturerRequired),
