@@ -431,6 +431,26 @@ namespace Galsavel.Milefen.Tests
         }
 
         [Fact]
+        public async Task ConfirmedAwardKeepsThePriceAndAwardsTheProductAutomatically()
+        {
+            var offer = _fixture.Store.Get<BiddinOfferSupplier<Guid>>(Id(11, 4));
+            var prices = Keys<ProductSupplierProduct<Guid>>();
+            try
+            {
+                await Ok(_fixture.ClientFor("DALTETECAdmin"), "ConfirmAwardInSAP", ("model[0].BiddingProduct.BiddingProductID", Id(8, 2).ToString()), ("model[0].BiddingProduct.Bidding.BiddingID", Bidding.ToString()),
+                    ("model[0].ProductSupplierProduct.ProductSupplierProductID", Id(10, 4).ToString()), ("model[0].ProductSupplierProduct.Price", "28"));
+                Assert.Equal(28m, _fixture.Store.Get<ProductSupplierProduct<Guid>>(Id(10, 4)).Price);
+                Assert.Equal(1, _fixture.Store.Get<BiddinOfferSupplier<Guid>>(Id(11, 4)).AwardedOption.AwardedOptionPosition);
+            }
+            finally
+            {
+                _fixture.Store.Delete<BiddinOfferSupplier<Guid>>(Id(11, 4));
+                _fixture.Store.Add(offer);
+                Added<ProductSupplierProduct<Guid>>(prices).ForEach(p => _fixture.Store.Delete<ProductSupplierProduct<Guid>>(p.ProductSupplierProductID));
+            }
+        }
+
+        [Fact]
         public async Task OfferReaderAndOffersGridShowTheProductsOffers()
         {
             var client = _fixture.ClientFor("DALTETECAdmin");
@@ -507,6 +527,73 @@ namespace Galsavel.Milefen.Tests
             finally
             {
                 _fixture.Store.Update(product);
+            }
+        }
+
+        /// <summary>
+        /// These jobs store the file through the file manager stand-in first (issue 9); without it
+        /// the tests have nothing to run.
+        /// </summary>
+        private static bool FileManager => typeof(Galsavel.Milefen.Backend.Store).Assembly.GetType("Galsavel.Milefen.Backend.FileManagerFunction") != null;
+
+        [Fact]
+        public async Task OfferFilesSetAwardQualityQuantityAndWages()
+        {
+            if (!FileManager) return;
+            var client = _fixture.ClientFor("DALTETECAdmin");
+            var offers = _fixture.Store.All<BiddinOfferSupplier<Guid>>().Where(o => o.BiddingProduct?.Bidding?.BiddingID == Bidding).ToList();
+            var products = _fixture.Store.All<BiddingProduct<Guid>>().Where(p => p.Bidding?.BiddingID == Bidding).ToList();
+            var prices = Keys<ProductSupplierProduct<Guid>>();
+            try
+            {
+                var award = Workbook(new[] { "SKU", "PRODUCTO", "PROVEEDOR", "CANTIDAD", "PRECIO", "OPCION" }, new object[] { "LAB-001", "", "LabSur Ltda.", 100, 11.9, 1 });
+                Assert.Equal(HttpStatusCode.OK, (await Upload(client, "UploadFile", "files", award, Bidding)).StatusCode);
+                Assert.Equal(1, _fixture.Store.Get<BiddinOfferSupplier<Guid>>(Id(11, 2)).AwardedOption.AwardedOptionPosition);
+                var quality = Workbook(new[] { "SKU", "PRODUCTO", "CANTIDAD", "PROVEEDOR", "PRECIO", "CALIDAD" }, new object[] { "LAB-002", "", 50, "Reactivos del Caribe", 30, "Baja" });
+                Assert.Equal(HttpStatusCode.OK, (await Upload(client, "UpdateMassiveProductQuality", "files", quality, Bidding)).StatusCode);
+                Assert.Equal("Baja", _fixture.Store.Get<BiddinOfferSupplier<Guid>>(Id(11, 4)).ProductSupplierProduct.ProductQuality.ProductQualityName);
+                Assert.Equal(HttpStatusCode.OK, (await Upload(client, "UpdateMassiveChangeQuantity", "files", Workbook(new[] { "SKU", "CANTIDAD" }, new object[] { "LAB-003", 250 }), Bidding)).StatusCode);
+                Assert.Equal(250, _fixture.Store.Get<BiddingProduct<Guid>>(Id(8, 3)).BiddingProductQuantity);
+                Assert.Equal(HttpStatusCode.OK, (await Upload(client, "RehabilitateMassiveAwardProduct", "files", Workbook(new[] { "SKU", "SALARIO_EFECTIVO" }, new object[] { "LAB-003", 77 }), Bidding)).StatusCode);
+                Assert.Equal(77, _fixture.Store.Get<BiddingProduct<Guid>>(Id(8, 3)).BiddingProductEffectiveWages);
+            }
+            finally
+            {
+                Remove<BiddinOfferSupplier<Guid>>(o => o.BiddingProduct?.Bidding?.BiddingID == Bidding);
+                offers.ForEach(o => _fixture.Store.Add(o));
+                products.ForEach(p => _fixture.Store.Update(p));
+                Added<ProductSupplierProduct<Guid>>(prices).ForEach(p => _fixture.Store.Delete<ProductSupplierProduct<Guid>>(p.ProductSupplierProductID));
+            }
+        }
+
+        [Fact]
+        public async Task ProductFilesCreateAndUpdateTheCatalogueOrNameTheirRowsInError()
+        {
+            if (!FileManager) return;
+            var client = _fixture.ClientFor("DALTETECAdmin");
+            var keys = Keys<Product<Guid>>();
+            var glucose = _fixture.Store.Get<Product<Guid>>(Id(2, 1));
+            Task<HttpResponseMessage> Load(string action, byte[] file)
+            {
+                var content = new MultipartFormDataContent { { new ByteArrayContent(file), "files", "productos.xlsx" } };
+                return client.PostAsync("/ProductSystem/" + action, content);
+            }
+            object[] Row(string sku, string category) => new object[] { sku, "Pipeta " + sku, "Pipeta", "Insumo", "Caja", "IVA 19%", "Activo", "MedTec", "Activo", category, 10, 5, "LabSur Ltda." };
+            var header = Enumerable.Range(1, 13).Select(c => "C" + c).ToArray();
+            try
+            {
+                await AssertFault(await Load("LoadProducts", Workbook(header, Row("LAB-950", "Laboratorio clínico"), Row("LAB-951", "Sin categoría"))), "Fila 3: categoría Sin categoría no existe");
+                Assert.Empty(Added<Product<Guid>>(keys));
+                Assert.Equal(HttpStatusCode.OK, (await Load("LoadProducts", Workbook(header, Row("LAB-950", "Laboratorio clínico")))).StatusCode);
+                Assert.Equal("MedTec", Added<Product<Guid>>(keys).Single().Manufacturer.ManufacturerName);
+                var update = Workbook(Enumerable.Range(1, 10).Select(c => "C" + c).ToArray(), new object[] { "LAB-001", "Reactivo de glucosa 500 ml", "", "", "", "", "", "", "", "Inactivo" });
+                Assert.Equal(HttpStatusCode.OK, (await Load("LoadProductsUpdate", update)).StatusCode);
+                Assert.False(_fixture.Store.Get<Product<Guid>>(Id(2, 1)).ProductState);
+            }
+            finally
+            {
+                Added<Product<Guid>>(keys).ForEach(p => _fixture.Store.Delete<Product<Guid>>(p.ProductID));
+                _fixture.Store.Update(glucose);
             }
         }
 

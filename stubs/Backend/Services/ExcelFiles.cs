@@ -44,8 +44,17 @@ namespace Galsavel.Milefen.Backend.Services
             using (var stream = new MemoryStream())
             {
                 blob.DownloadToStreamAsync(stream).Wait();
-                stream.Position = 0;
-                return Read(stream, "");
+                try
+                {
+                    stream.Position = 0;
+                    return Read(stream, "");
+                }
+                catch (Exception e) when (!(e is System.ServiceModel.FaultException))
+                {
+                    // A file saved with no password at all.
+                    stream.Position = 0;
+                    return Read(stream, null);
+                }
             }
         }
 
