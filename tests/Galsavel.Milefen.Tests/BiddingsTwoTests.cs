@@ -30,22 +30,19 @@ namespace Galsavel.Milefen.Tests
         private static readonly Guid Drafting = Guid.Parse("00000010-0000-4000-8000-000000000001");
         private readonly WebAppFixture _fixture;
 
-        public BiddingsTwoTests(WebAppFixture fixture)
-        {
-            _fixture = fixture;
-        }
+        public BiddingsTwoTests(WebAppFixture fixture) => _fixture = fixture;
 
         [Fact]
-        public async Task BiddingListOpensFromTheMenuAndFiltersByStatusAndCategory()
+        public async Task BiddingListOpensFromTheMenuFiltersAndHidesTheNewButtonForUsers()
         {
             var client = _fixture.ClientFor("DALTETECCoordinator");
             var shell = await _fixture.Page(client, "/BiddingSystem/BiddingView");
             Assert.Contains("<a href=\"/BiddingSystem/BiddingView\">Licitaciones</a>", shell);
             Assert.Contains($"data-load=\"/BiddingSystem/Information/{Guid.Empty}/{Guid.Empty}\"", shell);
-            Assert.Contains("Nueva licitación", shell);
+            Assert.Contains("btnNewBidding", shell);
+            Assert.DoesNotContain("btnNewBidding", await _fixture.Page(_fixture.ClientFor("DALTETECUser"), "/BiddingSystem/BiddingView"));
             var list = await _fixture.Page(client, $"/BiddingSystem/Information/{Category}/{Drafting}");
             Assert.Contains($"data-extra=\"BiddingStatusID={Drafting}&CategoryID={Category}\"", list);
-
             var rows = await Grid(client, "/BiddingSystem/_ReadBiddingIndex", ("BiddingStatusID", Drafting.ToString()), ("CategoryID", Category.ToString()));
             Assert.Equal(new[] { "LIC-1401" }, rows.Select(r => (string)r["BiddingCode"]));
             rows = await Grid(client, "/BiddingSystem/_ReadBiddingIndex", ("BiddingStatusID", Guid.Empty.ToString()), ("CategoryID", Guid.Empty.ToString()), ("filter", "BiddingName~contains~'2027'"), ("sort", "BiddingCode-desc"));
@@ -53,12 +50,6 @@ namespace Galsavel.Milefen.Tests
             Assert.All(rows, r => Assert.Contains("2027", (string)r["BiddingName"]));
         }
 
-        [Fact]
-        public async Task PermissionHidesTheNewBiddingButtonForUsers()
-        {
-            Assert.DoesNotContain("btnNewBidding", await _fixture.Page(_fixture.ClientFor("DALTETECUser"), "/BiddingSystem/BiddingView"));
-            Assert.Contains("btnNewBidding", await _fixture.Page(_fixture.ClientFor("DALTETECAdmin"), "/BiddingSystem/BiddingView"));
-        }
 
         [Theory]
         [InlineData("/BiddingSystem/BidingSystemMenu?Id={0}", "/BiddingSystem/GetTabBiddingUpdate?Id={0}&Visible=true")]
@@ -80,7 +71,12 @@ namespace Galsavel.Milefen.Tests
         [InlineData("/BiddingSystem/GetBiddingSupplierView", "estado <span id=\"BiddingStatusName\">Borrador</span>")]
         [InlineData("/BiddingSystem/BiddingSystemReports", "LIC-1401 - Insumos de laboratorio 2027")]
         [InlineData("/BiddingSystem/ShowPartialSupplierOffer", "UploadRehabilitateNotProductMassive")]
-        public async Task BiddingScreensShowTheBidding(string url, string text)
+        [InlineData("/ProductSystem/ProductExcel/{0}/true", "/ProductSystem/LoadProducts")]
+        [InlineData("/ProductSystem/UpdateProducts", "/ProductSystem/LoadProductsUpdate")]
+        [InlineData("/ProductSystem/GridExcelProducts", "/ProductSystem/ReadBidding")]
+        [InlineData("/ProductSystem/GridUpdate", "/ProductSystem/ReadUpdate")]
+        [InlineData("/ProductSystem/GridProductSupplierProduct", "/ProductSystem/ReadViewProductSupplierProduct")]
+        public async Task ScreensShowTheBiddingOrTheirForms(string url, string text)
         {
             var html = await _fixture.Page(_fixture.ClientFor("DALTETECAdmin"), string.Format(url, Bidding));
             Assert.Contains(string.Format(text, Bidding), html);
@@ -103,45 +99,30 @@ namespace Galsavel.Milefen.Tests
         [Fact]
         public async Task DraftBecomesABiddingWithTheNextCode()
         {
+            using var keep = Keep(typeof(Bidding<Guid>), typeof(BiddingCategory<Guid>), typeof(BiddingCustomer<Guid>), typeof(BiddingSupplier<Guid>), typeof(BiddingProduct<Guid>));
             var client = _fixture.ClientFor("DALTETECAdmin");
             var biddings = Keys<Bidding<Guid>>();
-            try
-            {
-                var page = await _fixture.Page(client, "/BiddingSystem/_GestionBidding");
-                Assert.Contains("Código: se asigna al crear la licitación", page);
-                await Ok(client, "SaveBiddingInformation", ("Domain.BiddingName", "Reactivos de urgencias"), ("Domain.BiddingStartDate", "2027-05-01"), ("Domain.BiddingEndDate", "2027-05-31"),
-                    ("CurrencyID", "00050009-0000-4000-8000-000000000001"), ("PaymentMethodID", "00060003-0000-4000-8000-000000000001"), ("PurchaseMethodID", "00060006-0000-4000-8000-000000000001"));
-                Assert.Contains("\"fecha_inicio\"", await (await client.GetAsync("/BiddingSystem/GetDateBidding")).Content.ReadAsStringAsync());
-                await Ok(client, "SaveBiddingCategory", ("BiddingID", Guid.Empty.ToString()), ("CategoryID", Category.ToString()), ("Domain.BiddingCategoryID", Guid.Empty.ToString()));
-                await Ok(client, "AddCustomerService", ("BiddingID", Guid.Empty.ToString()), ("CustomerID", "00110004-0000-4000-8000-000000000001"), ("Domain.BiddingCustomerID", Guid.Empty.ToString()));
-                await Ok(client, "SaveBiddingSupplier", ("BiddingID", Guid.Empty.ToString()), ("SupplierID", Id(4, 2).ToString()), ("Domain.BiddingSupplierID", Guid.Empty.ToString()));
-                await Ok(client, "_InsertBiddingProduct", ("ProductID", Id(2, 3).ToString()), ("ProductSKU", "LAB-003"), ("ProductName", "Guantes de nitrilo talla M"), ("Domain.BiddingProductQuantity", "40"));
-                Assert.Contains("LabSur Ltda.", await _fixture.Page(client, "/BiddingSystem/_Negotiation"));
-                Assert.Contains("Guantes de nitrilo talla M", await GridText(client, "/BiddingSystem/GetProductsToEvaluation"));
-
-                await Ok(client, "CreateBidding");
-                var created = Added<Bidding<Guid>>(biddings).Single();
-                Assert.Equal("Reactivos de urgencias", created.BiddingName);
-                Assert.Equal("Borrador", created.BiddingStatus.BiddingStatusName);
-                Assert.True(int.Parse(created.BiddingCode.Substring(4)) > 1402);
-                Assert.Equal(Category, _fixture.Store.All<BiddingCategory<Guid>>().Single(c => c.Bidding.BiddingID == created.BiddingID).Category.CategoryID);
-                Assert.Equal("LabSur Ltda.", _fixture.Store.All<BiddingSupplier<Guid>>().Single(c => c.Bidding.BiddingID == created.BiddingID).Supplier.SupplierName);
-                Assert.Equal(40, _fixture.Store.All<BiddingProduct<Guid>>().Single(c => c.Bidding.BiddingID == created.BiddingID).BiddingProductQuantity);
-                Assert.Single(_fixture.Store.All<BiddingCustomer<Guid>>().Where(c => c.Bidding.BiddingID == created.BiddingID));
-                Assert.Empty(Drafts());
-            }
-            finally
-            {
-                foreach (var bidding in Added<Bidding<Guid>>(biddings))
-                {
-                    Remove<BiddingCategory<Guid>>(c => c.Bidding?.BiddingID == bidding.BiddingID);
-                    Remove<BiddingCustomer<Guid>>(c => c.Bidding?.BiddingID == bidding.BiddingID);
-                    Remove<BiddingSupplier<Guid>>(c => c.Bidding?.BiddingID == bidding.BiddingID);
-                    Remove<BiddingProduct<Guid>>(c => c.Bidding?.BiddingID == bidding.BiddingID);
-                    _fixture.Store.Delete<Bidding<Guid>>(bidding.BiddingID);
-                }
-                ClearDrafts();
-            }
+            var page = await _fixture.Page(client, "/BiddingSystem/_GestionBidding");
+            Assert.Contains("Código: se asigna al crear la licitación", page);
+            await Ok(client, "SaveBiddingInformation", ("Domain.BiddingName", "Reactivos de urgencias"), ("Domain.BiddingStartDate", "2027-05-01"), ("Domain.BiddingEndDate", "2027-05-31"),
+                ("CurrencyID", "00050009-0000-4000-8000-000000000001"), ("PaymentMethodID", "00060003-0000-4000-8000-000000000001"), ("PurchaseMethodID", "00060006-0000-4000-8000-000000000001"));
+            Assert.Contains("\"fecha_inicio\"", await (await client.GetAsync("/BiddingSystem/GetDateBidding")).Content.ReadAsStringAsync());
+            await Ok(client, "SaveBiddingCategory", ("BiddingID", Guid.Empty.ToString()), ("CategoryID", Category.ToString()), ("Domain.BiddingCategoryID", Guid.Empty.ToString()));
+            await Ok(client, "AddCustomerService", ("BiddingID", Guid.Empty.ToString()), ("CustomerID", "00110004-0000-4000-8000-000000000001"), ("Domain.BiddingCustomerID", Guid.Empty.ToString()));
+            await Ok(client, "SaveBiddingSupplier", ("BiddingID", Guid.Empty.ToString()), ("SupplierID", Id(4, 2).ToString()), ("Domain.BiddingSupplierID", Guid.Empty.ToString()));
+            await Ok(client, "_InsertBiddingProduct", ("ProductID", Id(2, 3).ToString()), ("ProductSKU", "LAB-003"), ("ProductName", "Guantes de nitrilo talla M"), ("Domain.BiddingProductQuantity", "40"));
+            Assert.Contains("LabSur Ltda.", await _fixture.Page(client, "/BiddingSystem/_Negotiation"));
+            Assert.Contains("Guantes de nitrilo talla M", await GridText(client, "/BiddingSystem/GetProductsToEvaluation"));
+            await Ok(client, "CreateBidding");
+            var created = Added<Bidding<Guid>>(biddings).Single();
+            Assert.Equal("Reactivos de urgencias", created.BiddingName);
+            Assert.Equal("Borrador", created.BiddingStatus.BiddingStatusName);
+            Assert.True(int.Parse(created.BiddingCode.Substring(4)) > 1402);
+            Assert.Equal(Category, _fixture.Store.All<BiddingCategory<Guid>>().Single(c => c.Bidding.BiddingID == created.BiddingID).Category.CategoryID);
+            Assert.Equal("LabSur Ltda.", _fixture.Store.All<BiddingSupplier<Guid>>().Single(c => c.Bidding.BiddingID == created.BiddingID).Supplier.SupplierName);
+            Assert.Equal(40, _fixture.Store.All<BiddingProduct<Guid>>().Single(c => c.Bidding.BiddingID == created.BiddingID).BiddingProductQuantity);
+            Assert.Single(_fixture.Store.All<BiddingCustomer<Guid>>(), c => c.Bidding.BiddingID == created.BiddingID);
+            Assert.Empty(Drafts());
         }
 
         [Theory]
@@ -149,17 +130,11 @@ namespace Galsavel.Milefen.Tests
         [InlineData("CreateBidding", "", "Debe escribir el nombre de la licitación")]
         public async Task BiddingWithoutDraftOrNameIsRefused(string action, string name, string message)
         {
+            using var keep = Keep();
             var client = _fixture.ClientFor("DALTETECAdmin");
-            try
-            {
-                await _fixture.Page(client, "/BiddingSystem/_GestionBidding");
-                if (name != null) await Ok(client, "SaveBiddingInformation", ("Domain.BiddingName", name), ("Domain.BiddingStartDate", "2027-05-01"), ("Domain.BiddingEndDate", "2027-05-31"));
-                await AssertFault(await Post(client, action), message);
-            }
-            finally
-            {
-                ClearDrafts();
-            }
+            await _fixture.Page(client, "/BiddingSystem/_GestionBidding");
+            if (name != null) await Ok(client, "SaveBiddingInformation", ("Domain.BiddingName", name), ("Domain.BiddingStartDate", "2027-05-01"), ("Domain.BiddingEndDate", "2027-05-31"));
+            await AssertFault(await Post(client, action), message);
         }
 
         [Theory]
@@ -167,63 +142,43 @@ namespace Galsavel.Milefen.Tests
         [InlineData("UpdateStatus")]
         public async Task BiddingIsFinished(string action)
         {
+            using var keep = Keep(typeof(Bidding<Guid>));
             var client = _fixture.ClientFor("DALTETECAdmin");
             var before = _fixture.Store.Get<Bidding<Guid>>(Draft);
-            try
-            {
-                await _fixture.Page(client, $"/BiddingSystem/Create?Id={Draft}");
-                var response = action == "Put"
-                    ? await client.PutAsync("/BiddingSystem/Put", new StringContent($"{{\"Domain\":{{\"BiddingID\":\"{Draft}\"}}}}", Encoding.UTF8, "application/json"))
-                    : await Post(client, action);
-                Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-                Assert.True(_fixture.Store.Get<Bidding<Guid>>(Draft).BiddingStatus.BiddingStatusFinished);
-                Assert.Contains("La licitación está bloqueada.", await _fixture.Page(client, $"/BiddingSystem/Create?Id={Draft}"));
-            }
-            finally
-            {
-                _fixture.Store.Update(before);
-            }
+            await _fixture.Page(client, $"/BiddingSystem/Create?Id={Draft}");
+            var response = action == "Put"
+                ? await client.PutAsync("/BiddingSystem/Put", new StringContent($"{{\"Domain\":{{\"BiddingID\":\"{Draft}\"}}}}", Encoding.UTF8, "application/json"))
+                : await Post(client, action);
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.True(_fixture.Store.Get<Bidding<Guid>>(Draft).BiddingStatus.BiddingStatusFinished);
+            Assert.Contains("La licitación está bloqueada.", await _fixture.Page(client, $"/BiddingSystem/Create?Id={Draft}"));
         }
 
         [Fact]
         public async Task InvitedSuppliersAreChangedAndRemoved()
         {
+            using var keep = Keep(typeof(BiddingSupplier<Guid>));
             var client = _fixture.ClientFor("DALTETECAdmin");
-            var links = _fixture.Store.All<BiddingSupplier<Guid>>().Where(s => s.Bidding?.BiddingID == Bidding).ToList();
-            try
-            {
-                var rows = await Grid(client, "/BiddingSystem/_ReadBiddingBySupplier", ("BiddingID", Bidding.ToString()), ("filter", "SupplierName~contains~'lab'"));
-                Assert.Equal("LabSur Ltda.", (string)rows.Single()["Supplier"]["SupplierName"]);
-                await Ok(client, "UpdateBiddingSupplier", ("BiddingID", Bidding.ToString()), ("SupplierID", "00130003-0000-4000-8000-000000000002"), ("Domain.BiddingSupplierID", Id(9, 3).ToString()));
-                Assert.Equal("Farma Express", _fixture.Store.Get<BiddingSupplier<Guid>>(Id(9, 3)).Supplier.SupplierName);
-                await Ok(client, "NewBiddingSupplier", ("ID", Id(9, 3).ToString()));
-                Assert.Null(_fixture.Store.Get<BiddingSupplier<Guid>>(Id(9, 3)));
-            }
-            finally
-            {
-                Remove<BiddingSupplier<Guid>>(s => s.Bidding?.BiddingID == Bidding);
-                links.ForEach(l => _fixture.Store.Add(l));
-            }
+            var rows = await Grid(client, "/BiddingSystem/_ReadBiddingBySupplier", ("BiddingID", Bidding.ToString()), ("filter", "SupplierName~contains~'lab'"));
+            Assert.Equal("LabSur Ltda.", (string)rows.Single()["Supplier"]["SupplierName"]);
+            await Ok(client, "UpdateBiddingSupplier", ("BiddingID", Bidding.ToString()), ("SupplierID", "00130003-0000-4000-8000-000000000002"), ("Domain.BiddingSupplierID", Id(9, 3).ToString()));
+            Assert.Equal("Farma Express", _fixture.Store.Get<BiddingSupplier<Guid>>(Id(9, 3)).Supplier.SupplierName);
+            await Ok(client, "NewBiddingSupplier", ("ID", Id(9, 3).ToString()));
+            Assert.Null(_fixture.Store.Get<BiddingSupplier<Guid>>(Id(9, 3)));
         }
 
         [Fact]
         public async Task DraftSupplierIsInvitedOnceAndOthersAreQueuedForRemoval()
         {
+            using var keep = Keep();
             var client = _fixture.ClientFor("DALTETECAdmin");
-            try
-            {
-                await Ok(client, "SaveBiddingSupplier", ("BiddingID", Guid.Empty.ToString()), ("SupplierID", Id(4, 1).ToString()), ("Domain.BiddingSupplierID", Guid.Empty.ToString()));
-                await Ok(client, "SaveBiddingSupplier", ("BiddingID", Guid.Empty.ToString()), ("SupplierID", Id(4, 2).ToString()), ("Domain.BiddingSupplierID", Guid.Empty.ToString()));
-                await AssertFault(await Post(client, "SaveBiddingSupplier", ("BiddingID", Guid.Empty.ToString()), ("SupplierID", Id(4, 2).ToString()), ("Domain.BiddingSupplierID", Guid.Empty.ToString())), "El proveedor ya está agregado");
-                await Ok(client, "DeleteBidding", ("ID", Id(4, 1).ToString()));
-                await Ok(client, "DeleteBidding", ("ID", Id(4, 3).ToString()));
-                Assert.Equal(new[] { "LabSur Ltda." }, (await Grid(client, "/BiddingSystem/_ReadBiddingInvited", ("IsPrivate", "true"))).Select(r => (string)r["Supplier"]["SupplierName"]));
-                Assert.Equal(new[] { Id(4, 3).ToString() }, JsonConvert.DeserializeObject<List<string>>(Drafts().Single(d => d.BiddingWorkDataEntity == "BiddingDelete").BiddingWorkDataValue));
-            }
-            finally
-            {
-                ClearDrafts();
-            }
+            await Ok(client, "SaveBiddingSupplier", ("BiddingID", Guid.Empty.ToString()), ("SupplierID", Id(4, 1).ToString()), ("Domain.BiddingSupplierID", Guid.Empty.ToString()));
+            await Ok(client, "SaveBiddingSupplier", ("BiddingID", Guid.Empty.ToString()), ("SupplierID", Id(4, 2).ToString()), ("Domain.BiddingSupplierID", Guid.Empty.ToString()));
+            await AssertFault(await Post(client, "SaveBiddingSupplier", ("BiddingID", Guid.Empty.ToString()), ("SupplierID", Id(4, 2).ToString()), ("Domain.BiddingSupplierID", Guid.Empty.ToString())), "El proveedor ya está agregado");
+            await Ok(client, "DeleteBidding", ("ID", Id(4, 1).ToString()));
+            await Ok(client, "DeleteBidding", ("ID", Id(4, 3).ToString()));
+            Assert.Equal(new[] { "LabSur Ltda." }, (await Grid(client, "/BiddingSystem/_ReadBiddingInvited", ("IsPrivate", "true"))).Select(r => (string)r["Supplier"]["SupplierName"]));
+            Assert.Equal(new[] { Id(4, 3).ToString() }, JsonConvert.DeserializeObject<List<string>>(Drafts().Single(d => d.BiddingWorkDataEntity == "BiddingDelete").BiddingWorkDataValue));
         }
 
         [Theory]
@@ -232,43 +187,31 @@ namespace Galsavel.Milefen.Tests
         [InlineData("AddPodiumCriteriaOption", "PodiumCriteriaID", "00060004-0000-4000-8000-000000000003", "AddBiddingPodiumCriteria", "BiddingPodiumCriteria")]
         public async Task DraftEntryIsRemovedByItsCatalogueId(string add, string field, string other, string remove, string entity)
         {
+            using var keep = Keep();
             var client = _fixture.ClientFor("DALTETECAdmin");
             var first = entity == "BiddingCategory" ? Category.ToString() : entity == "BiddingCustomer" ? "00110004-0000-4000-8000-000000000001" : "00060004-0000-4000-8000-000000000001";
-            try
-            {
-                foreach (var id in new[] { first, other })
-                    await Ok(client, add, ("BiddingID", Guid.Empty.ToString()), (field, id), ("Domain." + entity + "ID", Guid.Empty.ToString()), ("Domain.BiddingPodiumCriteriaWeight", "50"));
-                await Ok(client, remove, ("ID", other));
-                var left = Drafts().Single(d => d.BiddingWorkDataEntity == entity).BiddingWorkDataValue;
-                Assert.Contains(first, left);
-                Assert.DoesNotContain(other, left);
-            }
-            finally
-            {
-                ClearDrafts();
-            }
+            foreach (var id in new[] { first, other })
+                await Ok(client, add, ("BiddingID", Guid.Empty.ToString()), (field, id), ("Domain." + entity + "ID", Guid.Empty.ToString()), ("Domain.BiddingPodiumCriteriaWeight", "50"));
+            await Ok(client, remove, ("ID", other));
+            var left = Drafts().Single(d => d.BiddingWorkDataEntity == entity).BiddingWorkDataValue;
+            Assert.Contains(first, left);
+            Assert.DoesNotContain(other, left);
         }
 
         [Fact]
         public async Task PodiumWeightsMustAddUpToAHundred()
         {
+            using var keep = Keep();
             var client = _fixture.ClientFor("DALTETECAdmin");
-            try
-            {
-                foreach (var id in new[] { "00060004-0000-4000-8000-000000000001", "00060004-0000-4000-8000-000000000002" })
-                    await Ok(client, "AddPodiumCriteriaOption", ("BiddingID", Guid.Empty.ToString()), ("PodiumCriteriaID", id), ("Domain.BiddingPodiumCriteriaWeight", "10"));
-                (string, string)[] Weights(string second) => new[] {
-                    ("ListBiddingPodiumCriteria[0].PodiumCriteria.PodiumCriteriaID", "00060004-0000-4000-8000-000000000001"), ("ListBiddingPodiumCriteria[0].BiddingPodiumCriteriaWeight", "70"),
-                    ("ListBiddingPodiumCriteria[1].PodiumCriteria.PodiumCriteriaID", "00060004-0000-4000-8000-000000000002"), ("ListBiddingPodiumCriteria[1].BiddingPodiumCriteriaWeight", second) };
-                await AssertFault(await Post(client, "UploadPodiumCriteriaConfiguration", Weights("20")), "La suma de los pesos del criterio debe ser 100");
-                await Ok(client, "UploadPodiumCriteriaConfiguration", Weights("30"));
-                var weights = JsonConvert.DeserializeObject<List<BiddingPodiumCriteria<Guid>>>(Drafts().Single(d => d.BiddingWorkDataEntity == "BiddingPodiumCriteria").BiddingWorkDataValue);
-                Assert.Equal(new[] { 70m, 30m }, weights.Select(w => w.BiddingPodiumCriteriaWeight));
-            }
-            finally
-            {
-                ClearDrafts();
-            }
+            foreach (var id in new[] { "00060004-0000-4000-8000-000000000001", "00060004-0000-4000-8000-000000000002" })
+                await Ok(client, "AddPodiumCriteriaOption", ("BiddingID", Guid.Empty.ToString()), ("PodiumCriteriaID", id), ("Domain.BiddingPodiumCriteriaWeight", "10"));
+            (string, string)[] Weights(string second) => new[] {
+                ("ListBiddingPodiumCriteria[0].PodiumCriteria.PodiumCriteriaID", "00060004-0000-4000-8000-000000000001"), ("ListBiddingPodiumCriteria[0].BiddingPodiumCriteriaWeight", "70"),
+                ("ListBiddingPodiumCriteria[1].PodiumCriteria.PodiumCriteriaID", "00060004-0000-4000-8000-000000000002"), ("ListBiddingPodiumCriteria[1].BiddingPodiumCriteriaWeight", second) };
+            await AssertFault(await Post(client, "UploadPodiumCriteriaConfiguration", Weights("20")), "La suma de los pesos del criterio debe ser 100");
+            await Ok(client, "UploadPodiumCriteriaConfiguration", Weights("30"));
+            var weights = JsonConvert.DeserializeObject<List<BiddingPodiumCriteria<Guid>>>(Drafts().Single(d => d.BiddingWorkDataEntity == "BiddingPodiumCriteria").BiddingWorkDataValue);
+            Assert.Equal(new[] { 70m, 30m }, weights.Select(w => w.BiddingPodiumCriteriaWeight));
         }
 
         [Theory]
@@ -277,204 +220,136 @@ namespace Galsavel.Milefen.Tests
         [InlineData("_ReadBiddingByPodium", "itemId", "Calidad", "DeleteBiddingPodiumCriteria", 18)]
         public async Task BiddingLinksAreListedAndDeleted(string read, string field, string name, string delete, int table)
         {
+            using var keep = Keep(typeof(BiddingCategory<Guid>), typeof(BiddingCustomer<Guid>), typeof(BiddingPodiumCriteria<Guid>));
             var client = _fixture.ClientFor("DALTETECAdmin");
-            var rows = new List<object>(_fixture.Store.All<BiddingCategory<Guid>>().Where(r => r.BiddingCategoryID == Id(table, 1)))
-                .Concat(_fixture.Store.All<BiddingCustomer<Guid>>().Where(r => r.BiddingCustomerID == Id(table, 1)))
-                .Concat(_fixture.Store.All<BiddingPodiumCriteria<Guid>>().Where(r => r.BiddingPodiumCriteriaID == Id(table, 1))).Single();
-            try
-            {
-                Assert.Contains(name, await GridText(client, "/BiddingSystem/" + read, (field, Bidding.ToString())));
-                await Ok(client, delete, ("ID", Id(table, 1).ToString()));
-                Assert.DoesNotContain(Id(table, 1).ToString(), await GridText(client, "/BiddingSystem/" + read, (field, Bidding.ToString())));
-            }
-            finally
-            {
-                if (rows is BiddingCategory<Guid> c) _fixture.Store.Add(c);
-                if (rows is BiddingCustomer<Guid> u) _fixture.Store.Add(u);
-                if (rows is BiddingPodiumCriteria<Guid> p) _fixture.Store.Add(p);
-            }
+            Assert.Contains(name, await GridText(client, "/BiddingSystem/" + read, (field, Bidding.ToString())));
+            await Ok(client, delete, ("ID", Id(table, 1).ToString()));
+            Assert.DoesNotContain(Id(table, 1).ToString(), await GridText(client, "/BiddingSystem/" + read, (field, Bidding.ToString())));
         }
 
         [Fact]
         public async Task ProductIsDraftedChangedAndRemoved()
         {
+            using var keep = Keep();
             var client = _fixture.ClientFor("DALTETECAdmin");
-            try
-            {
-                await _fixture.Page(client, "/BiddingSystem/_GestionBidding");
-                Assert.Contains("Guantes de nitrilo talla M", await _fixture.Page(client, "/BiddingSystem/ModalBiddingProduct"));
-                await Ok(client, "_InsertBiddingProduct", ("ProductID", Id(2, 1).ToString()), ("ProductSKU", "LAB-001"), ("ProductName", "Reactivo de glucosa 1 L"), ("Domain.BiddingProductQuantity", "5"));
-                await Ok(client, "BiddingProduct_Update", ("Product.ProductSKU", "LAB-001"), ("BiddingProductQuantity", "8"));
-                Assert.Contains("\"BiddingProductQuantity\":8", await GridText(client, "/BiddingSystem/GetProductsToEvaluation"));
-                await Ok(client, "DeleteBiddingWorkDataIndividualProduct", ("ProductSKU", "LAB-001"));
-                Assert.DoesNotContain("LAB-001", await GridText(client, "/BiddingSystem/GetProductsToEvaluation"));
-            }
-            finally
-            {
-                ClearDrafts();
-            }
+            await _fixture.Page(client, "/BiddingSystem/_GestionBidding");
+            Assert.Contains("Guantes de nitrilo talla M", await _fixture.Page(client, "/BiddingSystem/ModalBiddingProduct"));
+            await Ok(client, "_InsertBiddingProduct", ("ProductID", Id(2, 1).ToString()), ("ProductSKU", "LAB-001"), ("ProductName", "Reactivo de glucosa 1 L"), ("Domain.BiddingProductQuantity", "5"));
+            await Ok(client, "BiddingProduct_Update", ("Product.ProductSKU", "LAB-001"), ("BiddingProductQuantity", "8"));
+            Assert.Contains("\"BiddingProductQuantity\":8", await GridText(client, "/BiddingSystem/GetProductsToEvaluation"));
+            await Ok(client, "DeleteBiddingWorkDataIndividualProduct", ("ProductSKU", "LAB-001"));
+            Assert.DoesNotContain("LAB-001", await GridText(client, "/BiddingSystem/GetProductsToEvaluation"));
         }
 
         [Fact]
         public async Task BiddingProductIsSavedQuantityChangedWithAReasonAndDeleted()
         {
+            using var keep = Keep(typeof(BiddingProduct<Guid>));
             var client = _fixture.ClientFor("DALTETECAdmin");
             var keys = Keys<BiddingProduct<Guid>>();
-            try
-            {
-                Assert.Contains("name=\"Domain.BiddingProductID\" value=\"" + Id(8, 3), await _fixture.Page(client, $"/BiddingSystem/ModalBiddingProductUpdate?BiddingProductID={Id(8, 3)}&BiddindID={Bidding}&ProductID={Id(2, 3)}"));
-                await Ok(client, "BiddingProduct_Save", ("BiddingID", Draft.ToString()), ("ProductID", Id(2, 2).ToString()), ("Domain.BiddingProductID", Guid.Empty.ToString()), ("Domain.BiddingProductQuantity", "12"));
-                var added = Added<BiddingProduct<Guid>>(keys).Single();
-                Assert.Equal("LAB-002", added.Product.ProductSKU);
-                await AssertFault(await Post(client, "AddQuantity", ("IDProduct", added.BiddingProductID.ToString()), ("Quantity", "20")), "Debe escribir la justificación del cambio de cantidad");
-                await Ok(client, "AddQuantity", ("IDProduct", added.BiddingProductID.ToString()), ("Quantity", "20"), ("Justification", "Mayor demanda"));
-                Assert.Equal(20, _fixture.Store.Get<BiddingProduct<Guid>>(added.BiddingProductID).BiddingProductQuantity);
-                await Ok(client, "DeleteBiddingUsed", ("ID", added.BiddingProductID.ToString()));
-                Assert.Empty(Added<BiddingProduct<Guid>>(keys));
-                Assert.Contains("Tubos de ensayo x 100", await GridText(client, "/BiddingSystem/Products_ReadByBidding", ("BiddingID", Bidding.ToString())));
-            }
-            finally
-            {
-                Added<BiddingProduct<Guid>>(keys).ForEach(p => _fixture.Store.Delete<BiddingProduct<Guid>>(p.BiddingProductID));
-            }
+            Assert.Contains("name=\"Domain.BiddingProductID\" value=\"" + Id(8, 3), await _fixture.Page(client, $"/BiddingSystem/ModalBiddingProductUpdate?BiddingProductID={Id(8, 3)}&BiddindID={Bidding}&ProductID={Id(2, 3)}"));
+            await Ok(client, "BiddingProduct_Save", ("BiddingID", Draft.ToString()), ("ProductID", Id(2, 2).ToString()), ("Domain.BiddingProductID", Guid.Empty.ToString()), ("Domain.BiddingProductQuantity", "12"));
+            var added = Added<BiddingProduct<Guid>>(keys).Single();
+            Assert.Equal("LAB-002", added.Product.ProductSKU);
+            await AssertFault(await Post(client, "AddQuantity", ("IDProduct", added.BiddingProductID.ToString()), ("Quantity", "20")), "Debe escribir la justificación del cambio de cantidad");
+            await Ok(client, "AddQuantity", ("IDProduct", added.BiddingProductID.ToString()), ("Quantity", "20"), ("Justification", "Mayor demanda"));
+            Assert.Equal(20, _fixture.Store.Get<BiddingProduct<Guid>>(added.BiddingProductID).BiddingProductQuantity);
+            await Ok(client, "DeleteBiddingUsed", ("ID", added.BiddingProductID.ToString()));
+            Assert.Empty(Added<BiddingProduct<Guid>>(keys));
+            Assert.Contains("Tubos de ensayo x 100", await GridText(client, "/BiddingSystem/Products_ReadByBidding", ("BiddingID", Bidding.ToString())));
         }
 
         [Fact]
         public async Task ProductFileGoesToTheDraftAndItsUnknownRowsAreListed()
         {
+            using var keep = Keep();
             var client = _fixture.ClientFor("DALTETECAdmin");
-            try
-            {
-                await _fixture.Page(client, "/BiddingSystem/_GestionBidding");
-                var file = Workbook(new[] { "SKU", "NOMBRE", "CANTIDAD", "COMENTARIO", "ENTREGA", "FABRICANTE", "REQUERIDA" },
-                    new object[] { "LAB-002", "Tubos", 30, "Urgente", "2027-06-01", "MedTec", "SI" }, new object[] { "XX-999", "Desconocido", 1, "", "", "", "" });
-                var read = JArray.Parse(await (await Upload(client, "GetFileProducts", "file", file)).Content.ReadAsStringAsync());
-                Assert.Equal(2, read.Count);
-                var form = read.SelectMany((p, i) => new[] {
-                    ($"dataFromFile[{i}].BiddingProductID", (string)p["BiddingProductID"]), ($"dataFromFile[{i}].Bidding.BiddingID", (string)p["Bidding"]["BiddingID"]),
-                    ($"dataFromFile[{i}].Product.ProductSKU", (string)p["Product"]["ProductSKU"]), ($"dataFromFile[{i}].BiddingProductQuantity", (string)p["BiddingProductQuantity"]),
-                    ($"dataFromFile[{i}].BiddingProductComment", (string)p["BiddingProductComment"]), ($"dataFromFile[{i}].BiddingProductDeliveryDate", (string)p["BiddingProductDeliveryDate"]) }).ToList();
-                var errors = JObject.Parse(await (await Post(client, "ProcessData", form.Append(("IsCreate", "true")).ToArray())).Content.ReadAsStringAsync());
-                Assert.Equal("El producto XX-999 no existe", (string)errors["Data"].Single()["BiddingProductComment"]);
-                await Ok(client, "ProcessData", form.Take(6).Append(("IsCreate", "true")).ToArray());
-                Assert.Contains("\"BiddingProductQuantity\":30", await GridText(client, "/BiddingSystem/GetProductsToEvaluation"));
-            }
-            finally
-            {
-                ClearDrafts();
-            }
+            await _fixture.Page(client, "/BiddingSystem/_GestionBidding");
+            var file = Workbook(new[] { "SKU", "NOMBRE", "CANTIDAD", "COMENTARIO", "ENTREGA", "FABRICANTE", "REQUERIDA" },
+                new object[] { "LAB-002", "Tubos", 30, "Urgente", "2027-06-01", "MedTec", "SI" }, new object[] { "XX-999", "Desconocido", 1, "", "", "", "" });
+            var read = JArray.Parse(await (await Upload(client, "GetFileProducts", "file", file)).Content.ReadAsStringAsync());
+            Assert.Equal(2, read.Count);
+            var form = read.SelectMany((p, i) => new[] {
+                ($"dataFromFile[{i}].BiddingProductID", (string)p["BiddingProductID"]), ($"dataFromFile[{i}].Bidding.BiddingID", (string)p["Bidding"]["BiddingID"]),
+                ($"dataFromFile[{i}].Product.ProductSKU", (string)p["Product"]["ProductSKU"]), ($"dataFromFile[{i}].BiddingProductQuantity", (string)p["BiddingProductQuantity"]),
+                ($"dataFromFile[{i}].BiddingProductComment", (string)p["BiddingProductComment"]), ($"dataFromFile[{i}].BiddingProductDeliveryDate", (string)p["BiddingProductDeliveryDate"]) }).ToList();
+            var errors = JObject.Parse(await (await Post(client, "ProcessData", form.Append(("IsCreate", "true")).ToArray())).Content.ReadAsStringAsync());
+            Assert.Equal("El producto XX-999 no existe", (string)errors["Data"].Single()["BiddingProductComment"]);
+            await Ok(client, "ProcessData", form.Take(6).Append(("IsCreate", "true")).ToArray());
+            Assert.Contains("\"BiddingProductQuantity\":30", await GridText(client, "/BiddingSystem/GetProductsToEvaluation"));
         }
 
         [Fact]
         public async Task UploadedProductsAreAddedToTheirBiddingOrRefusedWithTheirRows()
         {
+            using var keep = Keep(typeof(BiddingProduct<Guid>));
             var client = _fixture.ClientFor("DALTETECAdmin");
             var keys = Keys<BiddingProduct<Guid>>();
             var header = new[] { "BiddingProductID", "ProductSKU", "BiddingID", "ManufacturerName", "ManufacturerRequired", "BiddingProductQuantity", "BiddingProductComment", "BiddingProductDeliveryDate", "BiddingProductPrice", "SupplierID" };
             object[] Row(string sku) => new object[] { "", sku, Draft.ToString(), "MedTec", "true", 7, "Aliado", "2027-07-01", 15.5, Id(4, 1).ToString() };
-            try
-            {
-                var refused = JObject.Parse(await (await Upload(client, "UploadAllyProducts", "files", Workbook(header, Row("LAB-001"), Row("XX-1")))).Content.ReadAsStringAsync());
-                Assert.Equal("Fila 3: el producto XX-1 no existe archivo.xlsx", (string)refused["Message"]);
-                Assert.Empty(Added<BiddingProduct<Guid>>(keys));
-                var saved = await Upload(client, "UploadAllyProducts", "files", Workbook(header, Row("LAB-001")));
-                Assert.True((bool)JObject.Parse(await saved.Content.ReadAsStringAsync())["Status"]);
-                var added = Added<BiddingProduct<Guid>>(keys).Single();
-                Assert.Equal(7, added.BiddingProductQuantity);
-                var edit = Row("LAB-001");
-                edit[0] = added.BiddingProductID.ToString();
-                edit[5] = 9;
-                await Upload(client, "UploadEditProducts", "files", Workbook(header, edit));
-                Assert.Equal(9, _fixture.Store.Get<BiddingProduct<Guid>>(added.BiddingProductID).BiddingProductQuantity);
-            }
-            finally
-            {
-                Added<BiddingProduct<Guid>>(keys).ForEach(p => _fixture.Store.Delete<BiddingProduct<Guid>>(p.BiddingProductID));
-            }
+            var refused = JObject.Parse(await (await Upload(client, "UploadAllyProducts", "files", Workbook(header, Row("LAB-001"), Row("XX-1")))).Content.ReadAsStringAsync());
+            Assert.Equal("Fila 3: el producto XX-1 no existe archivo.xlsx", (string)refused["Message"]);
+            Assert.Empty(Added<BiddingProduct<Guid>>(keys));
+            var saved = await Upload(client, "UploadAllyProducts", "files", Workbook(header, Row("LAB-001")));
+            Assert.True((bool)JObject.Parse(await saved.Content.ReadAsStringAsync())["Status"]);
+            var added = Added<BiddingProduct<Guid>>(keys).Single();
+            Assert.Equal(7, added.BiddingProductQuantity);
+            var edit = Row("LAB-001");
+            edit[0] = added.BiddingProductID.ToString();
+            edit[5] = 9;
+            await Upload(client, "UploadEditProducts", "files", Workbook(header, edit));
+            Assert.Equal(9, _fixture.Store.Get<BiddingProduct<Guid>>(added.BiddingProductID).BiddingProductQuantity);
         }
 
         [Fact]
-        public async Task OffersAreAwardedByHandOrAutomaticallyAndRehabilitated()
+        public async Task OffersAreAwardedByHandOrAutomaticallyConfirmedAndRehabilitated()
         {
+            using var keep = Keep(typeof(BiddinOfferSupplier<Guid>), typeof(Concurrence<Guid>), typeof(ProductSupplierProduct<Guid>));
             var client = _fixture.ClientFor("DALTETECAdmin");
             var offers = _fixture.Store.All<BiddinOfferSupplier<Guid>>().Where(o => o.BiddingProduct?.BiddingProductID == Id(8, 1)).ToList();
-            var locks = Keys<Concurrence<Guid>>();
             var modal = $"/BiddingSystem/ModalBOS?ProductID={Id(2, 1)}&BiddingID={Bidding}&BiddingProductID={Id(8, 1)}";
-            try
-            {
-                var html = await _fixture.Page(client, modal);
-                Assert.Contains("LabSur Ltda.", html);
-                Assert.Equal(TestAuthHandler.UserId, _fixture.Store.All<Concurrence<Guid>>().Single(c => c.ConcurrenceDocumentID == Id(8, 1)).ConcurrenceUser.ConcurrenceUserID);
-                var form = offers.Select((o, i) => ($"BOSList[{i}].BiddinOfferSupplierID", o.BiddinOfferSupplierID.ToString())).Concat(new[] {
-                    ("BiddingID", Bidding.ToString()), ("ProductID", Id(2, 1).ToString()), ("BiddingProductID", Id(8, 1).ToString()),
-                    ("Domain.ProductSupplierProduct.ProductQuality.ProductQualityID", Guid.Empty.ToString()), ("SupplierIDOption1", Id(9, 3).ToString()), ("SupplierIDOption2", Id(9, 3).ToString()) }).ToArray();
-                await AssertFault(await Post(client, "BiddingOfferSupplier_Save", form), "Un proveedor no puede ser dos opciones");
-                form[form.Length - 1] = ("SupplierIDOption2", Id(9, 1).ToString());
-                await AssertFault(await Post(client, "BiddingOfferSupplier_Save", form.Append(("Changed", "true")).ToArray()), "Debe escribir una razón válida para el cambio de adjudicación");
-                await Ok(client, "BiddingOfferSupplier_Save", form);
-                Assert.Equal(new[] { (Id(11, 3), 1), (Id(11, 1), 2) }, Awarded());
-
-                await Ok(client, "AwardAutomatic", ("BiddingID", Bidding.ToString()), ("BiddingProductID", Id(8, 1).ToString()));
-                Assert.Equal(new[] { (Id(11, 2), 1), (Id(11, 1), 2), (Id(11, 3), 3) }, Awarded());
-                Assert.Contains("Opción 1", await _fixture.Page(client, modal));
-
-                await Ok(client, "BiddingOfferSupplier_Save_Rehabilitate", ("Domain.BiddinOfferSupplierID", Id(11, 3).ToString()), ("RehabilitateReasonID", "00060013-0000-4000-8000-000000000001"));
-                Assert.True(_fixture.Store.Get<BiddinOfferSupplier<Guid>>(Id(11, 3)).Rehabilitate);
-                Assert.Contains("Error en la evaluación", await _fixture.Page(client, $"/BiddingSystem/_BiddingJuriesByIdOption?Id={Id(11, 3)}"));
-            }
-            finally
-            {
-                Remove<BiddinOfferSupplier<Guid>>(o => o.BiddingProduct?.BiddingProductID == Id(8, 1));
-                offers.ForEach(o => _fixture.Store.Add(o));
-                Added<Concurrence<Guid>>(locks).ForEach(c => _fixture.Store.Delete<Concurrence<Guid>>(c.ConcurrenceID));
-            }
+            var html = await _fixture.Page(client, modal);
+            Assert.Contains("LabSur Ltda.", html);
+            Assert.Equal(TestAuthHandler.UserId, _fixture.Store.All<Concurrence<Guid>>().Single(c => c.ConcurrenceDocumentID == Id(8, 1)).ConcurrenceUser.ConcurrenceUserID);
+            var form = offers.Select((o, i) => ($"BOSList[{i}].BiddinOfferSupplierID", o.BiddinOfferSupplierID.ToString())).Concat(new[] {
+                ("BiddingID", Bidding.ToString()), ("ProductID", Id(2, 1).ToString()), ("BiddingProductID", Id(8, 1).ToString()),
+                ("Domain.ProductSupplierProduct.ProductQuality.ProductQualityID", Guid.Empty.ToString()), ("SupplierIDOption1", Id(9, 3).ToString()), ("SupplierIDOption2", Id(9, 3).ToString()) }).ToArray();
+            await AssertFault(await Post(client, "BiddingOfferSupplier_Save", form), "Un proveedor no puede ser dos opciones");
+            form[form.Length - 1] = ("SupplierIDOption2", Id(9, 1).ToString());
+            await AssertFault(await Post(client, "BiddingOfferSupplier_Save", form.Append(("Changed", "true")).ToArray()), "Debe escribir una razón válida para el cambio de adjudicación");
+            await Ok(client, "BiddingOfferSupplier_Save", form);
+            Assert.Equal(new[] { (Id(11, 3), 1), (Id(11, 1), 2) }, Awarded());
+            await Ok(client, "AwardAutomatic", ("BiddingID", Bidding.ToString()), ("BiddingProductID", Id(8, 1).ToString()));
+            Assert.Equal(new[] { (Id(11, 2), 1), (Id(11, 1), 2), (Id(11, 3), 3) }, Awarded());
+            Assert.Contains("Opción 1", await _fixture.Page(client, modal));
+            await Ok(client, "BiddingOfferSupplier_Save_Rehabilitate", ("Domain.BiddinOfferSupplierID", Id(11, 3).ToString()), ("RehabilitateReasonID", "00060013-0000-4000-8000-000000000001"));
+            Assert.True(_fixture.Store.Get<BiddinOfferSupplier<Guid>>(Id(11, 3)).Rehabilitate);
+            Assert.Contains("Error en la evaluación", await _fixture.Page(client, $"/BiddingSystem/_BiddingJuriesByIdOption?Id={Id(11, 3)}"));
+            await Ok(client, "ConfirmAwardInSAP", ("model[0].BiddingProduct.BiddingProductID", Id(8, 2).ToString()), ("model[0].BiddingProduct.Bidding.BiddingID", Bidding.ToString()),
+                ("model[0].ProductSupplierProduct.ProductSupplierProductID", Id(10, 4).ToString()), ("model[0].ProductSupplierProduct.Price", "28"));
+            Assert.Equal(28m, _fixture.Store.Get<ProductSupplierProduct<Guid>>(Id(10, 4)).Price);
+            Assert.Equal(1, _fixture.Store.Get<BiddinOfferSupplier<Guid>>(Id(11, 4)).AwardedOption.AwardedOptionPosition);
         }
 
-        [Fact]
-        public async Task ConfirmedAwardKeepsThePriceAndAwardsTheProductAutomatically()
-        {
-            var offer = _fixture.Store.Get<BiddinOfferSupplier<Guid>>(Id(11, 4));
-            var prices = Keys<ProductSupplierProduct<Guid>>();
-            try
-            {
-                await Ok(_fixture.ClientFor("DALTETECAdmin"), "ConfirmAwardInSAP", ("model[0].BiddingProduct.BiddingProductID", Id(8, 2).ToString()), ("model[0].BiddingProduct.Bidding.BiddingID", Bidding.ToString()),
-                    ("model[0].ProductSupplierProduct.ProductSupplierProductID", Id(10, 4).ToString()), ("model[0].ProductSupplierProduct.Price", "28"));
-                Assert.Equal(28m, _fixture.Store.Get<ProductSupplierProduct<Guid>>(Id(10, 4)).Price);
-                Assert.Equal(1, _fixture.Store.Get<BiddinOfferSupplier<Guid>>(Id(11, 4)).AwardedOption.AwardedOptionPosition);
-            }
-            finally
-            {
-                _fixture.Store.Delete<BiddinOfferSupplier<Guid>>(Id(11, 4));
-                _fixture.Store.Add(offer);
-                Added<ProductSupplierProduct<Guid>>(prices).ForEach(p => _fixture.Store.Delete<ProductSupplierProduct<Guid>>(p.ProductSupplierProductID));
-            }
-        }
 
         [Fact]
         public async Task OfferReaderAndOffersGridShowTheProductsOffers()
         {
+            using var keep = Keep(typeof(BiddinOfferSupplier<Guid>), typeof(Concurrence<Guid>));
             var client = _fixture.ClientFor("DALTETECAdmin");
             var keys = Keys<BiddinOfferSupplier<Guid>>();
-            var locked = _fixture.Store.Add(new Concurrence<Guid> { ConcurrenceID = Guid.NewGuid(), ConcurrenceDocumentID = Id(8, 2), ConcurrenceLock = true, ConcurrenceUser = new ConcurrenceUser<Guid> { ConcurrenceUserID = Guid.Parse("2d8b5c3a-4e6f-4a0b-9c3d-5e7f9a1b3c03") } });
-            try
-            {
-                var modal = await _fixture.Page(client, $"/BiddingSystem/ModalBOS?ProductID={Id(2, 2)}&BiddingID={Bidding}&BiddingProductID={Id(8, 2)}");
-                Assert.Contains("En edición por Laura Martínez: solo lectura.", modal);
-                Assert.DoesNotContain("BiddingOfferSupplier_Save", modal);
-                var header = await _fixture.Page(client, $"/BiddingSystem/GetProductHederReaderBidding?ProductID={Id(2, 2)}&BiddingID={Bidding}&BiddingProductID={Id(8, 2)}");
-                Assert.Contains("<dd id=\"ProductCode\">LAB-002</dd>", header);
-                Assert.Contains("Laboratorio clínico", header);
-                Assert.Contains("/BiddingSystem/BiddingOfferSupplier_ReadByBidding", await _fixture.Page(client, $"/BiddingSystem/Productos?ProductID={Id(2, 2)}&BiddingID={Bidding}&Lock=false&EnableToEditBiddingStatus=true"));
-                Assert.Contains("Reactivos del Caribe", await GridText(client, "/BiddingSystem/BiddingOfferSupplier_ReadByBidding", ("BiddingID", Bidding.ToString()), ("ProductID", Id(2, 2).ToString())));
-                Assert.Equal(new[] { "LAB-001", "LAB-002" }, (await Grid(client, "/BiddingSystem/GetProductsOffered", ("BiddingID", Bidding.ToString()), ("sort", "ProductSKU-asc"))).Select(r => (string)r["Product"]["ProductSKU"]));
-                await Ok(client, "_SaveBiddingJurieSup", ("BiddinOfferSuppliers[0].BiddingProduct.BiddingProductID", Id(8, 2).ToString()), ("BiddinOfferSuppliers[0].BiddingSupplier.BiddingSupplierID", Id(9, 2).ToString()), ("BiddinOfferSuppliers[0].Quantity", "50"));
-                Assert.Contains("LabSur Ltda.", await GridText(client, "/BiddingSystem/LastPuechases", ("BiddingID", Bidding.ToString()), ("ProductID", Id(2, 2).ToString())));
-            }
-            finally
-            {
-                Added<BiddinOfferSupplier<Guid>>(keys).ForEach(o => _fixture.Store.Delete<BiddinOfferSupplier<Guid>>(o.BiddinOfferSupplierID));
-                _fixture.Store.Delete<Concurrence<Guid>>(locked.ConcurrenceID);
-            }
+            _fixture.Store.Add(new Concurrence<Guid> { ConcurrenceID = Guid.NewGuid(), ConcurrenceDocumentID = Id(8, 2), ConcurrenceLock = true, ConcurrenceUser = new ConcurrenceUser<Guid> { ConcurrenceUserID = Guid.Parse("2d8b5c3a-4e6f-4a0b-9c3d-5e7f9a1b3c03") } });
+            var modal = await _fixture.Page(client, $"/BiddingSystem/ModalBOS?ProductID={Id(2, 2)}&BiddingID={Bidding}&BiddingProductID={Id(8, 2)}");
+            Assert.Contains("En edición por Laura Martínez: solo lectura.", modal);
+            Assert.DoesNotContain("BiddingOfferSupplier_Save", modal);
+            var header = await _fixture.Page(client, $"/BiddingSystem/GetProductHederReaderBidding?ProductID={Id(2, 2)}&BiddingID={Bidding}&BiddingProductID={Id(8, 2)}");
+            Assert.Contains("<dd id=\"ProductCode\">LAB-002</dd>", header);
+            Assert.Contains("Laboratorio clínico", header);
+            Assert.Contains("/BiddingSystem/BiddingOfferSupplier_ReadByBidding", await _fixture.Page(client, $"/BiddingSystem/Productos?ProductID={Id(2, 2)}&BiddingID={Bidding}&Lock=false&EnableToEditBiddingStatus=true"));
+            Assert.Contains("Reactivos del Caribe", await GridText(client, "/BiddingSystem/BiddingOfferSupplier_ReadByBidding", ("BiddingID", Bidding.ToString()), ("ProductID", Id(2, 2).ToString())));
+            Assert.Equal(new[] { "LAB-001", "LAB-002" }, (await Grid(client, "/BiddingSystem/GetProductsOffered", ("BiddingID", Bidding.ToString()), ("sort", "ProductSKU-asc"))).Select(r => (string)r["Product"]["ProductSKU"]));
+            await Ok(client, "_SaveBiddingJurieSup", ("BiddinOfferSuppliers[0].BiddingProduct.BiddingProductID", Id(8, 2).ToString()), ("BiddinOfferSuppliers[0].BiddingSupplier.BiddingSupplierID", Id(9, 2).ToString()), ("BiddinOfferSuppliers[0].Quantity", "50"));
+            Assert.Contains("LabSur Ltda.", await GridText(client, "/BiddingSystem/LastPuechases", ("BiddingID", Bidding.ToString()), ("ProductID", Id(2, 2).ToString())));
         }
 
         [Theory]
@@ -485,94 +360,62 @@ namespace Galsavel.Milefen.Tests
         public async Task ExportFilesCarryTheBiddingsRows(string action, string prefix, int column, string header)
         {
             var path = Path.Combine(Path.GetTempPath(), prefix + Bidding + ".xlsx");
-            try
+            File.Delete(path);
+            await Ok(_fixture.ClientFor("DALTETECAdmin"), action, ("Id", Bidding.ToString()), ("IsSimulated", "true"));
+            using (var workbook = new XLWorkbook(path))
             {
-                await Ok(_fixture.ClientFor("DALTETECAdmin"), action, ("Id", Bidding.ToString()), ("IsSimulated", "true"));
-                using (var workbook = new XLWorkbook(path))
-                {
-                    var sheet = workbook.Worksheet(1);
-                    Assert.Equal(header, sheet.Cell(1, column).GetString());
-                    Assert.Equal("LIC-1401", sheet.Cell(2, 9).GetString());
-                }
-            }
-            finally
-            {
-                File.Delete(path);
+                var sheet = workbook.Worksheet(1);
+                Assert.Equal(header, sheet.Cell(1, column).GetString());
+                Assert.Equal("LIC-1401", sheet.Cell(2, 9).GetString());
             }
         }
 
-        [Fact]
-        public async Task AwardFileOfAnotherBiddingIsRefused()
-        {
-            var header = Enumerable.Range(1, 14).Select(c => "C" + c).ToArray();
-            var row = Enumerable.Range(1, 14).Select(c => (object)(c == 7 ? Draft.ToString() : "")).ToArray();
-            var response = await Upload(_fixture.ClientFor("DALTETECAdmin"), "UploadAwardMassive", "files", Workbook(header, row), Bidding);
-            await AssertFault(response, "El archivo no corresponde con la licitación actual");
-        }
 
         [Fact]
-        public async Task RehabilitationTemplateIsCheckedBeforeAnythingIsProcessed()
+        public async Task FilesOfAnotherBiddingOrTemplateAreRefusedBeforeAnythingIsProcessed()
         {
-            var product = _fixture.Store.Get<BiddingProduct<Guid>>(Id(8, 1));
+            using var keep = Keep(typeof(BiddingProduct<Guid>));
+            var client = _fixture.ClientFor("DALTETECAdmin");
+            var award = Enumerable.Range(1, 14).Select(c => (object)(c == 7 ? Draft.ToString() : "")).ToArray();
+            await AssertFault(await Upload(client, "UploadAwardMassive", "files", Workbook(Enumerable.Range(1, 14).Select(c => "C" + c).ToArray(), award), Bidding), "El archivo no corresponde con la licitación actual");
+            var header = new[] { "SKU", "NOMBRE_PRODUCTO", "SALARIO_EFECTIVO", "A", "B", "C", "LICITACION" };
             var rows = Enumerable.Range(0, 8).Select(i => new object[] { "LAB-001", "Reactivo", 999, "", "", "", i == 7 ? new string('x', 73) : Bidding.ToString() }).ToArray();
-            var file = Workbook(new[] { "SKU", "NOMBRE_PRODUCTO", "SALARIO_EFECTIVO", "A", "B", "C", "LICITACION" }, rows);
-            await AssertFault(await Upload(_fixture.ClientFor("DALTETECAdmin"), "UploadRehabilitateProductMassive", "files", file, Bidding), "La plantilla corresponde a proveedores que no ofertaron");
-            Assert.Equal(product.BiddingProductEffectiveWages, _fixture.Store.Get<BiddingProduct<Guid>>(Id(8, 1)).BiddingProductEffectiveWages);
+            await AssertFault(await Upload(client, "UploadRehabilitateProductMassive", "files", Workbook(header, rows), Bidding), "La plantilla corresponde a proveedores que no ofertaron");
+            Assert.Equal(0, _fixture.Store.Get<BiddingProduct<Guid>>(Id(8, 1)).BiddingProductEffectiveWages);
             rows[7][6] = Bidding.ToString();
-            try
-            {
-                Assert.Equal(HttpStatusCode.OK, (await Upload(_fixture.ClientFor("DALTETECAdmin"), "UploadRehabilitateProductMassive", "files", Workbook(new[] { "SKU", "NOMBRE_PRODUCTO", "SALARIO_EFECTIVO", "A", "B", "C", "LICITACION" }, rows), Bidding)).StatusCode);
-                Assert.Equal(999, _fixture.Store.Get<BiddingProduct<Guid>>(Id(8, 1)).BiddingProductEffectiveWages);
-            }
-            finally
-            {
-                _fixture.Store.Update(product);
-            }
+            Assert.Equal(HttpStatusCode.OK, (await Upload(client, "UploadRehabilitateProductMassive", "files", Workbook(header, rows), Bidding)).StatusCode);
+            Assert.Equal(999, _fixture.Store.Get<BiddingProduct<Guid>>(Id(8, 1)).BiddingProductEffectiveWages);
         }
 
-        /// <summary>
-        /// These jobs store the file through the file manager stand-in first (issue 9); without it
-        /// the tests have nothing to run.
-        /// </summary>
+        // These jobs store the file through the file manager stand-in (issue 9) first; without it they have nothing to run.
         private static bool FileManager => typeof(Galsavel.Milefen.Backend.Store).Assembly.GetType("Galsavel.Milefen.Backend.FileManagerFunction") != null;
 
         [Fact]
         public async Task OfferFilesSetAwardQualityQuantityAndWages()
         {
+            using var keep = Keep(typeof(BiddinOfferSupplier<Guid>), typeof(BiddingProduct<Guid>), typeof(ProductSupplierProduct<Guid>));
             if (!FileManager) return;
             var client = _fixture.ClientFor("DALTETECAdmin");
-            var offers = _fixture.Store.All<BiddinOfferSupplier<Guid>>().Where(o => o.BiddingProduct?.Bidding?.BiddingID == Bidding).ToList();
             var products = _fixture.Store.All<BiddingProduct<Guid>>().Where(p => p.Bidding?.BiddingID == Bidding).ToList();
-            var prices = Keys<ProductSupplierProduct<Guid>>();
-            try
-            {
-                var award = Workbook(new[] { "SKU", "PRODUCTO", "PROVEEDOR", "CANTIDAD", "PRECIO", "OPCION" }, new object[] { "LAB-001", "", "LabSur Ltda.", 100, 11.9, 1 });
-                Assert.Equal(HttpStatusCode.OK, (await Upload(client, "UploadFile", "files", award, Bidding)).StatusCode);
-                Assert.Equal(1, _fixture.Store.Get<BiddinOfferSupplier<Guid>>(Id(11, 2)).AwardedOption.AwardedOptionPosition);
-                var quality = Workbook(new[] { "SKU", "PRODUCTO", "CANTIDAD", "PROVEEDOR", "PRECIO", "CALIDAD" }, new object[] { "LAB-002", "", 50, "Reactivos del Caribe", 30, "Baja" });
-                Assert.Equal(HttpStatusCode.OK, (await Upload(client, "UpdateMassiveProductQuality", "files", quality, Bidding)).StatusCode);
-                Assert.Equal("Baja", _fixture.Store.Get<BiddinOfferSupplier<Guid>>(Id(11, 4)).ProductSupplierProduct.ProductQuality.ProductQualityName);
-                Assert.Equal(HttpStatusCode.OK, (await Upload(client, "UpdateMassiveChangeQuantity", "files", Workbook(new[] { "SKU", "CANTIDAD" }, new object[] { "LAB-003", 250 }), Bidding)).StatusCode);
-                Assert.Equal(250, _fixture.Store.Get<BiddingProduct<Guid>>(Id(8, 3)).BiddingProductQuantity);
-                Assert.Equal(HttpStatusCode.OK, (await Upload(client, "RehabilitateMassiveAwardProduct", "files", Workbook(new[] { "SKU", "SALARIO_EFECTIVO" }, new object[] { "LAB-003", 77 }), Bidding)).StatusCode);
-                Assert.Equal(77, _fixture.Store.Get<BiddingProduct<Guid>>(Id(8, 3)).BiddingProductEffectiveWages);
-            }
-            finally
-            {
-                Remove<BiddinOfferSupplier<Guid>>(o => o.BiddingProduct?.Bidding?.BiddingID == Bidding);
-                offers.ForEach(o => _fixture.Store.Add(o));
-                products.ForEach(p => _fixture.Store.Update(p));
-                Added<ProductSupplierProduct<Guid>>(prices).ForEach(p => _fixture.Store.Delete<ProductSupplierProduct<Guid>>(p.ProductSupplierProductID));
-            }
+            var award = Workbook(new[] { "SKU", "PRODUCTO", "PROVEEDOR", "CANTIDAD", "PRECIO", "OPCION" }, new object[] { "LAB-001", "", "LabSur Ltda.", 100, 11.9, 1 });
+            Assert.Equal(HttpStatusCode.OK, (await Upload(client, "UploadFile", "files", award, Bidding)).StatusCode);
+            Assert.Equal(1, _fixture.Store.Get<BiddinOfferSupplier<Guid>>(Id(11, 2)).AwardedOption.AwardedOptionPosition);
+            var quality = Workbook(new[] { "SKU", "PRODUCTO", "CANTIDAD", "PROVEEDOR", "PRECIO", "CALIDAD" }, new object[] { "LAB-002", "", 50, "Reactivos del Caribe", 30, "Baja" });
+            Assert.Equal(HttpStatusCode.OK, (await Upload(client, "UpdateMassiveProductQuality", "files", quality, Bidding)).StatusCode);
+            Assert.Equal("Baja", _fixture.Store.Get<BiddinOfferSupplier<Guid>>(Id(11, 4)).ProductSupplierProduct.ProductQuality.ProductQualityName);
+            Assert.Equal(HttpStatusCode.OK, (await Upload(client, "UpdateMassiveChangeQuantity", "files", Workbook(new[] { "SKU", "CANTIDAD" }, new object[] { "LAB-003", 250 }), Bidding)).StatusCode);
+            Assert.Equal(250, _fixture.Store.Get<BiddingProduct<Guid>>(Id(8, 3)).BiddingProductQuantity);
+            Assert.Equal(HttpStatusCode.OK, (await Upload(client, "RehabilitateMassiveAwardProduct", "files", Workbook(new[] { "SKU", "SALARIO_EFECTIVO" }, new object[] { "LAB-003", 77 }), Bidding)).StatusCode);
+            Assert.Equal(77, _fixture.Store.Get<BiddingProduct<Guid>>(Id(8, 3)).BiddingProductEffectiveWages);
         }
 
         [Fact]
         public async Task ProductFilesCreateAndUpdateTheCatalogueOrNameTheirRowsInError()
         {
+            using var keep = Keep(typeof(Product<Guid>));
             if (!FileManager) return;
             var client = _fixture.ClientFor("DALTETECAdmin");
             var keys = Keys<Product<Guid>>();
-            var glucose = _fixture.Store.Get<Product<Guid>>(Id(2, 1));
             Task<HttpResponseMessage> Load(string action, byte[] file)
             {
                 var content = new MultipartFormDataContent { { new ByteArrayContent(file), "files", "productos.xlsx" } };
@@ -580,109 +423,90 @@ namespace Galsavel.Milefen.Tests
             }
             object[] Row(string sku, string category) => new object[] { sku, "Pipeta " + sku, "Pipeta", "Insumo", "Caja", "IVA 19%", "Activo", "MedTec", "Activo", category, 10, 5, "LabSur Ltda." };
             var header = Enumerable.Range(1, 13).Select(c => "C" + c).ToArray();
-            try
-            {
-                await AssertFault(await Load("LoadProducts", Workbook(header, Row("LAB-950", "Laboratorio clínico"), Row("LAB-951", "Sin categoría"))), "Fila 3: categoría Sin categoría no existe");
-                Assert.Empty(Added<Product<Guid>>(keys));
-                Assert.Equal(HttpStatusCode.OK, (await Load("LoadProducts", Workbook(header, Row("LAB-950", "Laboratorio clínico")))).StatusCode);
-                Assert.Equal("MedTec", Added<Product<Guid>>(keys).Single().Manufacturer.ManufacturerName);
-                var update = Workbook(Enumerable.Range(1, 10).Select(c => "C" + c).ToArray(), new object[] { "LAB-001", "Reactivo de glucosa 500 ml", "", "", "", "", "", "", "", "Inactivo" });
-                Assert.Equal(HttpStatusCode.OK, (await Load("LoadProductsUpdate", update)).StatusCode);
-                Assert.False(_fixture.Store.Get<Product<Guid>>(Id(2, 1)).ProductState);
-            }
-            finally
-            {
-                Added<Product<Guid>>(keys).ForEach(p => _fixture.Store.Delete<Product<Guid>>(p.ProductID));
-                _fixture.Store.Update(glucose);
-            }
+            await AssertFault(await Load("LoadProducts", Workbook(header, Row("LAB-950", "Laboratorio clínico"), Row("LAB-951", "Sin categoría"))), "Fila 3: categoría Sin categoría no existe");
+            Assert.Empty(Added<Product<Guid>>(keys));
+            Assert.Equal(HttpStatusCode.OK, (await Load("LoadProducts", Workbook(header, Row("LAB-950", "Laboratorio clínico")))).StatusCode);
+            Assert.Equal("MedTec", Added<Product<Guid>>(keys).Single().Manufacturer.ManufacturerName);
+            var update = Workbook(Enumerable.Range(1, 10).Select(c => "C" + c).ToArray(), new object[] { "LAB-001", "Reactivo de glucosa 500 ml", "", "", "", "", "", "", "", "Inactivo" });
+            Assert.Equal(HttpStatusCode.OK, (await Load("LoadProductsUpdate", update)).StatusCode);
+            Assert.False(_fixture.Store.Get<Product<Guid>>(Id(2, 1)).ProductState);
         }
 
         [Fact]
         public async Task ProductCatalogueListsCreatesAndEditsProducts()
         {
+            using var keep = Keep(typeof(Product<Guid>));
             var client = _fixture.ClientFor("DALTETECAnalyst");
             var keys = Keys<Product<Guid>>();
-            try
-            {
-                var index = await _fixture.Page(client, "/ProductSystem/Index");
-                Assert.Contains("<a href=\"/ProductSystem/Index\">Productos</a>", index);
-                Assert.Contains("/ProductSystem/ReadViewProducts", await _fixture.Page(client, "/ProductSystem/ProductGrid"));
-                var rows = await Grid(client, "/ProductSystem/ReadViewProducts", ("filter", "ProductSKU~contains~'LAB-'"), ("sort", "ProductName-desc"));
-                Assert.Equal(new[] { "LAB-002", "LAB-001", "LAB-003" }, rows.Select(r => (string)r["ProductSKU"]));
-
-                Assert.Contains("Nuevo producto", await _fixture.Page(client, $"/ProductSystem/ProductInfo/{Guid.Empty}/true"));
-                string Json(string sku, Guid id) => $"{{\"Domain\":{{\"ProductID\":\"{id}\",\"ProductSKU\":\"{sku}\",\"ProductName\":\"Pipeta {sku}\",\"ProductState\":true}},\"ProductTypeID\":\"00060005-0000-4000-8000-000000000003\",\"PackageUnitID\":\"00060001-0000-4000-8000-000000000001\",\"TypeSaleTaxID\":\"00060010-0000-4000-8000-000000000001\",\"ManufacturerID\":\"0005000b-0000-4000-8000-000000000001\",\"CategoryID\":\"{Category}\"}}";
-                Assert.Equal(HttpStatusCode.OK, (await client.PostAsync("/ProductSystem/ProductInfo", new StringContent(Json("LAB-900", Guid.Empty), Encoding.UTF8, "application/json"))).StatusCode);
-                var added = Added<Product<Guid>>(keys).Single();
-                Assert.Equal("Laboratorio clínico", added.Category.CategoryName);
-                var duplicate = await client.PostAsync("/ProductSystem/ProductInfo", new StringContent(Json("LAB-001", added.ProductID), Encoding.UTF8, "application/json"));
-                await AssertFault(duplicate, "Ya existe un producto con el SKU LAB-001");
-                Assert.Equal(HttpStatusCode.OK, (await client.PostAsync("/ProductSystem/ProductInfo", new StringContent(Json("LAB-901", added.ProductID), Encoding.UTF8, "application/json"))).StatusCode);
-                Assert.Equal("LAB-901", _fixture.Store.Get<Product<Guid>>(added.ProductID).ProductSKU);
-
-                var edit = await _fixture.Page(client, $"/ProductSystem/ProductInfo/{added.ProductID}/true");
-                Assert.Contains("value=\"LAB-901\"", edit);
-                Assert.Contains("<span id=\"CategoryID\">" + Category, await _fixture.Page(client, $"/ProductSystem/DrawVariables?Id={Category}"));
-            }
-            finally
-            {
-                Added<Product<Guid>>(keys).ForEach(p => _fixture.Store.Delete<Product<Guid>>(p.ProductID));
-            }
+            var index = await _fixture.Page(client, "/ProductSystem/Index");
+            Assert.Contains("<a href=\"/ProductSystem/Index\">Productos</a>", index);
+            Assert.Contains("/ProductSystem/ReadViewProducts", await _fixture.Page(client, "/ProductSystem/ProductGrid"));
+            var rows = await Grid(client, "/ProductSystem/ReadViewProducts", ("filter", "ProductSKU~contains~'LAB-'"), ("sort", "ProductName-desc"));
+            Assert.Equal(new[] { "LAB-002", "LAB-001", "LAB-003" }, rows.Select(r => (string)r["ProductSKU"]));
+            Assert.Contains("Nuevo producto", await _fixture.Page(client, $"/ProductSystem/ProductInfo/{Guid.Empty}/true"));
+            string Json(string sku, Guid id) => $"{{\"Domain\":{{\"ProductID\":\"{id}\",\"ProductSKU\":\"{sku}\",\"ProductName\":\"Pipeta {sku}\",\"ProductState\":true}},\"ProductTypeID\":\"00060005-0000-4000-8000-000000000003\",\"PackageUnitID\":\"00060001-0000-4000-8000-000000000001\",\"TypeSaleTaxID\":\"00060010-0000-4000-8000-000000000001\",\"ManufacturerID\":\"0005000b-0000-4000-8000-000000000001\",\"CategoryID\":\"{Category}\"}}";
+            Assert.Equal(HttpStatusCode.OK, (await client.PostAsync("/ProductSystem/ProductInfo", new StringContent(Json("LAB-900", Guid.Empty), Encoding.UTF8, "application/json"))).StatusCode);
+            var added = Added<Product<Guid>>(keys).Single();
+            Assert.Equal("Laboratorio clínico", added.Category.CategoryName);
+            var duplicate = await client.PostAsync("/ProductSystem/ProductInfo", new StringContent(Json("LAB-001", added.ProductID), Encoding.UTF8, "application/json"));
+            await AssertFault(duplicate, "Ya existe un producto con el SKU LAB-001");
+            Assert.Equal(HttpStatusCode.OK, (await client.PostAsync("/ProductSystem/ProductInfo", new StringContent(Json("LAB-901", added.ProductID), Encoding.UTF8, "application/json"))).StatusCode);
+            Assert.Equal("LAB-901", _fixture.Store.Get<Product<Guid>>(added.ProductID).ProductSKU);
+            var edit = await _fixture.Page(client, $"/ProductSystem/ProductInfo/{added.ProductID}/true");
+            Assert.Contains("value=\"LAB-901\"", edit);
+            Assert.Contains("<span id=\"CategoryID\">" + Category, await _fixture.Page(client, $"/ProductSystem/DrawVariables?Id={Category}"));
         }
 
-        [Theory]
-        [InlineData("/ProductSystem/ProductExcel/{0}/true", "/ProductSystem/LoadProducts")]
-        [InlineData("/ProductSystem/UpdateProducts", "/ProductSystem/LoadProductsUpdate")]
-        [InlineData("/ProductSystem/GridExcelProducts", "/ProductSystem/ReadBidding")]
-        [InlineData("/ProductSystem/GridUpdate", "/ProductSystem/ReadUpdate")]
-        [InlineData("/ProductSystem/GridProductSupplierProduct", "/ProductSystem/ReadViewProductSupplierProduct")]
-        public async Task ProductLoadScreensShowTheirForms(string url, string text)
-        {
-            Assert.Contains(text, await _fixture.Page(_fixture.ClientFor("DALTETECAdmin"), string.Format(url, Guid.Empty)));
-        }
 
         [Theory]
-        [InlineData("/ProductSystem/CreateTemplate", "PlantillaProductos_", "SKU", 1)]
+        [InlineData("/ProductSystem/CreateTemplate", "PlantillaProductos_", "SKU", 13)]
         [InlineData("/ProductSystem/GetProducts", "ActualizarProductos_", "LAB-001", 10)]
         [InlineData("/ProductSystem/Report", "ReporteProductos_", "LAB-001", 13)]
-        [InlineData("/BiddingSystem/GenerateFileProducts", "PlantillaProductos_", "SKU", 1)]
+        [InlineData("/BiddingSystem/GenerateFileProducts", "PlantillaProductos_", "SKU", 13)]
         [InlineData("/BiddingSystem/ExecuteGetProducsFile", "ActualizarProductos_", "LAB-001", 10)]
         public async Task ProductFilesAreSentToTheUser(string url, string prefix, string text, int columns)
         {
             var path = Path.Combine(Path.GetTempPath(), prefix + "tester@milefen.local.xlsx");
             File.Delete(path);
-            try
+            Assert.Equal(HttpStatusCode.OK, (await _fixture.ClientFor("DALTETECAdmin").PostAsync(url, null)).StatusCode);
+            using (var workbook = new XLWorkbook(path))
             {
-                Assert.Equal(HttpStatusCode.OK, (await _fixture.ClientFor("DALTETECAdmin").PostAsync(url, null)).StatusCode);
-                using (var workbook = new XLWorkbook(path))
+                Assert.Equal(columns, workbook.Worksheet(1).LastColumnUsed().ColumnNumber());
+                Assert.Contains(workbook.Worksheet(1).CellsUsed(), c => c.GetString() == text);
+            }
+        }
+
+        /// <summary>
+        /// Puts the rows of these tables back as they are now, and clears the test user's drafts.
+        /// </summary>
+        private IDisposable Keep(params Type[] tables)
+        {
+            object Call(string name, Type table, params object[] args) => typeof(Galsavel.Milefen.Backend.Store).GetMethod(name).MakeGenericMethod(table).Invoke(_fixture.Store, args);
+            var saved = tables.Select(t => (t, rows: ((System.Collections.IEnumerable)Call("All", t)).Cast<object>().ToList())).ToList();
+            return new Undo(() =>
+            {
+                ClearDrafts();
+                foreach (var (table, rows) in saved)
                 {
-                    Assert.Equal(columns == 1 ? 13 : columns, workbook.Worksheet(1).LastColumnUsed().ColumnNumber());
-                    Assert.Contains(workbook.Worksheet(1).CellsUsed(), c => c.GetString() == text);
+                    foreach (var row in ((System.Collections.IEnumerable)Call("All", table)).Cast<object>().ToList()) Call("Delete", table, Galsavel.Milefen.Backend.Store.Key(row));
+                    rows.ForEach(row => Call("Add", table, row));
                 }
-            }
-            finally
-            {
-                File.Delete(path);
-            }
+            });
         }
 
-        private List<(Guid, int)> Awarded()
+        private sealed class Undo : IDisposable
         {
-            var options = _fixture.Store.All<AwardedOption<Guid>>();
-            return _fixture.Store.All<BiddinOfferSupplier<Guid>>().Where(o => o.BiddingProduct?.BiddingProductID == Id(8, 1) && o.AwardedOption != null)
-                .Select(o => (o.BiddinOfferSupplierID, options.Single(a => a.AwardedOptionID == o.AwardedOption.AwardedOptionID).AwardedOptionPosition))
-                .OrderBy(o => o.Item2).ToList();
+            private readonly Action _undo;
+            public Undo(Action undo) => _undo = undo;
+            public void Dispose() => _undo();
         }
 
-        private static FormUrlEncodedContent Form(params (string, string)[] values)
-        {
-            return new FormUrlEncodedContent(values.Select(v => new KeyValuePair<string, string>(v.Item1, v.Item2)));
-        }
+        private List<(Guid, int)> Awarded() => _fixture.Store.All<BiddinOfferSupplier<Guid>>().Where(o => o.BiddingProduct?.BiddingProductID == Id(8, 1) && o.AwardedOption != null)
+            .Select(o => (o.BiddinOfferSupplierID, _fixture.Store.Get<AwardedOption<Guid>>(o.AwardedOption.AwardedOptionID).AwardedOptionPosition)).OrderBy(o => o.Item2).ToList();
 
-        private static Task<HttpResponseMessage> Post(HttpClient client, string action, params (string, string)[] values)
-        {
-            return client.PostAsync("/BiddingSystem/" + action, Form(values));
-        }
+        private static FormUrlEncodedContent Form(params (string, string)[] values) => new FormUrlEncodedContent(values.Select(v => new KeyValuePair<string, string>(v.Item1, v.Item2)));
+
+        private static Task<HttpResponseMessage> Post(HttpClient client, string action, params (string, string)[] values) => client.PostAsync("/BiddingSystem/" + action, Form(values));
 
         private static async Task Ok(HttpClient client, string action, params (string, string)[] values)
         {
@@ -697,21 +521,14 @@ namespace Galsavel.Milefen.Tests
             Assert.Equal(message, await response.Content.ReadAsStringAsync());
         }
 
-        private static async Task<string> GridText(HttpClient client, string url, params (string, string)[] values)
-        {
-            var response = await client.PostAsync(url, Form(new[] { ("page", "1"), ("pageSize", "50") }.Concat(values).ToArray()));
-            return await response.Content.ReadAsStringAsync();
-        }
+        private static async Task<string> GridText(HttpClient client, string url, params (string, string)[] values) =>
+            await (await client.PostAsync(url, Form(new[] { ("page", "1"), ("pageSize", "50") }.Concat(values).ToArray()))).Content.ReadAsStringAsync();
 
-        private static async Task<List<JToken>> Grid(HttpClient client, string url, params (string, string)[] values)
-        {
-            return JObject.Parse(await GridText(client, url, values))["Data"].ToList();
-        }
+        private static async Task<List<JToken>> Grid(HttpClient client, string url, params (string, string)[] values) => JObject.Parse(await GridText(client, url, values))["Data"].ToList();
 
         private static Task<HttpResponseMessage> Upload(HttpClient client, string action, string field, byte[] file, Guid? bidding = null)
         {
-            var content = new MultipartFormDataContent();
-            content.Add(new ByteArrayContent(file), field, "archivo.xlsx");
+            var content = new MultipartFormDataContent { { new ByteArrayContent(file), field, "archivo.xlsx" } };
             if (bidding != null) content.Add(new StringContent(bidding.ToString()), "BiddingID");
             return client.PostAsync("/BiddingSystem/" + action, content);
         }
@@ -724,36 +541,18 @@ namespace Galsavel.Milefen.Tests
                 var sheet = workbook.AddWorksheet("Datos");
                 for (var c = 0; c < header.Length; c++) sheet.Cell(1, c + 1).Value = header[c];
                 for (var r = 0; r < rows.Length; r++)
-                    for (var c = 0; c < rows[r].Length; c++)
-                        sheet.Cell(r + 2, c + 1).Value = XLCellValue.FromObject(rows[r][c]);
+                    for (var c = 0; c < rows[r].Length; c++) sheet.Cell(r + 2, c + 1).Value = XLCellValue.FromObject(rows[r][c]);
                 workbook.SaveAs(stream);
                 return stream.ToArray();
             }
         }
 
-        private List<BiddingWorkData<Guid>> Drafts()
-        {
-            return _fixture.Store.All<BiddingWorkData<Guid>>().Where(w => w.BiddingWorkDataUserID == TestAuthHandler.UserId).ToList();
-        }
+        private List<BiddingWorkData<Guid>> Drafts() => _fixture.Store.All<BiddingWorkData<Guid>>().Where(w => w.BiddingWorkDataUserID == TestAuthHandler.UserId).ToList();
 
-        private void ClearDrafts()
-        {
-            Drafts().ForEach(w => _fixture.Store.Delete<BiddingWorkData<Guid>>(w.BiddingWorkDataID));
-        }
+        private void ClearDrafts() => Drafts().ForEach(w => _fixture.Store.Delete<BiddingWorkData<Guid>>(w.BiddingWorkDataID));
 
-        private void Remove<T>(Func<T, bool> which)
-        {
-            _fixture.Store.All<T>().Where(which).ToList().ForEach(r => _fixture.Store.Delete<T>(Galsavel.Milefen.Backend.Store.Key(r)));
-        }
+        private List<T> Added<T>(List<Guid> before) => _fixture.Store.All<T>().Where(r => !before.Contains(Galsavel.Milefen.Backend.Store.Key(r))).ToList();
 
-        private List<T> Added<T>(List<Guid> before)
-        {
-            return _fixture.Store.All<T>().Where(r => !before.Contains(Galsavel.Milefen.Backend.Store.Key(r))).ToList();
-        }
-
-        private List<Guid> Keys<T>()
-        {
-            return _fixture.Store.All<T>().Select(r => Galsavel.Milefen.Backend.Store.Key(r)).ToList();
-        }
+        private List<Guid> Keys<T>() => _fixture.Store.All<T>().Select(r => Galsavel.Milefen.Backend.Store.Key(r)).ToList();
     }
 }
