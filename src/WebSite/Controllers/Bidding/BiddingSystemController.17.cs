@@ -18,7 +18,6 @@ using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.Core.Domain.Product;
-using Microsoft.AspNetCore.Http.Authentication;
 using System.Security.Claims;
 using System.ServiceModel;
 using Microsoft.AspNetCore.Authentication.Cookies;
@@ -197,7 +196,8 @@ namespace WebSite.Controllers.Bidding
             try
             {
 
-                await GenerateExcel();
+                // The product template is built by the product service (GenerateExcel of .3 is the other copy's).
+                await _ProductService.CreateTemplate(auditLog, User.GetADUserEmail(), false);
                 return Json("ok");
 
             }
@@ -212,7 +212,8 @@ namespace WebSite.Controllers.Bidding
 
         public async Task<IActionResult> ExecuteGetProducsFile()
         {
-            GetProductsFile();
+            // The file of the catalogue's products, built by the product service.
+            await _ProductService.CreateTemplate(auditLog, User.GetADUserEmail(), true);
             return Json("ok");
         }
 
@@ -228,7 +229,8 @@ namespace WebSite.Controllers.Bidding
 
                 model.MemberShip = await _serviceMemberShip.GetInformation(auditLog, User.GetADUserRole(), Modulos.References, Vistas.Bidding);
 
-                return PartialView(model);
+                // Its own view: "Information" is the product information of .9's action.
+                return PartialView("InformationBidding", model);
             }
 
             catch (FaultException<ExceptionDetail> ex)

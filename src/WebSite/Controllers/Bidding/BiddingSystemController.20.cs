@@ -3,9 +3,7 @@ using Galsavel.Milefen.Core.Data;
 using Galsavel.Milefen.Core.Domain.Bidding;
 using Galsavel.Milefen.Core.Domain.Concurrence;
 using Galsavel.Milefen.Core.Infrastructure;
-using Galsavel.Milefen.UI.Services.Interfaces.Auditing;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
-using Galsavel.Milefen.UI.WebAdmin.Infraestructure.Resources;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Microsoft.AspNetCore.Hosting;
@@ -63,7 +61,7 @@ namespace WebSite.Controllers.Bidding
 			}
 		}
 
-		public async Task<IActionResult> GetProductsOffered(DataSourceRequest request, Guid BiddingID)
+		public async Task<IActionResult> GetProductsOffered([DataSourceRequest] DataSourceRequest request, Guid BiddingID)
 		{
 			List<string> textsearch = new List<string>() { "ProductSKU", "ProductName", "CategoryName", "BiddingProductDeliveryDate", "BiddingProductQuantity", "BiddingProductComment" };
 			// The text-search fields are the columns the grid may filter by; "Ofertados" selects
@@ -79,7 +77,7 @@ namespace WebSite.Controllers.Bidding
 			return Json(result);
 		}
 
-		public async Task<IActionResult> GetProductsToEvaluation(DataSourceRequest request)
+		public async Task<IActionResult> GetProductsToEvaluation([DataSourceRequest] DataSourceRequest request)
 		{
 			// When an earlier step left the "Err" flag at "Error", the grid is refilled from the
 			// product list kept in session instead of from stored work data.

@@ -6,23 +6,16 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Kendo.Mvc.Extensions;
 using System.ServiceModel;
-using static WebSite.AllClasses;
-using WebSite.Models.System;
 using WebSite.Models.Extender;
-using WebAPI.Models.Bidding;
 using Galsavel.Milefen.UI.WebAdmin.Controllers;
 using Microsoft.AspNetCore.Http;
 using Galsavel.Milefen.Core.Domain.Supplier;
 using Galsavel.Milefen.Core.Domain.Contract;
-using Galsavel.Milefen.Core.Domain.User;
-using Galsavel.Milefen.Core.Domain.Sap;
 using ExcelDataReader;
 using Galsavel.Milefen.Core.Domain.Product;
 using Microsoft.AspNetCore.Hosting;
 using Galsavel.Milefen.Core.Domain.Bidding;
 using Newtonsoft.Json;
-using WebSite.Models.Extender.Bidding;
-using Galsavel.Milefen.Core.Domain.Download;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
 using Galsavel.Milefen.Core.Domain.IFF;
 using Galsavel.Milefen.Core.Audit;
@@ -74,7 +67,7 @@ namespace WebSite.Controllers.Bidding
                     BiddingProduct = new Galsavel.Milefen.Core.Domain.Bidding.BiddingProduct<Guid> { BiddingProductID = model.BiddingProductID },
                     BiddingSupplier = new Galsavel.Milefen.Core.Domain.Bidding.BiddingSupplier<Guid> { BiddingSupplierID = model.SupplierIDOption1 },
                     AwardedOption = new AwardedOption<Guid> { AwardedOptionName = "Opcion 1" },
-                    ProductSupplierProduct = new Galsavel.Milefen.Core.Domain.Product.ProductSupplierProduct<Guid> { ProductQuality = new ProductQuality<Guid> { ProductQualityID = (Guid)model.BiddingID } },
+                    ProductSupplierProduct = new Galsavel.Milefen.Core.Domain.Product.ProductSupplierProduct<Guid> { ProductQuality = new ProductQuality<Guid> { ProductQualityID = model.Domain.ProductSupplierProduct.ProductQuality.ProductQualityID } },
                     RehabilitateReason = new RehabilitateReason<Guid>() { RehabilitateReasonID = Guid.Empty },
                     AwardChangeComment = model.Domain.AwardChangeComment,
                     AwardChangeReason = model.Domain.AwardChangeReason
@@ -89,7 +82,7 @@ namespace WebSite.Controllers.Bidding
                     BiddingProduct = new Galsavel.Milefen.Core.Domain.Bidding.BiddingProduct<Guid> { BiddingProductID = model.BiddingProductID },
                     BiddingSupplier = new Galsavel.Milefen.Core.Domain.Bidding.BiddingSupplier<Guid> { BiddingSupplierID = model.SupplierIDOption2 },
                     AwardedOption = new AwardedOption<Guid> { AwardedOptionName = "Opcion 2" },
-                    ProductSupplierProduct = new Galsavel.Milefen.Core.Domain.Product.ProductSupplierProduct<Guid> { ProductQuality = new ProductQuality<Guid> { ProductQualityID = (Guid)model.BiddingID } },
+                    ProductSupplierProduct = new Galsavel.Milefen.Core.Domain.Product.ProductSupplierProduct<Guid> { ProductQuality = new ProductQuality<Guid> { ProductQualityID = model.Domain.ProductSupplierProduct.ProductQuality.ProductQualityID } },
                     RehabilitateReason = new RehabilitateReason<Guid>() { RehabilitateReasonID = Guid.Empty },
                     AwardChangeComment = model.Domain.AwardChangeComment,
                     AwardChangeReason = model.Domain.AwardChangeReason
@@ -104,7 +97,7 @@ namespace WebSite.Controllers.Bidding
                     BiddingProduct = new Galsavel.Milefen.Core.Domain.Bidding.BiddingProduct<Guid> { BiddingProductID = model.BiddingProductID },
                     BiddingSupplier = new Galsavel.Milefen.Core.Domain.Bidding.BiddingSupplier<Guid> { BiddingSupplierID = model.SupplierIDOption3 },
                     AwardedOption = new AwardedOption<Guid> { AwardedOptionName = "Opcion 3" },
-                    ProductSupplierProduct = new Galsavel.Milefen.Core.Domain.Product.ProductSupplierProduct<Guid> { ProductQuality = new ProductQuality<Guid> { ProductQualityID = (Guid)model.BiddingID } },
+                    ProductSupplierProduct = new Galsavel.Milefen.Core.Domain.Product.ProductSupplierProduct<Guid> { ProductQuality = new ProductQuality<Guid> { ProductQualityID = model.Domain.ProductSupplierProduct.ProductQuality.ProductQualityID } },
                     RehabilitateReason = new RehabilitateReason<Guid>() { RehabilitateReasonID = Guid.Empty },
                     AwardChangeComment = model.Domain.AwardChangeComment,
                     AwardChangeReason = model.Domain.AwardChangeReason
@@ -213,7 +206,7 @@ namespace WebSite.Controllers.Bidding
                 await _ProductSupplierProductService.Update(auditLog, item.ProductSupplierProduct);
             }
             //En caso de que el producto ya sea adjudicado (ordenado), no se debería ejecutar proceso de re-adjudicación automático
-            if (!Awarded) _BiddingOfferSupplier.AwardAutomaticProcess(auditLog, BiddingID, BiddingProductID);               
+            if (!Awarded) await _BiddingOfferSupplier.AwardAutomaticProcess(auditLog, BiddingID, BiddingProductID);               
             return Json(model);
         }
     }

@@ -4,40 +4,19 @@ using Microsoft.AspNetCore.Mvc;
 using Galsavel.Milefen.Core.Infrastructure;
 using Newtonsoft.Json;
 using Galsavel.Milefen.Core.Domain.Bidding;
-using DevExpress.XtraReports.Web.WebDocumentViewer;
-using Galsavel.Milefen.Core.Domain.Bidding.ReportObjects;
-using DevExpress.AspNetCore.Reporting.WebDocumentViewer;
-using DevExpress.XtraPrinting;
 using Microsoft.AspNetCore.Http;
 using System.Net.Http;
 using OfficeOpenXml;
 using static Galsavel.Milefen.UI.WebAdmin.Infraestructure.IdentityExtensions;
 using Microsoft.Extensions.Configuration;
-using Galsavel.Milefen.UI.Services.Products;
 using Microsoft.Extensions.Caching.Memory;
-using Galsavel.Milefen.UI.Services.Residues;
-using Galsavel.Milefen.UI.Services.Bidding;
 using ExcelDataReader;
 using Microsoft.PowerBI.Api.V2;
 using Microsoft.PowerBI.Api.V2.Models;
 using Microsoft.Rest;
 using Microsoft.IdentityModel.Clients.ActiveDirectory;
 using System.Collections.Generic;
-using Galsavel.Milefen.Core.Domain.Parts;
-using Galsavel.Milefen.Core.AppLayer.Parts;
-using Galsavel.Milefen.UI.WebAdmin.Models.Requests.Parts;
-using Galsavel.Milefen.Core.Domain.Residues;
-using Galsavel.Milefen.UI.WebAdmin.Models.Responses.Bidding;
-using Galsavel.Milefen.Core.AppLayer.Products;
-using Galsavel.Milefen.UI.WebAdmin.Models.Responses.Parts;
-using Galsavel.Milefen.UI.WebAdmin.Models.Requests.Residues;
-using Galsavel.Milefen.UI.WebAdmin.Models.Responses.Residues;
-using Galsavel.Milefen.Core.Domain.Products;
 using DevExpress.XtraReports.Web;
-using Galsavel.Milefen.Core.Domain.Residues.PrintObjects;
-using Galsavel.Milefen.Core.AppLayer.Residues;
-using Galsavel.Milefen.UI.WebAdmin.Models.Emails;
-using Galsavel.Milefen.UI.WebAdmin.Models.Responses.Products;
 using Core = Galsavel.Milefen.Core;
 
 namespace WebSite.Controllers.Bidding
@@ -62,10 +41,10 @@ namespace WebSite.Controllers.Bidding
                 list = JsonConvert.DeserializeObject<List<BiddingCategory<Guid>>>(data.BiddingWorkDataValue);
                 id = data.BiddingWorkDataID;
             }
-            // Only the first entry with this ID is removed, so any duplicates stay in the draft.
-            // An ID that is not in the list leaves it unchanged, but the draft is still written
-            // back below.
-            var exterminado = list.FindIndex(x => x.BiddingCategoryID == ID);
+            // Draft entries carry no link ID yet, so the entry is found by its category's ID. Only
+            // the first match is removed. An ID that is not in the list leaves it unchanged, but
+            // the draft is still written back below.
+            var exterminado = list.FindIndex(x => x.Category.CategoryID == ID);
             if (exterminado != -1)
             {
                 list.RemoveAt(exterminado);
@@ -113,8 +92,8 @@ namespace WebSite.Controllers.Bidding
         }
 
         /// <summary>
-        /// Removes one ranking criterion from the current user's saved criteria draft, using the
-        /// same read, remove and write-back steps as the category draft.
+        /// Removes one ranking criterion (by its criterion's ID) from the current user's saved
+        /// criteria draft, using the same read, remove and write-back steps as the category draft.
         /// </summary>
         public async Task<IActionResult> AddBiddingPodiumCriteria(Guid ID)
         {
@@ -128,7 +107,7 @@ namespace WebSite.Controllers.Bidding
                 list = JsonConvert.DeserializeObject<List<BiddingPodiumCriteria<Guid>>>(data.BiddingWorkDataValue);
                 id = data.BiddingWorkDataID;
             }
-            var exterminado = list.FindIndex(x => x.BiddingPodiumCriteriaID == ID);
+            var exterminado = list.FindIndex(x => x.PodiumCriteria.PodiumCriteriaID == ID);
             if (exterminado != -1)
             {
                 list.RemoveAt(exterminado);
@@ -182,7 +161,7 @@ namespace WebSite.Controllers.Bidding
         }
 
         /// <summary>
-        /// Removes one customer from the current user's saved customer draft.
+        /// Removes one customer (by the customer's ID) from the current user's saved customer draft.
         /// </summary>
         public async Task<IActionResult> AddBiddingCustomer(Guid ID)
         {
@@ -196,7 +175,7 @@ namespace WebSite.Controllers.Bidding
                 list = JsonConvert.DeserializeObject<List<BiddingCustomer<Guid>>>(data.BiddingWorkDataValue);
                 id = data.BiddingWorkDataID;
             }
-            var exterminado = list.FindIndex(x => x.BiddingCustomerID == ID);
+            var exterminado = list.FindIndex(x => x.Customer.CustomerID == ID);
             if (exterminado != -1)
             {
                 list.RemoveAt(exterminado);

@@ -28,5 +28,7 @@ namespace Galsavel.Milefen.UI.Services
         public Task<GridResult<Contract<Guid>>> GetListParentOption(AuditLog auditLog, Guid BiddingID, GridOptions options = null) => Call(c => c.GetListParentOption(auditLog, BiddingID, options));
 
         public Task<GridResult<Contract<Guid>>> GetContractsforPurchaseOrderCreate(AuditLog auditLog, GridOptions options = null) => Call(c => c.GetContractsforPurchaseOrderCreate(auditLog, options));
+
+        public Task<GridResult<Contract<Guid>>> GetListByOtherValues(AuditLog auditLog, Guid BiddingID, Guid Id, string Value, GridOptions options = null) => Call(c => c.GetListByOtherValues(auditLog, BiddingID, Id, Value, options));
     }
 }

@@ -25,5 +25,7 @@ namespace Galsavel.Milefen.UI.Services.Contracts
         Task<GridResult<Contract<Guid>>> GetListParentOption(AuditLog auditLog, Guid BiddingID, GridOptions options = null);
         [OperationContract]
         Task<GridResult<Contract<Guid>>> GetContractsforPurchaseOrderCreate(AuditLog auditLog, GridOptions options = null);
+        [OperationContract]
+        Task<GridResult<Contract<Guid>>> GetListByOtherValues(AuditLog auditLog, Guid BiddingID, Guid Id, string Value, GridOptions options = null);
     }
 }
