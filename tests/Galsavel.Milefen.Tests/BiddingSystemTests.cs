@@ -25,7 +25,15 @@ namespace Galsavel.Milefen.Tests
     {
         private static readonly Guid Bidding = Guid.Parse("00000020-0000-4000-8000-000000000001");
         private static readonly Guid Locked = Guid.Parse("00000010-0000-4000-8000-000000000003");
-        private static Guid Id(int table, int row) => Guid.Parse($"0013{table:x4}-0000-4000-8000-{row:d12}");
+        private static Guid Id(int table, int row) => Catalogue.TryGetValue((table, row), out var id) ? Guid.Parse(id) : Guid.Parse($"0013{table:x4}-0000-4000-8000-{row:d12}");
+
+        // Categories, customers and podium criteria that the catalogue screens seed under their own ids.
+        private static readonly Dictionary<(int, int), string> Catalogue = new Dictionary<(int, int), string>
+        {
+            { (1, 1), "00050001-0000-4000-8000-000000000001" }, { (1, 2), "00050001-0000-4000-8000-000000000003" },
+            { (2, 2), "00110004-0000-4000-8000-000000000002" },
+            { (7, 1), "00060004-0000-4000-8000-000000000001" }, { (7, 2), "00060004-0000-4000-8000-000000000003" }, { (7, 3), "00060004-0000-4000-8000-000000000002" }
+        };
         private readonly WebAppFixture _fixture;
 
         public BiddingSystemTests(WebAppFixture fixture)
