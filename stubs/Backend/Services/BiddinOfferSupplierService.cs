@@ -1,3 +1,4 @@
+// Stand-in for the maker's backend: the IBiddinOfferSupplierService WCF service, over the in-memory store.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,3 +1,4 @@
+// Stand-in for the maker's backend: the IBiddingStatusService WCF service, over the in-memory store.
 using System;
 using Galsavel.Milefen.Core.Domain.IFF;
 using Galsavel.Milefen.UI.Services.Contracts;

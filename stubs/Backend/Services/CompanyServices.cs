@@ -1,3 +1,4 @@
+// Stand-in for the maker's backend: the ICompanyServices WCF service, over the in-memory store.
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -1,3 +1,4 @@
+// Stand-in for the maker's backend: the ICompanyTypeServices WCF service, over the in-memory store.
 using System;
 using System.Threading.Tasks;
 using Galsavel.Milefen.Core.Audit;

@@ -1,3 +1,4 @@
+// Stand-in for the maker's backend: the operations its services share, over the in-memory store.
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -1,3 +1,4 @@
+// Stand-in for the maker's backend: the IPurchaseOrderStatusService WCF service, over the in-memory store.
 using System;
 using Galsavel.Milefen.Core.Domain.PurchaseOrder;
 using Galsavel.Milefen.UI.Services.Contracts;
