@@ -126,10 +126,11 @@ var milefen = (function () {
     }
 
     // Posts the form as JSON to its data-post action, or as form fields (files included) to its
-    // data-post-form action; shows the validation or fault message.
+    // data-post-form action (or its action); shows the validation or fault message and reloads
+    // the page's grids after a save.
     function postJson(form) {
         var message = form.querySelector(".form-message");
-        return fetch(form.dataset.postForm || form.dataset.post, form.dataset.postForm ? {
+        return fetch(form.dataset.postForm || form.dataset.post || form.action, !form.dataset.post ? {
             method: "POST", credentials: "same-origin", body: new FormData(form)
         } : {
             method: "POST", credentials: "same-origin",
@@ -139,14 +140,28 @@ var milefen = (function () {
             return r.text().then(function (body) {
                 var data = null;
                 try { data = JSON.parse(body); } catch (e) { }
-                if (!r.ok || (data && data.ClassName)) {
-                    var errors = data && typeof data === "object" && !data.ClassName
+                // An exception in the action answers 200 with the error page.
+                var page = /^\s*</.test(body) ? document.createElement("div") : null;
+                if (page) page.innerHTML = body;
+                var errorPage = page && page.querySelector(".error");
+                if (!r.ok || (data && data.ClassName) || errorPage) {
+                    var errors = errorPage ? errorPage.textContent
+                        : typeof data === "string" ? data
+                        : data && typeof data === "object" && !data.ClassName
                         ? Object.keys(data).map(function (k) { return [].concat(data[k]).join(" "); }).join(" ")
                         : (data && data.Message) || body;
                     if (message) message.textContent = errors;
                     throw new Error(errors);
                 }
                 if (message) message.textContent = "Guardado";
+                // A form marked data-keep-id keeps the ids the answer carries, so a second save updates.
+                if (form.hasAttribute("data-keep-id") && data && data.Domain) {
+                    form.querySelectorAll("input[type=hidden][name^='Domain.']").forEach(function (input) {
+                        var value = data.Domain[input.name.substring(7)];
+                        if (/ID$/.test(input.name) && typeof value === "string") input.value = value;
+                    });
+                }
+                document.querySelectorAll("table.grid").forEach(function (t) { if (t.refresh) t.refresh(); });
                 document.dispatchEvent(new CustomEvent("milefen:saved", { detail: data }));
                 return data;
             });
