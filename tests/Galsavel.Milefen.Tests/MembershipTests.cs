@@ -22,6 +22,7 @@ namespace Galsavel.Milefen.Tests
         private static readonly Guid Analyst = Guid.Parse("00000001-0000-4000-8000-000000000003");
         private static readonly Guid CustomersScreen = Guid.Parse("00080030-0000-4000-8000-000000000001");
         private static readonly Guid NewCustomerButton = Guid.Parse("00080031-0000-4000-8000-000000000001");
+        private static readonly Guid CustomerPageSaveButton = Guid.Parse("00080031-0000-4000-8000-000000000007");
         private static readonly Guid UserDeleteCustomer = Guid.Parse("00080032-0000-4000-8000-000000000001");
         private static readonly Guid AnalystCustomersMenu = Guid.Parse("00080002-0000-4000-8000-000000000003");
         private static readonly Guid AnalystHelpMenu = Guid.Parse("00080002-0000-4000-8000-000000000026");
@@ -57,7 +58,9 @@ namespace Galsavel.Milefen.Tests
             var response = await PostBatch(admin, "/MembershipSystem/UpdateObjects",
                 "models[0].DomainObjectRoleID", UserDeleteCustomer.ToString(), "models[0].DomainObjectRoleVisible", "true", "models[0].DomainObjectRoleEnable", "true",
                 "models[1].DomainObjectRoleID", Guid.Empty.ToString(), "models[1].DomainObjectRoleVisible", "false", "models[1].DomainObjectRoleEnable", "true",
-                "models[1].Role.RoleID", User.ToString(), "models[1].DomainObject.DomainObjectID", NewCustomerButton.ToString());
+                "models[1].Role.RoleID", User.ToString(), "models[1].DomainObject.DomainObjectID", NewCustomerButton.ToString(),
+                "models[2].DomainObjectRoleID", Guid.Empty.ToString(), "models[2].DomainObjectRoleVisible", "true", "models[2].DomainObjectRoleEnable", "false",
+                "models[2].Role.RoleID", User.ToString(), "models[2].DomainObject.DomainObjectID", CustomerPageSaveButton.ToString());
             try
             {
                 Assert.Equal(HttpStatusCode.OK, response.StatusCode);
@@ -65,11 +68,12 @@ namespace Galsavel.Milefen.Tests
                 Assert.Contains("/Customer/Delete?Id=", page);
                 Assert.DoesNotContain("Nuevo cliente", page);
                 Assert.Contains("Nuevo cliente", await _fixture.Page(admin, "/Customer/Index"));
+                Assert.Contains("id=\"btnGuardarCliente\" disabled=\"disabled\"", await _fixture.Page(_fixture.ClientFor("DALTETECUser"), "/Customer/CustomerRegister/" + Guid.Empty + "/true"));
             }
             finally
             {
                 var rows = _fixture.Store.All<DomainObjectRole<Guid>>();
-                foreach (var added in rows.Where(r => r.DomainObject?.DomainObjectID == NewCustomerButton)) _fixture.Store.Delete<DomainObjectRole<Guid>>(added.DomainObjectRoleID);
+                foreach (var added in rows.Where(r => r.DomainObject?.DomainObjectID == NewCustomerButton || r.DomainObject?.DomainObjectID == CustomerPageSaveButton)) _fixture.Store.Delete<DomainObjectRole<Guid>>(added.DomainObjectRoleID);
                 var seeded = rows.Single(r => r.DomainObjectRoleID == UserDeleteCustomer);
                 seeded.DomainObjectRoleVisible = false;
                 _fixture.Store.Update(seeded);
@@ -111,7 +115,9 @@ namespace Galsavel.Milefen.Tests
         public async Task AuditedEntitiesAreSavedAsABatch()
         {
             var admin = _fixture.ClientFor("DALTETECAdmin");
-            Assert.Contains("id=\"btnGuardarAuditoria\"", await _fixture.Page(admin, "/MembershipSystem/AuditEntity"));
+            var page = await _fixture.Page(admin, "/MembershipSystem/AuditEntity");
+            Assert.Contains("id=\"btnGuardarAuditoria\"", page);
+            Assert.Contains("data-post-fields=\"AuditEntityName\"", page);
             var rows = await Grid(admin, "/MembershipSystem/ReadAudit");
             Assert.Equal(rows["Data"].Count(), (int)rows["Total"]);
             var before = _fixture.Store.All<AuditEntityCompany<Guid>>();

@@ -45,6 +45,7 @@ namespace Galsavel.Milefen.Tests
                 Assert.Contains("value=\"Equipo de prueba 2\"", register);
                 Assert.Contains("/TeamSystem/IndexTeamMember/" + id + "/true", register);
                 Assert.Contains("value=\"Equipo de prueba 2\"", await _fixture.Page(client, "/TeamSystem/TeamGet?Id=" + id));
+                Assert.Contains("name=\"Domain.TeamState\" checked=\"checked\"", await _fixture.Page(client, "/TeamSystem/TeamGet?Id=" + Purchases));
             }
             finally
             {
@@ -134,8 +135,10 @@ namespace Galsavel.Milefen.Tests
                 TeamFunctionID = Evaluator
             });
             var id = (Guid)JObject.Parse(await response.Content.ReadAsStringAsync())["Domain"]["TeamMemberID"];
-            await PostJson(client, "/TeamMember/TeamMemberPost", new { Domain = new { TeamMemberID = id, TeamMemberName = "Sofía Castro", TeamMemberState = false }, TeamID = Purchases, TeamFunctionID = Approver });
-            Assert.Contains("<option value=\"" + Approver + "\">Aprobador</option>", await _fixture.Page(client, "/TeamMember/TeamMemberGet?Id=" + id));
+            await PostJson(client, "/TeamMember/TeamMemberPost", new { Domain = new { TeamMemberID = id, TeamMemberName = "Sofía Castro", TeamMemberState = false, TeamMemberAdmin = true }, TeamID = Purchases, TeamFunctionID = Approver });
+            var form = await _fixture.Page(client, "/TeamMember/TeamMemberGet?Id=" + id);
+            Assert.Contains("<option value=\"" + Approver + "\">Aprobador</option>", form);
+            Assert.Contains("name=\"Domain.TeamMemberAdmin\" checked=\"checked\"", form);
 
             var list = await Grid(client, "/TeamMember/GetList", ("filter", "TeamFunctionName~contains~'aprob'"), ("sort", "TeamMemberName-desc"));
             Assert.Equal(new[] { "Sofía Castro", "Andrea Gómez Ruiz" }, list["Data"].Select(m => (string)m["TeamMemberName"]));

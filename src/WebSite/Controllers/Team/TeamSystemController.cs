@@ -172,6 +172,7 @@ namespace WebSite.Controllers.Team
             {
                 TeamID = outobject.TeamID,
                 TeamName = outobject.TeamName,                
+                TeamState = outobject.TeamState,
             };
 
             return PartialView(new TeamViewModel { Domain = domain });

@@ -60,7 +60,7 @@ namespace WebSite.Controllers.TeamMember
             // The same audit log goes with reads as well as changes.
             var TeamMember = await _service.Get(auditLog, Id);
 
-            // Only these five fields are copied into the view model for the edit partial.
+            // Only these six fields are copied into the view model for the edit partial.
             var Result = new TeamMemberViewModel()
             {
                 Domain = new TeamMemberModel()
@@ -70,6 +70,7 @@ namespace WebSite.Controllers.TeamMember
                     Team = TeamMember.Team,
                     TeamFunction = TeamMember.TeamFunction,
                     TeamMemberState = TeamMember.TeamMemberState,
+                    TeamMemberAdmin = TeamMember.TeamMemberAdmin,
                 }
             };
 
