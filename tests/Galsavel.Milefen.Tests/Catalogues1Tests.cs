@@ -64,7 +64,9 @@ namespace Galsavel.Milefen.Tests
             var client = _fixture.ClientFor("DALTETECAdmin");
             Assert.Contains($"<a href=\"/{controller}/Index\">", await _fixture.Page(client, "/"));
             Assert.Contains($"data-load=\"/{controller}/Grid{controller}\"", await _fixture.Page(client, $"/{controller}/Index"));
-            Assert.Contains($"data-url=\"/{controller}/GetList\"", await _fixture.Page(client, $"/{controller}/Grid{controller}"));
+            var grid = await _fixture.Page(client, $"/{controller}/Grid{controller}");
+            Assert.Contains($"data-url=\"/{controller}/GetList\"", grid);
+            Assert.Contains($"-new\" data-keep-id data-post=\"/{controller}/{controller}Post\"", grid);
 
             var name = "Prueba " + Guid.NewGuid().ToString("N").Substring(0, 8);
             var domain = JObject.Parse(domainFields);

@@ -62,6 +62,7 @@ namespace Galsavel.Milefen.Tests
             Assert.Contains($"data-post=\"/{x}/{post}\"", index);
             var grid = await _fixture.Page(client, $"/{x}/Grid{x}");
             Assert.Contains($"data-url=\"/{x}/GetList\"", grid);
+            Assert.DoesNotContain("PodiumCriteriaWeight", grid);
 
             var seeded = await GetList(client, x, "", $"{x}Name-desc");
             Assert.True((int)seeded["Total"] >= 3);

@@ -353,7 +353,9 @@ namespace Galsavel.Milefen.Tests
             Assert.Contains($"data-load=\"/SupplierSystem/{gridView}?Id={Supplier1}\"", await _fixture.Page(client, $"/SupplierSystem/{tab}/{Supplier1}/true"));
             Assert.Contains($"data-url=\"/SupplierSystem/{list}\" data-extra=\"itemId={Supplier1}\"", await _fixture.Page(client, $"/SupplierSystem/{gridView}?Id={Supplier1}"));
             // The new-row form carries the supplier it belongs to.
-            Assert.Contains($"name=\"SupplierID\" value=\"{Supplier1}\"", await _fixture.Page(client, $"/SupplierSystem/{form}?Id={Supplier1}"));
+            var newForm = await _fixture.Page(client, $"/SupplierSystem/{form}?Id={Supplier1}");
+            Assert.Contains($"name=\"SupplierID\" value=\"{Supplier1}\"", newForm);
+            Assert.Contains($"<form data-keep-id data-post=\"/SupplierSystem/{form}\">", newForm);
 
             var row = JObject.FromObject(newRow);
             row["SupplierID"] = Supplier1;

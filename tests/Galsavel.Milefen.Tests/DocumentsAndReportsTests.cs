@@ -70,7 +70,7 @@ namespace Galsavel.Milefen.Tests
                 Assert.Equal(id, (Guid)list["Data"].Single()["DocumentID"]);
 
                 // A new document opened after it does not take (and so remove) its template.
-                await _fixture.Page(_admin, "/Document/DocumentGet?Id=" + Guid.Empty);
+                Assert.Contains("<form data-keep-id data-post=\"/Document/DocumentPost\">", await _fixture.Page(_admin, "/Document/DocumentGet?Id=" + Guid.Empty));
                 _fixture.Store.Delete<Document<Guid>>((Guid)(await PostDocument(Guid.Empty, "Otro nueve", false))["Domain"]["DocumentID"]);
                 Assert.True(await blob.ExistsAsync());
 
