@@ -215,13 +215,16 @@ namespace Galsavel.Milefen.Tests
         }
 
         [Theory]
-        [InlineData("BiddingCategories_ReadByBidding", "BiddingID", "Laboratorio clínico", "DeleteBiddingCategory", 7)]
-        [InlineData("BiddingCustomers_ReadByBidding", "itemId", "Hospital San Rafael", "DeleteBiddingCustomer", 19)]
-        [InlineData("_ReadBiddingByPodium", "itemId", "Calidad", "DeleteBiddingPodiumCriteria", 18)]
-        public async Task BiddingLinksAreListedAndDeleted(string read, string field, string name, string delete, int table)
+        [InlineData("BiddingCategories_ReadByBidding", "BiddingID", "Laboratorio clínico", "DeleteBiddingCategory", 7, "StartModuleBidding")]
+        [InlineData("BiddingCustomers_ReadByBidding", "itemId", "Hospital San Rafael", "DeleteBiddingCustomer", 19, "BiddingParticipsBrokersGrid")]
+        [InlineData("_ReadBiddingByPodium", "itemId", "Calidad", "DeleteBiddingPodiumCriteria", 18, "TechnicalModuleBidding")]
+        public async Task BiddingLinksAreListedAndDeleted(string read, string field, string name, string delete, int table, string tab)
         {
             using var keep = Keep(typeof(BiddingCategory<Guid>), typeof(BiddingCustomer<Guid>), typeof(BiddingPodiumCriteria<Guid>));
             var client = _fixture.ClientFor("DALTETECAdmin");
+            var html = await _fixture.Page(client, $"/BiddingSystem/{tab}?Id={Bidding}&Visible=true");
+            Assert.Contains($"data-url=\"/BiddingSystem/{read}\" data-extra=\"{field}={Bidding}\"", html);
+            Assert.Contains($"data-delete=\"/BiddingSystem/{delete}?ID={{", html);
             Assert.Contains(name, await GridText(client, "/BiddingSystem/" + read, (field, Bidding.ToString())));
             await Ok(client, delete, ("ID", Id(table, 1).ToString()));
             Assert.DoesNotContain(Id(table, 1).ToString(), await GridText(client, "/BiddingSystem/" + read, (field, Bidding.ToString())));
