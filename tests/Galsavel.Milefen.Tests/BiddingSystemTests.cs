@@ -339,6 +339,9 @@ namespace Galsavel.Milefen.Tests
             try
             {
                 var client = _fixture.ClientFor("DALTETECAdmin");
+                var grid = await _fixture.Page(client, "/BiddingSystem/GridProducts");
+                Assert.Contains("<form data-post=\"/BiddingSystem/DeleteBiddingWorkData\" id=\"remove-draft\">", grid);
+                Assert.Contains("value = '{BiddingProductID}'; f.requestSubmit(); return false;\">Quitar del borrador</a>", grid);
                 var json = JsonConvert.SerializeObject(new { Domain = new { BiddingProductID = drafted } });
                 var response = await client.PostAsync("/BiddingSystem/DeleteBiddingWorkData", new StringContent(json, Encoding.UTF8, "application/json"));
                 Assert.Equal(HttpStatusCode.NoContent, response.StatusCode);

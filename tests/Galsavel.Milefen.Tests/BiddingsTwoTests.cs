@@ -254,6 +254,8 @@ namespace Galsavel.Milefen.Tests
             await Ok(client, "BiddingProduct_Save", ("BiddingID", Draft.ToString()), ("ProductID", Id(2, 2).ToString()), ("Domain.BiddingProductID", Guid.Empty.ToString()), ("Domain.BiddingProductQuantity", "12"));
             var added = Added<BiddingProduct<Guid>>(keys).Single();
             Assert.Equal("LAB-002", added.Product.ProductSKU);
+            Assert.Contains("#details-quantity input[name=IDProduct]').value = '{BiddingProductID}'", await _fixture.Page(client, $"/BiddingSystem/BiddingDetails?Id={Bidding}&Visible=true"));
+            Assert.Contains("#edit-quantity input[name=IDProduct]').value = '{BiddingProductID}'", await _fixture.Page(client, "/BiddingSystem/GridProductsEdit"));
             await AssertFault(await Post(client, "AddQuantity", ("IDProduct", added.BiddingProductID.ToString()), ("Quantity", "20")), "Debe escribir la justificación del cambio de cantidad");
             await Ok(client, "AddQuantity", ("IDProduct", added.BiddingProductID.ToString()), ("Quantity", "20"), ("Justification", "Mayor demanda"));
             Assert.Equal(20, _fixture.Store.Get<BiddingProduct<Guid>>(added.BiddingProductID).BiddingProductQuantity);
