@@ -282,6 +282,7 @@ namespace Galsavel.Milefen.Tests
             Assert.Equal("El producto XX-999 no existe", (string)errors["Data"].Single()["BiddingProductComment"]);
             await Ok(client, "ProcessData", form.Take(6).Append(("IsCreate", "true")).ToArray());
             Assert.Contains("\"BiddingProductQuantity\":30", await GridText(client, "/BiddingSystem/GetProductsToEvaluation"));
+            Assert.Equal(new[] { "LAB-002" }, (await Grid(client, "/BiddingSystem/GetProductsToEvaluation")).Select(r => (string)r["Product"]["ProductSKU"]));
         }
 
         [Fact]

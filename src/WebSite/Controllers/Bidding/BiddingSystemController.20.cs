@@ -128,19 +128,9 @@ namespace WebSite.Controllers.Bidding
 				BiddingWorkDataID = Guid.Parse(item.BiddingWorkDataValue);
 			}
 
-			// With no stored bidding reference, the list falls back to the products held in
-			// session, if any.
-			if (BiddingWorkDataID == Guid.Empty)
-			{
-				if (HttpContext.Session.GetString("Productss") != null && HttpContext.Session.GetString("Productss") != "\"\"")
-				{
-					foreach (BiddingProduct<Guid> itemss in JsonConvert.DeserializeObject<List<BiddingProduct<Guid>>>(HttpContext.Session.GetString("Productss")))
-					{
-						_listproducts.Add(itemss);
-					}
-				}
-			}
-			else
+			// The rows of a file read into session "Productss" reach the draft through ProcessData,
+			// so they are listed from the draft above and not read again from the session.
+			if (BiddingWorkDataID != Guid.Empty)
 			{
 				// An empty type filter is passed, and the bidding is looked up by the identifier
 				// stored as work data.
