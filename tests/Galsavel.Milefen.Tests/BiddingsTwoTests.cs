@@ -354,6 +354,10 @@ namespace Galsavel.Milefen.Tests
             Assert.Contains("/BiddingSystem/BiddingOfferSupplier_ReadByBidding", await _fixture.Page(client, $"/BiddingSystem/Productos?ProductID={Id(2, 2)}&BiddingID={Bidding}&Lock=false&EnableToEditBiddingStatus=true"));
             Assert.Contains("Reactivos del Caribe", await GridText(client, "/BiddingSystem/BiddingOfferSupplier_ReadByBidding", ("BiddingID", Bidding.ToString()), ("ProductID", Id(2, 2).ToString())));
             Assert.Equal(new[] { "LAB-001", "LAB-002" }, (await Grid(client, "/BiddingSystem/GetProductsOffered", ("BiddingID", Bidding.ToString()), ("sort", "ProductSKU-asc"))).Select(r => (string)r["Product"]["ProductSKU"]));
+            Assert.Contains($"data-partial=\"/BiddingSystem/ModalBOS?ProductID={{Product.ProductID}}&BiddingID={Bidding}&BiddingProductID={{BiddingProductID}}\"", await _fixture.Page(client, $"/BiddingSystem/GridProductsinoferta/{Bidding}/true"));
+            var first = await _fixture.Page(client, $"/BiddingSystem/ModalBOS?ProductID={Id(2, 3)}&BiddingID={Bidding}&BiddingProductID={Id(8, 3)}");
+            Assert.Contains($"name=\"BiddinOfferSuppliers[0].BiddingProduct.BiddingProductID\" value=\"{Id(8, 3)}\"", first);
+            Assert.Contains($"<option value=\"{Id(9, 2)}\">LabSur Ltda.</option>", first);
             await Ok(client, "_SaveBiddingJurieSup", ("BiddinOfferSuppliers[0].BiddingProduct.BiddingProductID", Id(8, 2).ToString()), ("BiddinOfferSuppliers[0].BiddingSupplier.BiddingSupplierID", Id(9, 2).ToString()), ("BiddinOfferSuppliers[0].Quantity", "50"));
             Assert.Contains("LabSur Ltda.", await GridText(client, "/BiddingSystem/LastPuechases", ("BiddingID", Bidding.ToString()), ("ProductID", Id(2, 2).ToString())));
         }
