@@ -317,6 +317,8 @@ namespace Galsavel.Milefen.Tests
             var html = await _fixture.Page(client, modal);
             Assert.Contains("LabSur Ltda.", html);
             Assert.Equal(TestAuthHandler.UserId, _fixture.Store.All<Concurrence<Guid>>().Single(c => c.ConcurrenceDocumentID == Id(8, 1)).ConcurrenceUser.ConcurrenceUserID);
+            Assert.Contains("fetch('/Concurrence/Unlock'", html);
+            Assert.Contains($"JSON.stringify('{_fixture.Store.All<Concurrence<Guid>>().Single(c => c.ConcurrenceDocumentID == Id(8, 1)).ConcurrenceID}')", html);
             var form = offers.Select((o, i) => ($"BOSList[{i}].BiddinOfferSupplierID", o.BiddinOfferSupplierID.ToString())).Concat(new[] {
                 ("BiddingID", Bidding.ToString()), ("ProductID", Id(2, 1).ToString()), ("BiddingProductID", Id(8, 1).ToString()),
                 ("Domain.ProductSupplierProduct.ProductQuality.ProductQualityID", Guid.Empty.ToString()), ("SupplierIDOption1", Id(9, 3).ToString()), ("SupplierIDOption2", Id(9, 3).ToString()) }).ToArray();
