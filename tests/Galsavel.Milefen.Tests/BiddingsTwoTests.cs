@@ -215,13 +215,16 @@ namespace Galsavel.Milefen.Tests
         }
 
         [Theory]
-        [InlineData("BiddingCategories_ReadByBidding", "BiddingID", "Laboratorio clínico", "DeleteBiddingCategory", 7)]
-        [InlineData("BiddingCustomers_ReadByBidding", "itemId", "Hospital San Rafael", "DeleteBiddingCustomer", 19)]
-        [InlineData("_ReadBiddingByPodium", "itemId", "Calidad", "DeleteBiddingPodiumCriteria", 18)]
-        public async Task BiddingLinksAreListedAndDeleted(string read, string field, string name, string delete, int table)
+        [InlineData("BiddingCategories_ReadByBidding", "BiddingID", "Laboratorio clínico", "DeleteBiddingCategory", 7, "StartModuleBidding")]
+        [InlineData("BiddingCustomers_ReadByBidding", "itemId", "Hospital San Rafael", "DeleteBiddingCustomer", 19, "BiddingParticipsBrokersGrid")]
+        [InlineData("_ReadBiddingByPodium", "itemId", "Calidad", "DeleteBiddingPodiumCriteria", 18, "TechnicalModuleBidding")]
+        public async Task BiddingLinksAreListedAndDeleted(string read, string field, string name, string delete, int table, string tab)
         {
             using var keep = Keep(typeof(BiddingCategory<Guid>), typeof(BiddingCustomer<Guid>), typeof(BiddingPodiumCriteria<Guid>));
             var client = _fixture.ClientFor("DALTETECAdmin");
+            var html = await _fixture.Page(client, $"/BiddingSystem/{tab}?Id={Bidding}&Visible=true");
+            Assert.Contains($"data-url=\"/BiddingSystem/{read}\" data-extra=\"{field}={Bidding}\"", html);
+            Assert.Contains($"data-delete=\"/BiddingSystem/{delete}?ID={{", html);
             Assert.Contains(name, await GridText(client, "/BiddingSystem/" + read, (field, Bidding.ToString())));
             await Ok(client, delete, ("ID", Id(table, 1).ToString()));
             Assert.DoesNotContain(Id(table, 1).ToString(), await GridText(client, "/BiddingSystem/" + read, (field, Bidding.ToString())));
@@ -251,6 +254,8 @@ namespace Galsavel.Milefen.Tests
             await Ok(client, "BiddingProduct_Save", ("BiddingID", Draft.ToString()), ("ProductID", Id(2, 2).ToString()), ("Domain.BiddingProductID", Guid.Empty.ToString()), ("Domain.BiddingProductQuantity", "12"));
             var added = Added<BiddingProduct<Guid>>(keys).Single();
             Assert.Equal("LAB-002", added.Product.ProductSKU);
+            Assert.Contains("#details-quantity input[name=IDProduct]').value = '{BiddingProductID}'", await _fixture.Page(client, $"/BiddingSystem/BiddingDetails?Id={Bidding}&Visible=true"));
+            Assert.Contains("#edit-quantity input[name=IDProduct]').value = '{BiddingProductID}'", await _fixture.Page(client, "/BiddingSystem/GridProductsEdit"));
             await AssertFault(await Post(client, "AddQuantity", ("IDProduct", added.BiddingProductID.ToString()), ("Quantity", "20")), "Debe escribir la justificación del cambio de cantidad");
             await Ok(client, "AddQuantity", ("IDProduct", added.BiddingProductID.ToString()), ("Quantity", "20"), ("Justification", "Mayor demanda"));
             Assert.Equal(20, _fixture.Store.Get<BiddingProduct<Guid>>(added.BiddingProductID).BiddingProductQuantity);
@@ -277,6 +282,7 @@ namespace Galsavel.Milefen.Tests
             Assert.Equal("El producto XX-999 no existe", (string)errors["Data"].Single()["BiddingProductComment"]);
             await Ok(client, "ProcessData", form.Take(6).Append(("IsCreate", "true")).ToArray());
             Assert.Contains("\"BiddingProductQuantity\":30", await GridText(client, "/BiddingSystem/GetProductsToEvaluation"));
+            Assert.Equal(new[] { "LAB-002" }, (await Grid(client, "/BiddingSystem/GetProductsToEvaluation")).Select(r => (string)r["Product"]["ProductSKU"]));
         }
 
         [Fact]
@@ -311,6 +317,8 @@ namespace Galsavel.Milefen.Tests
             var html = await _fixture.Page(client, modal);
             Assert.Contains("LabSur Ltda.", html);
             Assert.Equal(TestAuthHandler.UserId, _fixture.Store.All<Concurrence<Guid>>().Single(c => c.ConcurrenceDocumentID == Id(8, 1)).ConcurrenceUser.ConcurrenceUserID);
+            Assert.Contains("fetch('/Concurrence/Unlock'", html);
+            Assert.Contains($"JSON.stringify('{_fixture.Store.All<Concurrence<Guid>>().Single(c => c.ConcurrenceDocumentID == Id(8, 1)).ConcurrenceID}')", html);
             var form = offers.Select((o, i) => ($"BOSList[{i}].BiddinOfferSupplierID", o.BiddinOfferSupplierID.ToString())).Concat(new[] {
                 ("BiddingID", Bidding.ToString()), ("ProductID", Id(2, 1).ToString()), ("BiddingProductID", Id(8, 1).ToString()),
                 ("Domain.ProductSupplierProduct.ProductQuality.ProductQualityID", Guid.Empty.ToString()), ("SupplierIDOption1", Id(9, 3).ToString()), ("SupplierIDOption2", Id(9, 3).ToString()) }).ToArray();
@@ -348,6 +356,10 @@ namespace Galsavel.Milefen.Tests
             Assert.Contains("/BiddingSystem/BiddingOfferSupplier_ReadByBidding", await _fixture.Page(client, $"/BiddingSystem/Productos?ProductID={Id(2, 2)}&BiddingID={Bidding}&Lock=false&EnableToEditBiddingStatus=true"));
             Assert.Contains("Reactivos del Caribe", await GridText(client, "/BiddingSystem/BiddingOfferSupplier_ReadByBidding", ("BiddingID", Bidding.ToString()), ("ProductID", Id(2, 2).ToString())));
             Assert.Equal(new[] { "LAB-001", "LAB-002" }, (await Grid(client, "/BiddingSystem/GetProductsOffered", ("BiddingID", Bidding.ToString()), ("sort", "ProductSKU-asc"))).Select(r => (string)r["Product"]["ProductSKU"]));
+            Assert.Contains($"data-partial=\"/BiddingSystem/ModalBOS?ProductID={{Product.ProductID}}&BiddingID={Bidding}&BiddingProductID={{BiddingProductID}}\"", await _fixture.Page(client, $"/BiddingSystem/GridProductsinoferta/{Bidding}/true"));
+            var first = await _fixture.Page(client, $"/BiddingSystem/ModalBOS?ProductID={Id(2, 3)}&BiddingID={Bidding}&BiddingProductID={Id(8, 3)}");
+            Assert.Contains($"name=\"BiddinOfferSuppliers[0].BiddingProduct.BiddingProductID\" value=\"{Id(8, 3)}\"", first);
+            Assert.Contains($"<option value=\"{Id(9, 2)}\">LabSur Ltda.</option>", first);
             await Ok(client, "_SaveBiddingJurieSup", ("BiddinOfferSuppliers[0].BiddingProduct.BiddingProductID", Id(8, 2).ToString()), ("BiddinOfferSuppliers[0].BiddingSupplier.BiddingSupplierID", Id(9, 2).ToString()), ("BiddinOfferSuppliers[0].Quantity", "50"));
             Assert.Contains("LabSur Ltda.", await GridText(client, "/BiddingSystem/LastPuechases", ("BiddingID", Bidding.ToString()), ("ProductID", Id(2, 2).ToString())));
         }
