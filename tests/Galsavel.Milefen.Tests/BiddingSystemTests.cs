@@ -243,17 +243,20 @@ namespace Galsavel.Milefen.Tests
         [Fact]
         public async Task ProductQualityFileUpdatesTheBiddingProducts()
         {
-            var file = Workbook(new[] { "SKU", "NOMBRE", "B", "C", "D", "E", "CALIDAD" }, new object[] { "MED-002", "Ibuprofeno", "", "", "", "", "Aprobada" });
-            var before = _fixture.Store.Get<BiddingProduct<Guid>>(Id(6, 2));
+            // Two products of a bidding with quantity, comment and delivery date.
+            var file = Workbook(new[] { "SKU", "NOMBRE", "B", "C", "D", "E", "CALIDAD" }, new object[] { "LAB-001", "Reactivo", "", "", "", "", "Aprobada" }, new object[] { "LAB-003", "Guantes", "", "", "", "", "Aprobada" });
+            var before = new[] { 1, 3 }.Select(r => _fixture.Store.Get<BiddingProduct<Guid>>(Guid.Parse("00140008-0000-4000-8000-00000000000" + r))).ToList();
             try
             {
-                var response = await Upload("LoadProductQualityMassive", "files", file);
+                var response = await Upload("LoadProductQualityMassive", "files", file, Guid.Parse("00140001-0000-4000-8000-000000000001"));
                 Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-                Assert.Equal("Aprobada", _fixture.Store.Get<BiddingProduct<Guid>>(Id(6, 2)).BiddingProductQualityAssurance);
+                // Quality as filed; quantity, comment and date as they were.
+                Assert.Equal(before.Select(p => (p.BiddingProductQuantity, p.BiddingProductComment, p.BiddingProductDeliveryDate, "Aprobada")),
+                    before.Select(p => _fixture.Store.Get<BiddingProduct<Guid>>(p.BiddingProductID)).Select(p => (p.BiddingProductQuantity, p.BiddingProductComment, p.BiddingProductDeliveryDate, p.BiddingProductQualityAssurance)));
             }
             finally
             {
-                _fixture.Store.Update(before);
+                before.ForEach(row => _fixture.Store.Update(row));
             }
         }
 
@@ -388,11 +391,11 @@ namespace Galsavel.Milefen.Tests
             return client.PostAsync("/BiddingSystem/" + action, new FormUrlEncodedContent(form));
         }
 
-        private Task<HttpResponseMessage> Upload(string action, string field, byte[] file)
+        private Task<HttpResponseMessage> Upload(string action, string field, byte[] file, Guid? bidding = null)
         {
             var content = new MultipartFormDataContent();
             content.Add(new ByteArrayContent(file), field, "archivo.xlsx");
-            content.Add(new StringContent(Bidding.ToString()), "BiddingID");
+            content.Add(new StringContent((bidding ?? Bidding).ToString()), "BiddingID");
             return _fixture.ClientFor("DALTETECAdmin").PostAsync("/BiddingSystem/" + action, content);
         }
 

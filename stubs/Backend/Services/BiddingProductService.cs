@@ -50,6 +50,22 @@ namespace Galsavel.Milefen.Backend.Services
         }
 
         /// <summary>
+        /// The file loads send a row holding only its id, product and the file's values (no
+        /// bidding): it keeps the stored values of what it leaves unset. The edit form's whole
+        /// rows change every field.
+        /// </summary>
+        public override Task Update(AuditLog auditLog, BiddingProduct<Guid> entity)
+        {
+            if (entity.Bidding == null)
+            {
+                var stored = Stored(entity);
+                foreach (var property in typeof(BiddingProduct<Guid>).GetProperties().Where(p => Equals(p.GetValue(entity), p.PropertyType.IsValueType ? Activator.CreateInstance(p.PropertyType) : null)))
+                    property.SetValue(entity, property.GetValue(stored));
+            }
+            return base.Update(auditLog, entity);
+        }
+
+        /// <summary>
         /// The products of a bidding (or loaded from a file with that token): "Ofertados" those
         /// with an offer, "Sin Oferta" those without, any other value all of them.
         /// </summary>
