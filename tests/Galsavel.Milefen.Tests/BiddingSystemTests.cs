@@ -25,6 +25,7 @@ namespace Galsavel.Milefen.Tests
     {
         private static readonly Guid Bidding = Guid.Parse("00000020-0000-4000-8000-000000000001");
         private static readonly Guid Locked = Guid.Parse("00000010-0000-4000-8000-000000000003");
+        private static readonly Guid Material = Guid.Parse("00110008-0000-4000-8000-000000000001"), Material1 = Guid.Parse("00110009-0000-4000-8000-000000000001");
         private static Guid Id(int table, int row) => Catalogue.TryGetValue((table, row), out var id) ? Guid.Parse(id) : Guid.Parse($"0013{table:x4}-0000-4000-8000-{row:d12}");
 
         // Categories, customers and podium criteria that the catalogue screens seed under their own ids.
@@ -265,12 +266,13 @@ namespace Galsavel.Milefen.Tests
         [InlineData("LoadRehabilitateMassiveSimulated", "filesNot", 0d)]
         public async Task RehabilitationFileSetsTheWagesUnlessSimulated(string action, string field, double wages)
         {
-            var file = Workbook(new[] { "NOMBRE_PRODUCTO", "SKU", "SALARIO_EFECTIVO" }, new object[] { "Gasa estéril", "CUR-001", 1200 });
-            var before = _fixture.Store.Get<BiddingProduct<Guid>>(Id(6, 3));
+            // A bidding whose products are catalogue products seeded by another area.
+            var file = Workbook(new[] { "NOMBRE_PRODUCTO", "SKU", "SALARIO_EFECTIVO" }, new object[] { "Gasa estéril", "MC-001", 1200 });
+            var before = _fixture.Store.Get<BiddingProduct<Guid>>(Material1);
             try
             {
-                Assert.Equal(HttpStatusCode.OK, (await Upload(action, field, file)).StatusCode);
-                Assert.Equal(wages, _fixture.Store.Get<BiddingProduct<Guid>>(Id(6, 3)).BiddingProductEffectiveWages);
+                Assert.Equal(HttpStatusCode.OK, (await Upload(action, field, file, Material)).StatusCode);
+                Assert.Equal(wages, _fixture.Store.Get<BiddingProduct<Guid>>(Material1).BiddingProductEffectiveWages);
             }
             finally
             {
