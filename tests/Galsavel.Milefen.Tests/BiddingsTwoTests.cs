@@ -152,6 +152,7 @@ namespace Galsavel.Milefen.Tests
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.True(_fixture.Store.Get<Bidding<Guid>>(Draft).BiddingStatus.BiddingStatusFinished);
             Assert.Contains("La licitación está bloqueada.", await _fixture.Page(client, $"/BiddingSystem/Create?Id={Draft}"));
+            Assert.Contains("<dd id=\"BiddingFinished\">Sí</dd>", await _fixture.Page(client, $"/BiddingSystem/Create?Id={Draft}"));
         }
 
         [Fact]
