@@ -386,6 +386,12 @@ namespace Galsavel.Milefen.Tests
             rows[7][6] = Bidding.ToString();
             Assert.Equal(HttpStatusCode.OK, (await Upload(client, "UploadRehabilitateProductMassive", "files", Workbook(header, rows), Bidding)).StatusCode);
             Assert.Equal(999, _fixture.Store.Get<BiddingProduct<Guid>>(Id(8, 1)).BiddingProductEffectiveWages);
+            // An award file of this bidding (its columns named by the bidding product's fields) is loaded.
+            var columns = new[] { "ProductSKU", "ManufacturerID", "ManufacturerRequired", "BiddingProductQuantity", "BiddingProductComment", "BiddingProductDeliveryDate", "BiddingID", "BiddingProductAwardedQuantity", "Awarded",
+                "BiddingProductSolvedQuantity", "BiddingProductUnsolvedQuantity", "BiddingProductQualityAssurance", "BiddingProductEffectiveWages", "SupplierID", "ManufacturerIDname", "BiddingProductVSPrice", "PriceXml", "BiddingProductDeliveryDateStr" };
+            var awarded = new object[] { "LAB-001", "0005000b-0000-4000-8000-000000000001", 1, 100, "Adjudicado", "2027-03-15", Bidding.ToString(), 100, 1, 0, 0, "Alta", 0, Id(4, 1).ToString(), "Laboratorios Andes", 0, "", "" };
+            Assert.Equal(HttpStatusCode.OK, (await Upload(client, "UploadAwardMassive", "files", Workbook(columns, awarded), Bidding)).StatusCode);
+            Assert.Contains(_fixture.Store.All<BiddingProduct<Guid>>(), p => p.BiddingProductComment == "Adjudicado" && p.BiddingProductDeliveryDate == new DateTime(2027, 3, 15) && p.Bidding.BiddingID == Bidding);
         }
 
         // These jobs store the file through the file manager stand-in (issue 9) first; without it they have nothing to run.

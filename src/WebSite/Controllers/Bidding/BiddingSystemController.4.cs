@@ -105,6 +105,10 @@ namespace WebSite.Controllers.Bidding
                                 }
                                 pi.SetValue(obj, Convert.ToBoolean(int.Parse(
                                 dataRow.Cell(index).Value.ToString())), null);
+                            }else if (property.PropertyType == typeof(DateTime?)){
+                                property.SetValue(obj, DateTime.Parse(dataRow.Cell(j + 1).Value.ToString()), null);
+                            }else if (property.PropertyType.FullName == "System.Guid"){
+                                property.SetValue(obj, new Guid(dataRow.Cell(j + 1).Value.ToString()), null);
                             }else{
                                 System.Reflection.PropertyInfo pi = obj.GetType().GetProperty(properties[j]);
                                 int index = j + 1;
