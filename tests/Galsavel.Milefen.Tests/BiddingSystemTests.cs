@@ -325,6 +325,11 @@ namespace Galsavel.Milefen.Tests
                 // Of the bidding's products without an offer, the two of SKU CUR-001: the seeded
                 // one and the new row.
                 Assert.Equal(new[] { Id(6, 3), added.BiddingProductID }.OrderBy(g => g), grid.Data.Select(p => p.BiddingProductID).OrderBy(g => g));
+                // The list of its own, filtered and sorted (largest quantity first) as asked.
+                product["BiddingID"] = Bidding.ToString();
+                product["sort"] = "BiddingProductQuantity-desc";
+                var listed = JsonConvert.DeserializeObject<GridResult>(await (await Post(client, "GetProductsNotOffered", product)).Content.ReadAsStringAsync());
+                Assert.Equal(new[] { Id(6, 3), added.BiddingProductID }, listed.Data.Select(p => p.BiddingProductID));
             }
             finally
             {

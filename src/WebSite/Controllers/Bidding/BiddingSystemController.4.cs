@@ -550,7 +550,7 @@ namespace WebSite.Controllers.Bidding
             }
         }
 
-		public async Task<IActionResult> GetProductsNotOffered(DataSourceRequest request, Guid BiddingID)
+		public async Task<IActionResult> GetProductsNotOffered([DataSourceRequest] DataSourceRequest request, Guid BiddingID)
 		{
 			List<string> textsearch = new List<string>() { "ProductSKU", "ProductName", "CategoryName", "BiddingProductDeliveryDate", "BiddingProductQuantity", "BiddingProductComment", "Marca","Marca Requerida" };
 			// Same as GetProductsOffered, but "Sin Oferta" selects products without offers, and brand columns
