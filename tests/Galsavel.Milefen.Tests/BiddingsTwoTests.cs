@@ -350,7 +350,11 @@ namespace Galsavel.Milefen.Tests
             Assert.Contains("Reactivos del Caribe", await GridText(client, "/BiddingSystem/BiddingOfferSupplier_ReadByBidding", ("BiddingID", Bidding.ToString()), ("ProductID", Id(2, 2).ToString())));
             Assert.Equal(new[] { "LAB-001", "LAB-002" }, (await Grid(client, "/BiddingSystem/GetProductsOffered", ("BiddingID", Bidding.ToString()), ("sort", "ProductSKU-asc"))).Select(r => (string)r["Product"]["ProductSKU"]));
             await Ok(client, "_SaveBiddingJurieSup", ("BiddinOfferSuppliers[0].BiddingProduct.BiddingProductID", Id(8, 2).ToString()), ("BiddinOfferSuppliers[0].BiddingSupplier.BiddingSupplierID", Id(9, 2).ToString()), ("BiddinOfferSuppliers[0].Quantity", "50"));
-            Assert.Contains("LabSur Ltda.", await GridText(client, "/BiddingSystem/LastPuechases", ("BiddingID", Bidding.ToString()), ("ProductID", Id(2, 2).ToString())));
+            Assert.DoesNotContain("LabSur Ltda.", await GridText(client, "/BiddingSystem/LastPuechases", ("BiddingID", Bidding.ToString()), ("ProductID", Id(2, 2).ToString())));
+            // The last purchases of a product are its awarded offers in earlier biddings (MC-001 in LIC-0011).
+            var last = await GridText(client, "/BiddingSystem/LastPuechases", ("BiddingID", Bidding.ToString()), ("ProductID", "00110003-0000-4000-8000-000000000001"));
+            Assert.Contains("Droguería Andina", last);
+            Assert.DoesNotContain("Distribuciones Quirúrgicas", last);
         }
 
         [Theory]

@@ -20,12 +20,13 @@ namespace Galsavel.Milefen.Backend.Services
         }
 
         /// <summary>
-        /// The offers made for one product of a bidding. An offer with no award carries an empty
-        /// award option (its callers test the option's id).
+        /// The offers made for one product of a bidding, or with "UltimaCompra" its last purchases:
+        /// the product's awarded offers in biddings that started before this one. An offer with no
+        /// award carries an empty award option (its callers test the option's id).
         /// </summary>
         public Task<GridResult<BiddinOfferSupplier<Guid>>> GetListByOtherValues(AuditLog auditLog, Guid BiddingID, Guid ProductID, string Value = null, GridOptions options = null)
         {
-            var rows = Offers(BiddingID, ProductID);
+            var rows = Value == "UltimaCompra" ? LastPurchases(BiddingID, ProductID) : Offers(BiddingID, ProductID);
             rows.ForEach(o => o.AwardedOption = o.AwardedOption ?? new AwardedOption<Guid>());
             return Task.FromResult(Store.Grid(rows, options));
         }
@@ -328,6 +329,14 @@ namespace Galsavel.Milefen.Backend.Services
         private string Manufacturer(BiddingProduct<Guid> product)
         {
             return product == null ? null : Store.Get<Manufacturer<Guid>>(product.ManufacturerID)?.ManufacturerName ?? product.Product?.Manufacturer?.ManufacturerName;
+        }
+
+        private List<BiddinOfferSupplier<Guid>> LastPurchases(Guid BiddingID, Guid ProductID)
+        {
+            var start = Bidding(BiddingID).BiddingStartDate;
+            return Store.All<BiddinOfferSupplier<Guid>>()
+                .Where(o => o.BiddingProduct?.Product?.ProductID == ProductID && o.AwardedOption != null && o.BiddingProduct.Bidding?.BiddingStartDate < start)
+                .ToList();
         }
 
         private List<BiddinOfferSupplier<Guid>> Offers(Guid BiddingID, Guid ProductID)
