@@ -455,7 +455,7 @@ namespace Galsavel.Milefen.Tests
             var rows = await Grid(client, "/ProductSystem/ReadViewProducts", ("filter", "ProductSKU~contains~'LAB-'"), ("sort", "ProductName-desc"));
             Assert.Equal(new[] { "LAB-002", "LAB-001", "LAB-003" }, rows.Select(r => (string)r["ProductSKU"]));
             Assert.Contains("Nuevo producto", await _fixture.Page(client, $"/ProductSystem/ProductInfo/{Guid.Empty}/true"));
-            string Json(string sku, Guid id) => $"{{\"Domain\":{{\"ProductID\":\"{id}\",\"ProductSKU\":\"{sku}\",\"ProductName\":\"Pipeta {sku}\",\"ProductState\":true}},\"ProductTypeID\":\"00060005-0000-4000-8000-000000000003\",\"PackageUnitID\":\"00060001-0000-4000-8000-000000000001\",\"TypeSaleTaxID\":\"00060010-0000-4000-8000-000000000001\",\"ManufacturerID\":\"0005000b-0000-4000-8000-000000000001\",\"CategoryID\":\"{Category}\"}}";
+            string Json(string sku, Guid id) => $"{{\"Domain\":{{\"ProductID\":\"{id}\",\"ProductSKU\":\"{sku}\",\"ProductName\":\"Pipeta {sku}\",\"ProductState\":true,\"LastPrice\":12.5}},\"ProductTypeID\":\"00060005-0000-4000-8000-000000000003\",\"PackageUnitID\":\"00060001-0000-4000-8000-000000000001\",\"TypeSaleTaxID\":\"00060010-0000-4000-8000-000000000001\",\"ManufacturerID\":\"0005000b-0000-4000-8000-000000000001\",\"CategoryID\":\"{Category}\"}}";
             Assert.Equal(HttpStatusCode.OK, (await client.PostAsync("/ProductSystem/ProductInfo", new StringContent(Json("LAB-900", Guid.Empty), Encoding.UTF8, "application/json"))).StatusCode);
             var added = Added<Product<Guid>>(keys).Single();
             Assert.Equal("Laboratorio clínico", added.Category.CategoryName);
@@ -465,6 +465,9 @@ namespace Galsavel.Milefen.Tests
             Assert.Equal("LAB-901", _fixture.Store.Get<Product<Guid>>(added.ProductID).ProductSKU);
             var edit = await _fixture.Page(client, $"/ProductSystem/ProductInfo/{added.ProductID}/true");
             Assert.Contains("value=\"LAB-901\"", edit);
+            // The number input gets a value it accepts (not the site culture's "12,5").
+            Assert.Contains("name=\"Domain.LastPrice\" type=\"number\" step=\"0.01\" value=\"12.5\"", edit);
+            Assert.Contains("Producto MED-001", await _fixture.Page(client, "/ProductSystem/ProductInfo/00130005-0000-4000-8000-000000000001/true"));
             Assert.Contains("<span id=\"CategoryID\">" + Category, await _fixture.Page(client, $"/ProductSystem/DrawVariables?Id={Category}"));
         }
 
