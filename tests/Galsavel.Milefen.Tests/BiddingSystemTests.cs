@@ -25,6 +25,7 @@ namespace Galsavel.Milefen.Tests
     {
         private static readonly Guid Bidding = Guid.Parse("00000020-0000-4000-8000-000000000001");
         private static readonly Guid Locked = Guid.Parse("00000010-0000-4000-8000-000000000003");
+        private static readonly Guid Material = Guid.Parse("00110008-0000-4000-8000-000000000001"), Material1 = Guid.Parse("00110009-0000-4000-8000-000000000001");
         private static Guid Id(int table, int row) => Catalogue.TryGetValue((table, row), out var id) ? Guid.Parse(id) : Guid.Parse($"0013{table:x4}-0000-4000-8000-{row:d12}");
 
         // Categories, customers and podium criteria that the catalogue screens seed under their own ids.
@@ -243,17 +244,20 @@ namespace Galsavel.Milefen.Tests
         [Fact]
         public async Task ProductQualityFileUpdatesTheBiddingProducts()
         {
-            var file = Workbook(new[] { "SKU", "NOMBRE", "B", "C", "D", "E", "CALIDAD" }, new object[] { "MED-002", "Ibuprofeno", "", "", "", "", "Aprobada" });
-            var before = _fixture.Store.Get<BiddingProduct<Guid>>(Id(6, 2));
+            // Two products of a bidding with quantity, comment and delivery date.
+            var file = Workbook(new[] { "SKU", "NOMBRE", "B", "C", "D", "E", "CALIDAD" }, new object[] { "LAB-001", "Reactivo", "", "", "", "", "Aprobada" }, new object[] { "LAB-003", "Guantes", "", "", "", "", "Aprobada" });
+            var before = new[] { 1, 3 }.Select(r => _fixture.Store.Get<BiddingProduct<Guid>>(Guid.Parse("00140008-0000-4000-8000-00000000000" + r))).ToList();
             try
             {
-                var response = await Upload("LoadProductQualityMassive", "files", file);
+                var response = await Upload("LoadProductQualityMassive", "files", file, Guid.Parse("00140001-0000-4000-8000-000000000001"));
                 Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-                Assert.Equal("Aprobada", _fixture.Store.Get<BiddingProduct<Guid>>(Id(6, 2)).BiddingProductQualityAssurance);
+                // Quality as filed; quantity, comment and date as they were.
+                Assert.Equal(before.Select(p => (p.BiddingProductQuantity, p.BiddingProductComment, p.BiddingProductDeliveryDate, "Aprobada")),
+                    before.Select(p => _fixture.Store.Get<BiddingProduct<Guid>>(p.BiddingProductID)).Select(p => (p.BiddingProductQuantity, p.BiddingProductComment, p.BiddingProductDeliveryDate, p.BiddingProductQualityAssurance)));
             }
             finally
             {
-                _fixture.Store.Update(before);
+                before.ForEach(row => _fixture.Store.Update(row));
             }
         }
 
@@ -262,12 +266,13 @@ namespace Galsavel.Milefen.Tests
         [InlineData("LoadRehabilitateMassiveSimulated", "filesNot", 0d)]
         public async Task RehabilitationFileSetsTheWagesUnlessSimulated(string action, string field, double wages)
         {
-            var file = Workbook(new[] { "NOMBRE_PRODUCTO", "SKU", "SALARIO_EFECTIVO" }, new object[] { "Gasa estéril", "CUR-001", 1200 });
-            var before = _fixture.Store.Get<BiddingProduct<Guid>>(Id(6, 3));
+            // A bidding whose products are catalogue products seeded by another area.
+            var file = Workbook(new[] { "NOMBRE_PRODUCTO", "SKU", "SALARIO_EFECTIVO" }, new object[] { "Gasa estéril", "MC-001", 1200 });
+            var before = _fixture.Store.Get<BiddingProduct<Guid>>(Material1);
             try
             {
-                Assert.Equal(HttpStatusCode.OK, (await Upload(action, field, file)).StatusCode);
-                Assert.Equal(wages, _fixture.Store.Get<BiddingProduct<Guid>>(Id(6, 3)).BiddingProductEffectiveWages);
+                Assert.Equal(HttpStatusCode.OK, (await Upload(action, field, file, Material)).StatusCode);
+                Assert.Equal(wages, _fixture.Store.Get<BiddingProduct<Guid>>(Material1).BiddingProductEffectiveWages);
             }
             finally
             {
@@ -320,6 +325,11 @@ namespace Galsavel.Milefen.Tests
                 // Of the bidding's products without an offer, the two of SKU CUR-001: the seeded
                 // one and the new row.
                 Assert.Equal(new[] { Id(6, 3), added.BiddingProductID }.OrderBy(g => g), grid.Data.Select(p => p.BiddingProductID).OrderBy(g => g));
+                // The list of its own, filtered and sorted (largest quantity first) as asked.
+                product["BiddingID"] = Bidding.ToString();
+                product["sort"] = "BiddingProductQuantity-desc";
+                var listed = JsonConvert.DeserializeObject<GridResult>(await (await Post(client, "GetProductsNotOffered", product)).Content.ReadAsStringAsync());
+                Assert.Equal(new[] { Id(6, 3), added.BiddingProductID }, listed.Data.Select(p => p.BiddingProductID));
             }
             finally
             {
@@ -391,11 +401,11 @@ namespace Galsavel.Milefen.Tests
             return client.PostAsync("/BiddingSystem/" + action, new FormUrlEncodedContent(form));
         }
 
-        private Task<HttpResponseMessage> Upload(string action, string field, byte[] file)
+        private Task<HttpResponseMessage> Upload(string action, string field, byte[] file, Guid? bidding = null)
         {
             var content = new MultipartFormDataContent();
             content.Add(new ByteArrayContent(file), field, "archivo.xlsx");
-            content.Add(new StringContent(Bidding.ToString()), "BiddingID");
+            content.Add(new StringContent((bidding ?? Bidding).ToString()), "BiddingID");
             return _fixture.ClientFor("DALTETECAdmin").PostAsync("/BiddingSystem/" + action, content);
         }
 

@@ -152,6 +152,7 @@ namespace Galsavel.Milefen.Tests
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.True(_fixture.Store.Get<Bidding<Guid>>(Draft).BiddingStatus.BiddingStatusFinished);
             Assert.Contains("La licitación está bloqueada.", await _fixture.Page(client, $"/BiddingSystem/Create?Id={Draft}"));
+            Assert.Contains("<dd id=\"BiddingFinished\">Sí</dd>", await _fixture.Page(client, $"/BiddingSystem/Create?Id={Draft}"));
         }
 
         [Fact]
@@ -361,7 +362,11 @@ namespace Galsavel.Milefen.Tests
             Assert.Contains($"name=\"BiddinOfferSuppliers[0].BiddingProduct.BiddingProductID\" value=\"{Id(8, 3)}\"", first);
             Assert.Contains($"<option value=\"{Id(9, 2)}\">LabSur Ltda.</option>", first);
             await Ok(client, "_SaveBiddingJurieSup", ("BiddinOfferSuppliers[0].BiddingProduct.BiddingProductID", Id(8, 2).ToString()), ("BiddinOfferSuppliers[0].BiddingSupplier.BiddingSupplierID", Id(9, 2).ToString()), ("BiddinOfferSuppliers[0].Quantity", "50"));
-            Assert.Contains("LabSur Ltda.", await GridText(client, "/BiddingSystem/LastPuechases", ("BiddingID", Bidding.ToString()), ("ProductID", Id(2, 2).ToString())));
+            Assert.DoesNotContain("LabSur Ltda.", await GridText(client, "/BiddingSystem/LastPuechases", ("BiddingID", Bidding.ToString()), ("ProductID", Id(2, 2).ToString())));
+            // The last purchases of a product are its awarded offers in earlier biddings (MC-001 in LIC-0011).
+            var last = await GridText(client, "/BiddingSystem/LastPuechases", ("BiddingID", Bidding.ToString()), ("ProductID", "00110003-0000-4000-8000-000000000001"));
+            Assert.Contains("Droguería Andina", last);
+            Assert.DoesNotContain("Distribuciones Quirúrgicas", last);
         }
 
         [Theory]
@@ -397,6 +402,12 @@ namespace Galsavel.Milefen.Tests
             rows[7][6] = Bidding.ToString();
             Assert.Equal(HttpStatusCode.OK, (await Upload(client, "UploadRehabilitateProductMassive", "files", Workbook(header, rows), Bidding)).StatusCode);
             Assert.Equal(999, _fixture.Store.Get<BiddingProduct<Guid>>(Id(8, 1)).BiddingProductEffectiveWages);
+            // An award file of this bidding (its columns named by the bidding product's fields) is loaded.
+            var columns = new[] { "ProductSKU", "ManufacturerID", "ManufacturerRequired", "BiddingProductQuantity", "BiddingProductComment", "BiddingProductDeliveryDate", "BiddingID", "BiddingProductAwardedQuantity", "Awarded",
+                "BiddingProductSolvedQuantity", "BiddingProductUnsolvedQuantity", "BiddingProductQualityAssurance", "BiddingProductEffectiveWages", "SupplierID", "ManufacturerIDname", "BiddingProductVSPrice", "PriceXml", "BiddingProductDeliveryDateStr" };
+            var awarded = new object[] { "LAB-001", "0005000b-0000-4000-8000-000000000001", 1, 100, "Adjudicado", "2027-03-15", Bidding.ToString(), 100, 1, 0, 0, "Alta", 0, Id(4, 1).ToString(), "Laboratorios Andes", 0, "", "" };
+            Assert.Equal(HttpStatusCode.OK, (await Upload(client, "UploadAwardMassive", "files", Workbook(columns, awarded), Bidding)).StatusCode);
+            Assert.Contains(_fixture.Store.All<BiddingProduct<Guid>>(), p => p.BiddingProductComment == "Adjudicado" && p.BiddingProductDeliveryDate == new DateTime(2027, 3, 15) && p.Bidding.BiddingID == Bidding);
         }
 
         // These jobs store the file through the file manager stand-in (issue 9) first; without it they have nothing to run.
@@ -456,7 +467,7 @@ namespace Galsavel.Milefen.Tests
             var rows = await Grid(client, "/ProductSystem/ReadViewProducts", ("filter", "ProductSKU~contains~'LAB-'"), ("sort", "ProductName-desc"));
             Assert.Equal(new[] { "LAB-002", "LAB-001", "LAB-003" }, rows.Select(r => (string)r["ProductSKU"]));
             Assert.Contains("Nuevo producto", await _fixture.Page(client, $"/ProductSystem/ProductInfo/{Guid.Empty}/true"));
-            string Json(string sku, Guid id) => $"{{\"Domain\":{{\"ProductID\":\"{id}\",\"ProductSKU\":\"{sku}\",\"ProductName\":\"Pipeta {sku}\",\"ProductState\":true}},\"ProductTypeID\":\"00060005-0000-4000-8000-000000000003\",\"PackageUnitID\":\"00060001-0000-4000-8000-000000000001\",\"TypeSaleTaxID\":\"00060010-0000-4000-8000-000000000001\",\"ManufacturerID\":\"0005000b-0000-4000-8000-000000000001\",\"CategoryID\":\"{Category}\"}}";
+            string Json(string sku, Guid id) => $"{{\"Domain\":{{\"ProductID\":\"{id}\",\"ProductSKU\":\"{sku}\",\"ProductName\":\"Pipeta {sku}\",\"ProductState\":true,\"LastPrice\":12.5}},\"ProductTypeID\":\"00060005-0000-4000-8000-000000000003\",\"PackageUnitID\":\"00060001-0000-4000-8000-000000000001\",\"TypeSaleTaxID\":\"00060010-0000-4000-8000-000000000001\",\"ManufacturerID\":\"0005000b-0000-4000-8000-000000000001\",\"CategoryID\":\"{Category}\"}}";
             Assert.Equal(HttpStatusCode.OK, (await client.PostAsync("/ProductSystem/ProductInfo", new StringContent(Json("LAB-900", Guid.Empty), Encoding.UTF8, "application/json"))).StatusCode);
             var added = Added<Product<Guid>>(keys).Single();
             Assert.Equal("Laboratorio clínico", added.Category.CategoryName);
@@ -466,6 +477,9 @@ namespace Galsavel.Milefen.Tests
             Assert.Equal("LAB-901", _fixture.Store.Get<Product<Guid>>(added.ProductID).ProductSKU);
             var edit = await _fixture.Page(client, $"/ProductSystem/ProductInfo/{added.ProductID}/true");
             Assert.Contains("value=\"LAB-901\"", edit);
+            // The number input gets a value it accepts (not the site culture's "12,5").
+            Assert.Contains("name=\"Domain.LastPrice\" type=\"number\" step=\"0.01\" value=\"12.5\"", edit);
+            Assert.Contains("Producto MED-001", await _fixture.Page(client, "/ProductSystem/ProductInfo/00130005-0000-4000-8000-000000000001/true"));
             Assert.Contains("<span id=\"CategoryID\">" + Category, await _fixture.Page(client, $"/ProductSystem/DrawVariables?Id={Category}"));
         }
 

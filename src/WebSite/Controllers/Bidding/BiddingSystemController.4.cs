@@ -105,6 +105,10 @@ namespace WebSite.Controllers.Bidding
                                 }
                                 pi.SetValue(obj, Convert.ToBoolean(int.Parse(
                                 dataRow.Cell(index).Value.ToString())), null);
+                            }else if (property.PropertyType == typeof(DateTime?)){
+                                property.SetValue(obj, DateTime.Parse(dataRow.Cell(j + 1).Value.ToString()), null);
+                            }else if (property.PropertyType.FullName == "System.Guid"){
+                                property.SetValue(obj, new Guid(dataRow.Cell(j + 1).Value.ToString()), null);
                             }else{
                                 System.Reflection.PropertyInfo pi = obj.GetType().GetProperty(properties[j]);
                                 int index = j + 1;
@@ -546,7 +550,7 @@ namespace WebSite.Controllers.Bidding
             }
         }
 
-		public async Task<IActionResult> GetProductsNotOffered(DataSourceRequest request, Guid BiddingID)
+		public async Task<IActionResult> GetProductsNotOffered([DataSourceRequest] DataSourceRequest request, Guid BiddingID)
 		{
 			List<string> textsearch = new List<string>() { "ProductSKU", "ProductName", "CategoryName", "BiddingProductDeliveryDate", "BiddingProductQuantity", "BiddingProductComment", "Marca","Marca Requerida" };
 			// Same as GetProductsOffered, but "Sin Oferta" selects products without offers, and brand columns
