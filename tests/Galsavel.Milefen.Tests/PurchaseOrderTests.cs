@@ -458,14 +458,30 @@ namespace Galsavel.Milefen.Tests
         {
             var client = _fixture.ClientFor("DALTETECAdmin");
             Assert.Contains("id=\"po-new\"", await _fixture.Page(client, Po + "Create"));
-            Assert.Contains("UpLoadFileProduct", await _fixture.Page(client, Po + "_LoadExcel?Excel=true"));
+            var loadExcel = await _fixture.Page(client, Po + "_LoadExcel?Excel=true");
+            Assert.Contains("UpLoadFileProduct", loadExcel);
+            Assert.Contains("ReadPurchaseOrderProduct", loadExcel);
             Assert.Contains("po-filter-text", await _fixture.Page(client, Po + "Filter?isExcel=true"));
             await Grid(client, "GetListProductByContract", new() { { "SupplierID", Supplier1.ToString() }, { "ContractID", Contract1.ToString() } });
 
             object[] Row(string sku, int quantity) => new object[] { sku, "Producto", 120, 1000, quantity, "", "CON-1201" };
             var header = new object[] { "SKU", "Nombre", "Precio", "Disponible", "Cantidad", "Comentario", "Contrato" };
-            var good = JObject.Parse(await (await Upload(client, "UpLoadFileProduct", Workbook(header, Row("OC-MED-001", 5)))).Content.ReadAsStringAsync());
+            var good = JObject.Parse(await (await Upload(client, "UpLoadFileProduct", Workbook(header, Row("OC-MED-001", 5), Row("OC-MED-002", 7)))).Content.ReadAsStringAsync());
             Assert.True((bool)good["Result"]);
+            var lines = (await Grid(client, "ReadPurchaseOrderProduct", new()))["Data"];
+            Assert.Equal(new[] { 602.5m, 1470m }, lines.Select(l => (decimal)l["TotalPrice"]).OrderBy(p => p));
+            var name = "Desde Excel " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var fields = new Dictionary<string, string> { { "ContractID", Contract1.ToString() }, { "Domain.PurchaseOrderName", name } };
+            foreach (var (line, i) in lines.Select((l, i) => (l, i)))
+            {
+                fields[$"ListPurchaseOrderProduct[{i}].Product.ProductID"] = (string)line["Product"]["ProductID"];
+                fields[$"ListPurchaseOrderProduct[{i}].PurchaseOrderProductQuantity"] = (string)line["PurchaseOrderProductQuantity"];
+            }
+            Assert.Equal("\"OK\"", await (await Post(client, "Save", fields)).Content.ReadAsStringAsync());
+            var order = _fixture.Store.All<PurchaseOrder<Guid>>().Single(o => o.PurchaseOrderName == name);
+            var quantities = Lines(order.PurchaseOrderID).Select(l => l.PurchaseOrderProductQuantity).OrderBy(q => q).ToList();
+            Remove(order.PurchaseOrderID);
+            Assert.Equal(new[] { 5, 7 }, quantities);
             var bad = JObject.Parse(await (await Upload(client, "UpLoadFileProduct", Workbook(header, Row("OC-INS-001", 5), Row("OC-MED-002", 501)))).Content.ReadAsStringAsync());
             Assert.False((bool)bad["Result"]);
             Assert.StartsWith("Error en la estructura de archivo", (string)bad["Message"]);

@@ -24,6 +24,8 @@ using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
 using Microsoft.AspNetCore.Hosting;
 using Galsavel.Milefen.UI.WebAdmin.Infraestructure;
+using Kendo.Mvc.Extensions;
+using Kendo.Mvc.UI;
 using Core = Galsavel.Milefen.Core;
 
 namespace WebSite.Controllers.PurchaseOrder
@@ -209,6 +211,38 @@ namespace WebSite.Controllers.PurchaseOrder
             {
                 return Json(new AlertResult<bool, String>(false, $"Seleccione un archivo de tipo excel porfavor {files.FileName}"));
             }
+        }
+        [HttpPost]
+        public IActionResult ReadPurchaseOrderProduct([DataSourceRequest]DataSourceRequest request)
+        {
+            var Products = JsonConvert.DeserializeObject<List<PurchaseOrderProduct<Guid>>>(HttpContext.Session.GetString("ListPurchaseOrderProduct"));
+            List<PurchaseOrderProduct<Guid>> Excel = new List<PurchaseOrderProduct<Guid>>();
+            if (!string.IsNullOrEmpty(HttpContext.Session.GetString("POPExcel")))
+            {
+                Excel = JsonConvert.DeserializeObject<List<PurchaseOrderProduct<Guid>>>(HttpContext.Session.GetString("POPExcel"));
+                if (Excel.Count != 0)
+                {
+                    foreach (var pop in Excel)
+                    {
+                        Products.Add(pop);
+                    }
+                }
+            }
+            foreach (var product in Products)
+            {
+                product.TotalPrice = product.ContractProduct.BiddingOfferSupplier.ProductSupplierProduct.Price * product.PurchaseOrderProductQuantity;
+            }
+            if (!string.IsNullOrEmpty(HttpContext.Session.GetString("purchaseorderproduct")) && HttpContext.Session.GetString("purchaseorderproduct") != "[]")
+            {
+                var PurchaseOrderProductDelete = JsonConvert.DeserializeObject<List<PurchaseOrderProduct<Guid>>>(HttpContext.Session.GetString("purchaseorderproduct"));
+                foreach (var item in PurchaseOrderProductDelete)
+                {
+                    Products.Remove(Products.Find(pop => pop.Product.ProductSKU.Equals(item.Product.ProductSKU)));
+                }
+            }
+            HttpContext.Session.SetString("POPExcel", string.Empty);
+            HttpContext.Session.SetString("ListPurchaseOrderProduct", JsonConvert.SerializeObject(Products));
+            return Json(Products.ToDataSourceResult(request));
         }
 
         public async Task<IActionResult> UploadAsync(IFormFile files)

@@ -851,38 +851,6 @@ namespace WebSite.Controllers.PurchaseOrder
             return Json(res.Data.Data.Content.ToDataSourceResult(request));
         }
         [HttpPost]
-        public IActionResult ReadPurchaseOrderProduct([DataSourceRequest]DataSourceRequest request)
-        {
-            var Products = JsonConvert.DeserializeObject<List<PurchaseOrderProduct<Guid>>>(HttpContext.Session.GetString("ListPurchaseOrderProduct"));
-            List<PurchaseOrderProduct<Guid>> Excel = new List<PurchaseOrderProduct<Guid>>();
-            if (!string.IsNullOrEmpty(HttpContext.Session.GetString("POPExcel")))
-            {
-                Excel = JsonConvert.DeserializeObject<List<PurchaseOrderProduct<Guid>>>(HttpContext.Session.GetString("POPExcel"));
-                if (Excel.Count != 0)
-                {
-                    foreach (var pop in Excel)
-                    {
-                        Products.Add(pop);
-                    }
-                }
-            }
-            foreach (var product in Products)
-            {
-                product.TotalPrice = product.ContractProduct.BiddingOfferSupplier.ProductSupplierProduct.Price * product.PurchaseOrderProductQuantity;
-            }
-            if (!string.IsNullOrEmpty(HttpContext.Session.GetString("purchaseorderproduct")) && HttpContext.Session.GetString("purchaseorderproduct") != "[]")
-            {
-                var PurchaseOrderProductDelete = JsonConvert.DeserializeObject<List<PurchaseOrderProduct<Guid>>>(HttpContext.Session.GetString("purchaseorderproduct"));
-                foreach (var item in PurchaseOrderProductDelete)
-                {
-                    Products.Remove(Products.Find(pop => pop.Product.ProductSKU.Equals(item.Product.ProductSKU)));
-                }
-            }
-            HttpContext.Session.SetString("POPExcel", string.Empty);
-            HttpContext.Session.SetString("ListPurchaseOrderProduct", JsonConvert.SerializeObject(Products));
-            return Json(Products.ToDataSourceResult(request));
-        }
-        [HttpPost]
         public async Task<IActionResult> ReadProductsReceivedIndex([DataSourceRequest]DataSourceRequest request, Guid PurchaseOrderID)
         {
             var res = new GridResult<PurchaseOrderProduct<Guid>>();

@@ -14,6 +14,7 @@ namespace Galsavel.Milefen.Core.Domain.PurchaseOrder
         public virtual string PurchaseOrderProductComment { get; set; }
         public virtual int PurchaseOrderProductQuantityAvailable { get; set; }
         public virtual Contract.ContractProduct<T> ContractProduct { get; set; }
+        public virtual decimal TotalPrice { get; set; }
         public virtual Guid Identifier { get; set; }
         public virtual bool IsActive { get; set; }
     }
