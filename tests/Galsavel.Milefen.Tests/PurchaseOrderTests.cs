@@ -373,6 +373,8 @@ namespace Galsavel.Milefen.Tests
             Assert.Contains("id=\"po-approve\"", detail);
             Assert.DoesNotContain("id=\"po-cancel\"", detail);
             Assert.Contains("Productos enviados de la orden OC-1203", await _fixture.Page(client, Po + "_PurchaseOrdrnProductSent?Id=" + DispatchedOrder));
+            var sended = (await Grid(client, "ListByGetParenIdGrid", new() { { "PurchaseOrderStatusID", Sent.ToString() } }, "PurchaseOrderCode~contains~'OC-0001'"))["Data"].Single();
+            Assert.Equal(1, (int)(await Grid(client, "ListProductPaginadoByPurchaseOrderID", new() { { "PurchaseOrderID", (string)sended["PurchaseOrderID"] } }))["Total"]);
 
             var row = (await Grid(client, "ListProductByPurchaseOrderID", new() { { "PurchaseOrderID", DispatchedOrder.ToString() } }))["Data"].Single();
             Assert.Equal("GUIA-7781", (string)row["PurchaseOrderProductDeliveryGuide"]);
