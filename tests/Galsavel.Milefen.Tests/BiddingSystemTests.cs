@@ -330,6 +330,9 @@ namespace Galsavel.Milefen.Tests
                 product["sort"] = "BiddingProductQuantity-desc";
                 var listed = JsonConvert.DeserializeObject<GridResult>(await (await Post(client, "GetProductsNotOffered", product)).Content.ReadAsStringAsync());
                 Assert.Equal(new[] { Id(6, 3), added.BiddingProductID }, listed.Data.Select(p => p.BiddingProductID));
+                // Both grids of the products without an offer carry filter inputs.
+                foreach (var screen in new[] { $"/BiddingSystem/GridProductsinoferta/{Bidding}/true", $"/BiddingSystem/BiddingDetails?Id={Bidding}&Visible=true" })
+                    Assert.Matches("(?s)GetProductsNotOffered[^<]*>\\s*<thead>\\s*<tr>.*?</tr>\\s*<tr><th><input data-filter=\"ProductSKU\">", await _fixture.Page(client, screen));
             }
             finally
             {

@@ -361,7 +361,10 @@ namespace Galsavel.Milefen.Tests
             var first = await _fixture.Page(client, $"/BiddingSystem/ModalBOS?ProductID={Id(2, 3)}&BiddingID={Bidding}&BiddingProductID={Id(8, 3)}");
             Assert.Contains($"name=\"BiddinOfferSuppliers[0].BiddingProduct.BiddingProductID\" value=\"{Id(8, 3)}\"", first);
             Assert.Contains($"<option value=\"{Id(9, 2)}\">LabSur Ltda.</option>", first);
-            await Ok(client, "_SaveBiddingJurieSup", ("BiddinOfferSuppliers[0].BiddingProduct.BiddingProductID", Id(8, 2).ToString()), ("BiddinOfferSuppliers[0].BiddingSupplier.BiddingSupplierID", Id(9, 2).ToString()), ("BiddinOfferSuppliers[0].Quantity", "50"));
+            await Ok(client, "_SaveBiddingJurieSup", ("BiddinOfferSuppliers[0].BiddingProduct.BiddingProductID", Id(8, 2).ToString()), ("BiddinOfferSuppliers[0].BiddingSupplier.BiddingSupplierID", Id(9, 2).ToString()), ("BiddinOfferSuppliers[0].Quantity", "37"), ("BiddinOfferSuppliers[0].ProductSupplierProduct.Price", "12,5"));
+            // The form's price goes with the decimal comma that es-CO form fields are read with.
+            Assert.Contains("value.replace(\".\", \",\")", await _fixture.Page(client, "/js/site.js"));
+            Assert.Equal(12.5m, _fixture.Store.All<BiddinOfferSupplier<Guid>>().Single(o => o.BiddingProduct?.BiddingProductID == Id(8, 2) && o.Quantity == 37).ProductSupplierProduct.Price);
             Assert.DoesNotContain("LabSur Ltda.", await GridText(client, "/BiddingSystem/LastPuechases", ("BiddingID", Bidding.ToString()), ("ProductID", Id(2, 2).ToString())));
             // The last purchases of a product are its awarded offers in earlier biddings (MC-001 in LIC-0011).
             var last = await GridText(client, "/BiddingSystem/LastPuechases", ("BiddingID", Bidding.ToString()), ("ProductID", "00110003-0000-4000-8000-000000000001"));

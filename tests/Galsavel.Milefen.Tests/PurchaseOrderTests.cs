@@ -484,7 +484,7 @@ namespace Galsavel.Milefen.Tests
             var quantities = Lines(order.PurchaseOrderID).Select(l => l.PurchaseOrderProductQuantity).OrderBy(q => q).ToList();
             Remove(order.PurchaseOrderID);
             Assert.Equal(new[] { 5, 7 }, quantities);
-            var bad = JObject.Parse(await (await Upload(client, "UpLoadFileProduct", Workbook(header, Row("OC-INS-001", 5), Row("OC-MED-002", 501)))).Content.ReadAsStringAsync());
+            var bad = JObject.Parse(await (await Upload(client, "UpLoadFileProduct", Workbook(header, Row("OC-INS-001", 5), Row("OC-MED-001", 5), Row("OC-MED-002", 501)))).Content.ReadAsStringAsync());
             Assert.False((bool)bad["Result"]);
             Assert.StartsWith("Error en la estructura de archivo", (string)bad["Message"]);
 

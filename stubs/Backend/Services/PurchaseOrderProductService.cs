@@ -83,9 +83,9 @@ namespace Galsavel.Milefen.Backend.Services
         }
 
         /// <summary>
-        /// Checks the rows of a loaded spreadsheet against the contract: a row is kept when its
-        /// SKU is a product of the contract and its quantity is within the contract's; the kept
-        /// rows come back as lines carrying the contract product.
+        /// Checks the rows of a loaded spreadsheet against the contract: every row's SKU must be a
+        /// product of the contract and its quantity within the contract's, or no line comes back;
+        /// the rows come back as lines carrying the contract product.
         /// </summary>
         public Task<GridResult<PurchaseOrderProduct<Guid>>> CargueArchivoAsync(AuditLog auditLog, List<XElement> products, Guid ContractID)
         {
@@ -95,7 +95,7 @@ namespace Galsavel.Milefen.Backend.Services
             {
                 var product = contractProducts.FirstOrDefault(p => p.Product?.ProductSKU == (string)row.Attribute("ProductSKU"));
                 var quantity = int.TryParse((string)row.Attribute("PurchaseOrderProductQuantity"), out var q) ? q : 0;
-                if (product == null || quantity <= 0 || quantity > product.ContractProductQuantity) continue;
+                if (product == null || quantity <= 0 || quantity > product.ContractProductQuantity) return Task.FromResult(Store.Grid(new List<PurchaseOrderProduct<Guid>>(), null));
                 rows.Add(new PurchaseOrderProduct<Guid>
                 {
                     PurchaseOrderProductID = Guid.NewGuid(),

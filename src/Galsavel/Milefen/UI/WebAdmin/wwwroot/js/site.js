@@ -125,13 +125,22 @@ var milefen = (function () {
         return result;
     }
 
+    // The form's fields, files included. Form fields are read in the site's culture (es-CO), so a
+    // number input's decimal point goes as a comma.
+    function formFields(form) {
+        var numbers = Array.prototype.map.call(form.querySelectorAll("input[type=number]"), function (input) { return input.name; });
+        var data = new FormData();
+        new FormData(form).forEach(function (value, name) { data.append(name, numbers.indexOf(name) >= 0 ? value.replace(".", ",") : value); });
+        return data;
+    }
+
     // Posts the form as JSON to its data-post action, or as form fields (files included) to its
     // data-post-form action (or its action); shows the validation or fault message and reloads
     // the page's grids after a save.
     function postJson(form) {
         var message = form.querySelector(".form-message");
         return fetch(form.dataset.postForm || form.dataset.post || form.action, !form.dataset.post ? {
-            method: "POST", credentials: "same-origin", body: new FormData(form)
+            method: "POST", credentials: "same-origin", body: formFields(form)
         } : {
             method: "POST", credentials: "same-origin",
             headers: { "Content-Type": "application/json" },
