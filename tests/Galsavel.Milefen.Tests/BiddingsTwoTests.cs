@@ -104,7 +104,11 @@ namespace Galsavel.Milefen.Tests
             var biddings = Keys<Bidding<Guid>>();
             var page = await _fixture.Page(client, "/BiddingSystem/_GestionBidding");
             Assert.Contains("Código: se asigna al crear la licitación", page);
-            await Ok(client, "SaveBiddingInformation", ("Domain.BiddingName", "Reactivos de urgencias"), ("Domain.BiddingStartDate", "2027-05-01"), ("Domain.BiddingEndDate", "2027-05-31"),
+            // The two date fields post the picked day as the UTC instant it starts at in es-CO.
+            Assert.Contains("name=\"Domain.BiddingStartDate\" type=\"date\" data-utc", page);
+            Assert.Contains("name=\"Domain.BiddingEndDate\" type=\"date\" data-utc", page);
+            Assert.Contains("new Date(value + \"T00:00\").toISOString()", await _fixture.Page(client, "/js/site.js"));
+            await Ok(client, "SaveBiddingInformation", ("Domain.BiddingName", "Reactivos de urgencias"), ("Domain.BiddingStartDate", "2027-05-01T05:00:00.000Z"), ("Domain.BiddingEndDate", "2027-05-31T05:00:00.000Z"),
                 ("CurrencyID", "00050009-0000-4000-8000-000000000001"), ("PaymentMethodID", "00060003-0000-4000-8000-000000000001"), ("PurchaseMethodID", "00060006-0000-4000-8000-000000000001"));
             Assert.Contains("\"fecha_inicio\"", await (await client.GetAsync("/BiddingSystem/GetDateBidding")).Content.ReadAsStringAsync());
             await Ok(client, "SaveBiddingCategory", ("BiddingID", Guid.Empty.ToString()), ("CategoryID", Category.ToString()), ("Domain.BiddingCategoryID", Guid.Empty.ToString()));
@@ -116,6 +120,7 @@ namespace Galsavel.Milefen.Tests
             await Ok(client, "CreateBidding");
             var created = Added<Bidding<Guid>>(biddings).Single();
             Assert.Equal("Reactivos de urgencias", created.BiddingName);
+            Assert.Equal((new DateTime(2027, 5, 1), new DateTime(2027, 5, 31)), (created.BiddingStartDate, created.BiddingEndDate));
             Assert.Equal("Borrador", created.BiddingStatus.BiddingStatusName);
             Assert.True(int.Parse(created.BiddingCode.Substring(4)) > 1402);
             Assert.Equal(Category, _fixture.Store.All<BiddingCategory<Guid>>().Single(c => c.Bidding.BiddingID == created.BiddingID).Category.CategoryID);
@@ -361,6 +366,8 @@ namespace Galsavel.Milefen.Tests
             var first = await _fixture.Page(client, $"/BiddingSystem/ModalBOS?ProductID={Id(2, 3)}&BiddingID={Bidding}&BiddingProductID={Id(8, 3)}");
             Assert.Contains($"name=\"BiddinOfferSuppliers[0].BiddingProduct.BiddingProductID\" value=\"{Id(8, 3)}\"", first);
             Assert.Contains($"<option value=\"{Id(9, 2)}\">LabSur Ltda.</option>", first);
+            // Another offer inside an offer's detail picks the supplier among the bidding's invited ones.
+            Assert.Contains($"<option value=\"{Id(9, 2)}\">LabSur Ltda.</option>", await _fixture.Page(client, $"/BiddingSystem/_BiddingJuriesByIdOption?Id={Id(11, 4)}"));
             await Ok(client, "_SaveBiddingJurieSup", ("BiddinOfferSuppliers[0].BiddingProduct.BiddingProductID", Id(8, 2).ToString()), ("BiddinOfferSuppliers[0].BiddingSupplier.BiddingSupplierID", Id(9, 2).ToString()), ("BiddinOfferSuppliers[0].Quantity", "37"), ("BiddinOfferSuppliers[0].ProductSupplierProduct.Price", "12,5"));
             // The form's price goes with the decimal comma that es-CO form fields are read with.
             Assert.Contains("value.replace(\".\", \",\")", await _fixture.Page(client, "/js/site.js"));

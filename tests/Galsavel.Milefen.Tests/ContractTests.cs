@@ -162,7 +162,9 @@ namespace Galsavel.Milefen.Tests
                     Assert.All(created, c => Assert.Equal(Agreed, c.ContractStatus.ContractStatusID));
                     Assert.Equal(2, created.Select(c => c.ContractCode).Distinct().Count());
                     Assert.All(created, c => Assert.StartsWith(code ?? "CON-", c.ContractCode));
-                    Assert.Equal(2, _fixture.Store.All<ContractProduct<Guid>>().Count(p => created.Any(c => c.ContractID == p.Contract.ContractID) && p.Product.ProductSKU == "EM-001"));
+                    var products = _fixture.Store.All<ContractProduct<Guid>>().Where(p => created.Any(c => c.ContractID == p.Contract.ContractID)).ToList();
+                    Assert.Equal(2, products.Count(p => p.Product.ProductSKU == "EM-001"));
+                    Assert.Equal(new[] { 145000m, 152000m }, products.Select(p => p.BiddingOfferSupplier.ProductSupplierProduct.Price).OrderBy(p => p));
                     Assert.DoesNotContain("Tensiómetro", await Grid("/ContractSystem/JsonListBiddingAward_", $"BiddingID={Bidding2}"));
                 }
                 finally

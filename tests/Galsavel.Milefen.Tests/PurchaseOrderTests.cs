@@ -492,6 +492,11 @@ namespace Galsavel.Milefen.Tests
             Assert.Equal("\"ok\"", await (await client.GetAsync(Po + "GetFormatPurchaseOrderFile")).Content.ReadAsStringAsync());
             Assert.True(await Eventually(async () => (await Events()).Any(e => e.Contains("Plantilla con 2 productos del contrato CON-1201"))));
             Assert.True(await Eventually(async () => (await Events()).Any(e => e.StartsWith("Plantilla de creación masiva"))));
+
+            // CON-0901's products come, as CON-1201's, from offers with their price.
+            await Grid(client, "GetListProductByContract", new() { { "SupplierID", "00090008-0000-4000-8000-000000000001" }, { "ContractID", "0009000c-0000-4000-8000-000000000001" } });
+            Assert.True((bool)JObject.Parse(await (await Upload(client, "UpLoadFileProduct", Workbook(header, Row("ONC-100", 2), Row("ONC-200", 3)))).Content.ReadAsStringAsync())["Result"]);
+            Assert.Equal(new[] { 295500m, 370000m }, (await Grid(client, "ReadPurchaseOrderProduct", new()))["Data"].Select(l => (decimal)l["TotalPrice"]).OrderBy(p => p));
         }
 
         [Theory]

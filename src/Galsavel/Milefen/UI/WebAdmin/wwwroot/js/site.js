@@ -126,11 +126,15 @@ var milefen = (function () {
     }
 
     // The form's fields, files included. Form fields are read in the site's culture (es-CO), so a
-    // number input's decimal point goes as a comma.
+    // number input's decimal point goes as a comma; a date input marked data-utc goes as the UTC
+    // instant at which the picked day starts in the user's time zone.
     function formFields(form) {
         var numbers = Array.prototype.map.call(form.querySelectorAll("input[type=number]"), function (input) { return input.name; });
+        var utc = Array.prototype.map.call(form.querySelectorAll("input[data-utc]"), function (input) { return input.name; });
         var data = new FormData();
-        new FormData(form).forEach(function (value, name) { data.append(name, numbers.indexOf(name) >= 0 ? value.replace(".", ",") : value); });
+        new FormData(form).forEach(function (value, name) {
+            data.append(name, numbers.indexOf(name) >= 0 ? value.replace(".", ",") : utc.indexOf(name) >= 0 && value ? new Date(value + "T00:00").toISOString() : value);
+        });
         return data;
     }
 
