@@ -415,9 +415,15 @@ namespace Galsavel.Milefen.Tests
             // An award file of this bidding (its columns named by the bidding product's fields) is loaded.
             var columns = new[] { "ProductSKU", "ManufacturerID", "ManufacturerRequired", "BiddingProductQuantity", "BiddingProductComment", "BiddingProductDeliveryDate", "BiddingID", "BiddingProductAwardedQuantity", "Awarded",
                 "BiddingProductSolvedQuantity", "BiddingProductUnsolvedQuantity", "BiddingProductQualityAssurance", "BiddingProductEffectiveWages", "SupplierID", "ManufacturerIDname", "BiddingProductVSPrice", "PriceXml", "BiddingProductDeliveryDateStr" };
-            var awarded = new object[] { "LAB-001", "0005000b-0000-4000-8000-000000000001", 1, 100, "Adjudicado", "2027-03-15", Bidding.ToString(), 100, 1, 0, 0, "Alta", 0, Id(4, 1).ToString(), "Laboratorios Andes", 0, "", "" };
+            // Its row names LAB-001 of this bidding by SKU: that product takes the row's values and no row is added.
+            var awarded = new object[] { "LAB-001", "0005000b-0000-4000-8000-000000000001", 1, 90, "Adjudicado", "2027-04-15", Bidding.ToString(), 90, 1, 0, 0, "Alta", 0, Id(4, 1).ToString(), "Laboratorios Andes", 0, "", "" };
+            var keys = Keys<BiddingProduct<Guid>>();
             Assert.Equal(HttpStatusCode.OK, (await Upload(client, "UploadAwardMassive", "files", Workbook(columns, awarded), Bidding)).StatusCode);
-            Assert.Contains(_fixture.Store.All<BiddingProduct<Guid>>(), p => p.BiddingProductComment == "Adjudicado" && p.BiddingProductDeliveryDate == new DateTime(2027, 3, 15) && p.Bidding.BiddingID == Bidding);
+            var named = _fixture.Store.Get<BiddingProduct<Guid>>(Id(8, 1));
+            Assert.Equal((90, "Adjudicado", new DateTime(2027, 4, 15), "LAB-001"), (named.BiddingProductQuantity, named.BiddingProductComment, named.BiddingProductDeliveryDate, named.Product.ProductSKU));
+            awarded[0] = "LAB-999";
+            Assert.Equal(HttpStatusCode.OK, (await Upload(client, "UploadAwardMassive", "files", Workbook(columns, awarded), Bidding)).StatusCode);
+            Assert.Empty(Added<BiddingProduct<Guid>>(keys));
         }
 
         // These jobs store the file through the file manager stand-in (issue 9) first; without it they have nothing to run.

@@ -66,6 +66,24 @@ namespace Galsavel.Milefen.Backend.Services
         }
 
         /// <summary>
+        /// A row of the award or conflict templates names a product of its bidding (by
+        /// BiddingProductID or, where that is empty, by ProductSKU): that product takes the row's
+        /// values as a file load's Update does, keeping its product. A row naming none whose
+        /// product is not in the catalogue is refused; any other row is added.
+        /// </summary>
+        public override async Task<BiddingProduct<Guid>> Add(AuditLog auditLog, BiddingProduct<Guid> entity)
+        {
+            var named = entity.Bidding == null ? null : OfBidding(entity.Bidding.BiddingID).FirstOrDefault(p => entity.BiddingProductID != Guid.Empty ? p.BiddingProductID == entity.BiddingProductID : !string.IsNullOrEmpty(entity.ProductSKU) && p.Product?.ProductSKU == entity.ProductSKU);
+            if (named == null && entity.Product != null && Store.Get<Product<Guid>>(entity.Product.ProductID) == null) throw Store.Fault("El producto " + entity.ProductSKU + " no existe");
+            if (named == null) return await base.Add(auditLog, entity);
+            entity.BiddingProductID = named.BiddingProductID;
+            entity.Bidding = null;
+            entity.Product = null;
+            await Update(auditLog, entity);
+            return Store.Get<BiddingProduct<Guid>>(named.BiddingProductID);
+        }
+
+        /// <summary>
         /// The products of a bidding (or loaded from a file with that token): "Ofertados" those
         /// with an offer, "Sin Oferta" those without, any other value all of them.
         /// </summary>
