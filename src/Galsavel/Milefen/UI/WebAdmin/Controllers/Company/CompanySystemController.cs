@@ -36,6 +36,10 @@ namespace Galsavel.Milefen.UI.WebAdmin.Controllers.Company
                 {
                     MemberShip = await _serviceMemberShip.GetInformation(auditLog, User.GetADUserRole(), Modulos.Admin, Vistas.Admin_Sociedad, null)
                 };
+                if (company == null)
+                {
+                    return View(viewModel);
+                }
                 viewModel.Domain = new WebSite.Models.Extender.CompanyModel()
                 {
                     CompanyID = company.CompanyID,
