@@ -430,7 +430,7 @@ namespace Galsavel.Milefen.UI.WebAdmin.Controllers.Supplier
             catch (Exception ex)
             {
 
-                return Json(ex);
+                return StatusCode(500, ex);
             }
         }
 
@@ -598,7 +598,7 @@ namespace Galsavel.Milefen.UI.WebAdmin.Controllers.Supplier
             catch (Exception ex)
             {
 
-                return Json(ex);
+                return StatusCode(500, ex);
             }
         }
 
@@ -784,7 +784,7 @@ namespace Galsavel.Milefen.UI.WebAdmin.Controllers.Supplier
             catch (Exception ex)
             {
 
-                return Json(ex);
+                return StatusCode(500, ex);
             }
         }
 
