@@ -53,7 +53,7 @@ namespace Galsavel.Milefen.UI.WebAdmin.Extensions
                         Directory.CreateDirectory(reportDirectory);
                     }
 
-                    return File.ReadAllBytes(Path.Combine(reportDirectory, url + FileExtension));
+                    return File.ReadAllBytes(Path.Combine(reportDirectory, Path.GetFileName(url) + FileExtension));
                 }
             }
             catch (Exception)
@@ -95,7 +95,7 @@ namespace Galsavel.Milefen.UI.WebAdmin.Extensions
                 }
                 return;
             }
-            report.SaveLayoutToXml(Path.Combine(reportDirectory, url + FileExtension));
+            report.SaveLayoutToXml(Path.Combine(reportDirectory, Path.GetFileName(url) + FileExtension));
         }
 
         public override string SetNewData(DevExpress.XtraReports.UI.XtraReport report, string defaultUrl)
