@@ -39,7 +39,7 @@ namespace Galsavel.Milefen.UI.WebAdmin.Infraestructure
         {
             return identity.Claims
                .Where(C => C.Type == "http://schemas.microsoft.com/ws/2008/06/identity/claims/role")
-               .FirstOrDefault().Value;
+               .FirstOrDefault()?.Value;
 
         }
         /// <summary>
