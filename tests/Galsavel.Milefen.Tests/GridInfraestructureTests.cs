@@ -74,6 +74,10 @@ namespace Galsavel.Milefen.Tests
 
             var empty = new GridInfraestructure().CreateOptionsFromRequest(new DataSourceRequest());
             Assert.False(empty.HasFilters || empty.HasSort);
+
+            var isNull = new DataSourceRequest();
+            isNull.Filters.Add(new FilterDescriptor { Member = "Name", Operator = FilterOperator.IsNull });
+            Assert.Null(Assert.Single(new GridInfraestructure().CreateOptionsFromRequest(isNull).Filters).FilterDetail);
         }
     }
 }

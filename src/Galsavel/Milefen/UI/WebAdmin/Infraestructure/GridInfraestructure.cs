@@ -123,6 +123,10 @@ namespace Galsavel.Milefen.UI.WebAdmin.Infraestructure
         private Filter GetFilterType(FilterDescriptor KendoFilter)
         {
             Filter objFilter = new Filter();
+            if (KendoFilter.Value == null)
+            {
+                return objFilter;
+            }
 
             // Int32 values are marked as strings and passed on as their ToString text, e.g. 42
             // becomes "42".
