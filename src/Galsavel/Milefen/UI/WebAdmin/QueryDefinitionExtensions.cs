@@ -23,7 +23,7 @@ namespace Galsavel.Milefen.UI.WebAdmin
                             definition.QueryData.Add(new QueryValues
                             {
                                 Field = ((FilterDescriptor)filter).Member,
-                                Value = ((FilterDescriptor)filter).Value.ToString(),
+                                Value = ((FilterDescriptor)filter).Value?.ToString(),
                                 Option = isUnion ? QueryOptions.And : QueryOptions.Or,
                             });
                         }
@@ -68,8 +68,8 @@ namespace Galsavel.Milefen.UI.WebAdmin
                     definition.QueryData.Add(new QueryValues
                     {
                         Field = ((FilterDescriptor)filter).Member,
-                        Value = ((FilterDescriptor)filter).Value.ToString(),
-                        Option = QueryOptions.Or,
+                        Value = ((FilterDescriptor)filter).Value?.ToString(),
+                        Option = fileDescritor.LogicalOperator == FilterCompositionLogicalOperator.And ? QueryOptions.And : QueryOptions.Or,
                     });
                 }
             }
