@@ -88,7 +88,7 @@ namespace WebSite.Controllers.Bidding
                 // A locked status offers no options and marks the status as not editable.
                 // Otherwise the current status is appended to its own option list so the dropdown
                 // can still show it as selected.
-                if (domain.BiddingStatus.BiddingStatusLock)
+                if (domain.BiddingID == Guid.Empty || domain.BiddingStatus.BiddingStatusLock)
                 {
                     bidding.StatusBidding = false;
                 }
@@ -115,8 +115,8 @@ namespace WebSite.Controllers.Bidding
                     BiddingHasEndPrice = domain.BiddingHasEndPrice,
                     BiddingComment = domain.BiddingComment,
                     BiddingItemsQuantity = domain.BiddingItemsQuantity,
-                    BiddingStartDate = domain.BiddingStartDate.Value,
-                    BiddingEndDate = domain.BiddingEndDate.Value,
+                    BiddingStartDate = domain.BiddingStartDate.GetValueOrDefault(),
+                    BiddingEndDate = domain.BiddingEndDate.GetValueOrDefault(),
                     BiddingStatus = domain.BiddingStatus,
                     Currency = domain.Currency,
                     PaymentMethod = domain.PaymentMethod,
@@ -269,9 +269,9 @@ namespace WebSite.Controllers.Bidding
             }
             catch (Exception ex)
             {
-                // Unlike the fault branch, other failures are serialized as JSON and returned with
-                // a success status code.
-                return Json(ex);
+                // Unlike the fault branch, other failures return status 500 with the exception
+                // object itself as the body.
+                return StatusCode(500, ex);
 
             }
         }
