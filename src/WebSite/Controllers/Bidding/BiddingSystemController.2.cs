@@ -226,9 +226,14 @@ namespace WebSite.Controllers.Bidding
         {
             Guid BiddingID = Guid.Empty;
             var Grid = new GridResult<BiddingProduct<Guid>>();
-            // Expects a stored grid, because there is no empty-list fallback here, and delivery
+            // Expects the session key to be set. A cleared grid gives an empty list, and delivery
             // dates are not normalized.
             Grid = JsonConvert.DeserializeObject<GridResult<BiddingProduct<Guid>>>(HttpContext.Session.GetString("Productss"));
+            if (Grid == null)
+            {
+                Grid = new GridResult<BiddingProduct<Guid>>();
+                Grid.Data = new List<BiddingProduct<Guid>>();
+            }
 
             HttpContext.Session.SetString("Productss", JsonConvert.SerializeObject(string.Empty));
 
@@ -489,7 +494,7 @@ namespace WebSite.Controllers.Bidding
         {
             var mapper = base.GetMapper<BiddingOfferSupplierViewModel, BiddinOfferSupplier<Guid>>();
             var biddingStateID = (await _biddingService.ReadBiddingStatusGeneral(Guid.Empty, new Guid("858AF5CD-4076-4042-00DA-08D641058DC0"), null)).Data;
-            _biddingService.BiddingOfferSupplierUpdateAsync(mapper.Map(model), Guid.Empty, this.GetIdentityName());
+            await _biddingService.BiddingOfferSupplierUpdateAsync(mapper.Map(model), Guid.Empty, this.GetIdentityName());
 
             var IsBuyer = (await _biddingService.BiddingCustomerQueryByBiddingId(model.BiddingID)).Data;
             // The evaluation below runs only when AnyWithNull() holds for the value read above.
@@ -516,9 +521,9 @@ namespace WebSite.Controllers.Bidding
                     if (Searchresult.Data.Select(i => i.Email).ToList().Contains(mail))
                         foreach (IGrouping<Guid, BiddinOfferSupplier<Guid>> grouping in presentModelOffers)
                         {
-                            // This list is reassigned on every group, so after the loop it holds
-                            // only the last group's statuses, and the checks below read that list.
-                            BiddingSupplierStatusID = grouping.Select(x => x.BiddingSupplierStatusID).ToList();
+                            // Statuses from every group are collected, and the checks below read
+                            // that list.
+                            BiddingSupplierStatusID.AddRange(grouping.Select(x => x.BiddingSupplierStatusID));
                             // A product counts as checked when at least one offer has 5D5A8A2F and
                             // no offer has 0038DE96.
                             var stateAwarded = grouping.Any(y =>
@@ -528,7 +533,7 @@ namespace WebSite.Controllers.Bidding
                             if (stateAwarded) amountCheckedProducts++;
                         }
                     // Moves the bidding to D0A7FAB9 only when every product group was counted as
-                    // checked and the statuses kept from the last group contain no CE051516 entry.
+                    // checked and the statuses collected from all groups contain no CE051516 entry.
                     // For example, 4 products with 4 checked moves the state, while 4 products
                     // with 3 checked falls to the else branch.
                     if (amountProducts == amountCheckedProducts && BiddingSupplierStatusID.All(x => x != new Guid("CE051516-43D6-4012-937A-969FE3BC2CAD")))
@@ -603,15 +608,17 @@ namespace WebSite.Controllers.Bidding
             var PodiumCriteriaStatusApproved = new Guid("C80007CE-277F-4A93-1C9F-08D649FC42AD");
             var PodiumCriteriaStatusApprovedValue = (await this._biddingService.ReadBiddingStatusGeneral(Guid.Empty, PodiumCriteriaStatusApproved, null)).Data;
 
-            var PodiumCriteriaStatusRejectedCP = PodiumCriteriaStatusApproved;
+            var PodiumCriteriaStatusRejectedCP = new Guid("C9CB569E-C796-4F78-D189-08D649FC42AD");
 
             var PodiumCriteriaStatusRejectedValue = (await this._biddingService.ReadBiddingStatusGeneral(Guid.Empty, PodiumCriteriaStatusRejectedCP, null)).Data;
             var PodiumCriteriaStatus = PodiumCriteriaStatusApprovedValue - PodiumCriteriaStatusRejectedValue;
 
             var criteria = await this._biddingService.CriteriaGridRead(BiddingProductID, BiddingID, new Guid("F2562D67-63EB-40F3-94AE-AE594952786B"), true, null);
+            var criteriaSupplierData = await this._biddingService.CriteriaGridRead(BiddingProductID, BiddingID, new Guid("F2562D67-63EB-40F3-94AE-AE594952786B"), false, null);
 
             dynamic dy = new ExpandoObject();
             dy.Data = criteria.Data;
+            dy.DataCriteria = criteriaSupplierData.Data;
             dy.ProductID = BiddingProductID;
             dy.BiddingID = BiddingID;
             dy.BiddingProductID = BiddingID;
@@ -734,7 +741,7 @@ namespace WebSite.Controllers.Bidding
                                         item.Justification = "Award automatically";
                                     }
                                     var mapper1 = base.GetMapper<BiddingOfferSupplierViewModel, BiddinOfferSupplier<Guid>>();
-                                    _= _biddingService.BiddingOfferSupplierUpdateAsync(mapper1.Map(m.FirstOrDefault()), Guid.Empty, this.GetIdentityName());
+                                    await _biddingService.BiddingOfferSupplierUpdateAsync(mapper1.Map(m.FirstOrDefault()), Guid.Empty, this.GetIdentityName());
                                 }
 
                             }
