@@ -80,8 +80,9 @@ namespace WebSite.Controllers.Bidding
 		public async Task<IActionResult> GetProductsToEvaluation([DataSourceRequest] DataSourceRequest request)
 		{
 			// When an earlier step left the "Err" flag at "Error", the grid is refilled from the
-			// product list kept in session instead of from stored work data.
-			if (HttpContext.Session.GetString("Err") == "Error")
+			// product list kept in session, while it has not yet been served, instead of from
+			// stored work data.
+			if (HttpContext.Session.GetString("Err") == "Error" && HttpContext.Session.GetString("Productss") != "\"\"")
 			{
 				GridResult<BiddingProduct<System.Guid>> products = JsonConvert.DeserializeObject<GridResult<BiddingProduct<System.Guid>>>(HttpContext.Session.GetString("Productss"));
 				// The session copy is overwritten with a serialized empty string, so it is served
