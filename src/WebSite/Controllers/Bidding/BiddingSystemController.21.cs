@@ -35,11 +35,9 @@ namespace WebSite.Controllers.Bidding
             // draft.
             List<BiddingCategory<Guid>> biddingCategories = new List<BiddingCategory<Guid>>();
 
-            // Tells the grid options to bring CategoryName along with each row.
-            List<string> includes = new List<string> { "CategoryName" };
             // Obtener categorias de la Licitacion
             GridResult<BiddingWorkData<Guid>> result = await this._BiddingWorkDataService.GetListByOtherValues(auditLog,
-                this.User.GetADIdentifier(), Guid.Empty, "BiddingCategory", this._GridInfraestructure.CreateOptionsFromRequest(request, includes));
+                this.User.GetADIdentifier(), Guid.Empty, "BiddingCategory", null);
 
             foreach (var item in result.Data)
             {
@@ -49,13 +47,7 @@ namespace WebSite.Controllers.Bidding
                 biddingCategories = JsonConvert.DeserializeObject<List<BiddingCategory<Guid>>>(item.BiddingWorkDataValue);
             }
 
-            var list = new DataSourceResult()
-            {
-                Data = biddingCategories,
-                Total = biddingCategories.Count
-            };
-
-            return Json(list);
+            return Json(biddingCategories.ToDataSourceResult(request));
         }
 
 
@@ -181,10 +173,9 @@ namespace WebSite.Controllers.Bidding
             // draft.
             List<BiddingCustomer<Guid>> biddingCustomers = new List<BiddingCustomer<Guid>>();
 
-            List<string> includes = new List<string> { "CustomerName" };
             // Obtener clientes de la Licitacion
             GridResult<BiddingWorkData<Guid>> result = await this._BiddingWorkDataService.GetListByOtherValues(auditLog,
-                this.User.GetADIdentifier(), Guid.Empty, "BiddingCustomer", this._GridInfraestructure.CreateOptionsFromRequest(request, includes));
+                this.User.GetADIdentifier(), Guid.Empty, "BiddingCustomer", null);
 
             foreach (var item in result.Data)
             {
@@ -193,13 +184,7 @@ namespace WebSite.Controllers.Bidding
                 biddingCustomers = JsonConvert.DeserializeObject<List<BiddingCustomer<Guid>>>(item.BiddingWorkDataValue);
             }
 
-            var list = new DataSourceResult()
-            {
-                Data = biddingCustomers,
-                Total = biddingCustomers.Count
-            };
-
-            return Json(list);
+            return Json(biddingCustomers.ToDataSourceResult(request));
         }
 
         /// <summary>
