@@ -150,7 +150,7 @@ namespace WebSite.Controllers.Bidding
             }
             catch (Exception e)
             {
-                return Json(e);
+                return StatusCode(500, e);
             }
         }
 
