@@ -146,9 +146,8 @@ namespace WebSite.Controllers.Bidding
             }
             catch (Exception exc)
             {
-                // Other errors come back as a JSON body with the default status code, not as an
-                // error status.
-                return Json(exc);
+                // Other errors come back with status 500 and the exception as the body.
+                return StatusCode((int)HttpStatusCode.InternalServerError, exc);
             }
         }
     }
