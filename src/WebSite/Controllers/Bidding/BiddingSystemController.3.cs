@@ -219,7 +219,7 @@ namespace WebSite.Controllers.Bidding
             while (pendingBiddings.Count > 0)
             {
                 itsBC = pendingBiddings.First().AsBiddingViewModel();
-                itsBC.CreatedDate = new DateTime(2017, 9, DateTime.Now.Day);
+                itsBC.CreatedDate = new DateTime(2017, 9, Math.Min(DateTime.Now.Day, DateTime.DaysInMonth(2017, 9)));
                 itsBC.CreatedBy = "AlexM";
                 itsBC.DeadLineToOffer = System.DateTime.Now.AddDays(6);
                 itsBC.DeadLineToReplySupplier = System.DateTime.Now.AddDays(9);
@@ -270,12 +270,12 @@ namespace WebSite.Controllers.Bidding
             });
 
             var lstItems = lstBC;
-            // CreateAsync is not awaited, so creations run concurrently and may still be in
-            // progress when the response is sent.
-            lstItems.ForEach(e =>
+            // Each CreateAsync call is awaited in turn, so every creation has finished when the
+            // response is sent.
+            foreach (var e in lstItems)
             {
-                Client.Client.BiddingClient.CreateAsync(e.ConvertTo<BiddingDTO>());
-            });
+                await Client.Client.BiddingClient.CreateAsync(e.ConvertTo<BiddingDTO>());
+            }
 
             return Json("Ok");
         }
@@ -346,12 +346,12 @@ namespace WebSite.Controllers.Bidding
                 }
 
                 Items = lstBC.ConvertTo<List<BiddingDTO>>();
-                // The calls are not awaited, so the product list update below can finish before
-                // the tenders exist.
-                Items.ForEach(e =>
+                // Each call is awaited, so the product list update below runs only after the
+                // tenders exist.
+                foreach (var e in Items)
                 {
-                    Client.Client.BiddingClient.CreateAsync(e);
-                });
+                    await Client.Client.BiddingClient.CreateAsync(e);
+                }
                 //Update product in ProductList    
 
                 listEntity.AsBiddingProductViewModel().Processed = true;
@@ -493,7 +493,7 @@ namespace WebSite.Controllers.Bidding
         private async Task<GridResult<Product<Guid>>> GenerateExcel()
         {
             SendContext sendContext = new SendContext();
-            var ExcelGrid = (await Client.Client.ProductClient.GridProductAsync(sendContext)).RecordSet;
+            var ExcelGrid = (await Client.Client.ProductClient.GridProductAsync(sendContext));
             SetResult(true);
             return ExcelGrid;
         }
@@ -638,7 +638,11 @@ namespace WebSite.Controllers.Bidding
                         new SearchBox() { Key = $"CurrentStep", Combo = OperatorComparer.NotEqual , Value =  "FINISH" },
                         new SearchBox() { Key = $"IsPublished", Combo = OperatorComparer.Equals, Value = "FALSE" },
                           };
-            List<string> include = new List<string>();
+            List<string> include = new List<string>
+            {
+                "Bidding",
+                "Bidding.Product"
+            };
             sendContext.Filter = DynamicLinqExpressions.DynamicExpression<BiddingOfferSupplier<Guid>>(Expressions);
             sendContext.IncludeProperties = include;
             // This page size is meant to return every matching offer in one page, so the session
