@@ -93,9 +93,8 @@ namespace WebSite.Controllers.Bidding
             }
             catch (Exception e)
             {
-                // Failures are returned as JSON with the default 200 status, not as an error
-                // status.
-                return Json(e);
+                // Failures are returned with status 500, as the other methods do.
+                return StatusCode(500, e);
             }
             return Json(model);
         }
@@ -196,9 +195,9 @@ namespace WebSite.Controllers.Bidding
                 }
                 catch (Exception e)
                 {
-                    // An exception also ends the batch, returning JSON for that one failure while
-                    // earlier saves remain.
-                    return Json(e);
+                    // An exception also ends the batch, returning status 500 for that one failure
+                    // while earlier saves remain.
+                    return StatusCode(500, e);
                 }
             }
 
