@@ -176,7 +176,7 @@ namespace WebSite.Controllers.Bidding
             }
             catch (Exception ex)
             {
-                return Json(ex);
+                return StatusCode((int)HttpStatusCode.InternalServerError, ex);
             }
         }
     }
