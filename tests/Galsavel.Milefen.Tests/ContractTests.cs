@@ -276,7 +276,7 @@ namespace Galsavel.Milefen.Tests
                 Assert.Equal("Proveedor liquidado", saved.ContractStatusReason);
 
                 response = await Form("/ContractSystem/ModalContractClose", ("Domain.ContractID", Contract2.ToString()), ("Domain.ContractEndDate", "2027-06-30"), ("Domain.ContractCode", new string('X', 60)));
-                Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
                 Assert.Equal(new DateTime(2027, 12, 31), _fixture.Store.Get<Contract<Guid>>(Contract2).ContractEndDate);
 
                 response = await Form("/ContractSystem/ModalContractClose", ("Domain.ContractID", Contract2.ToString()), ("Domain.ContractEndDate", "2027-06-30"));

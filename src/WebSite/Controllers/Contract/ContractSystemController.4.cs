@@ -111,6 +111,10 @@ namespace WebSite.Controllers.Contract
                     auditLog.SetValues(auditLog, Galsavel.Milefen.Core.Audit.Entity.Contract, Galsavel.Milefen.Core.Audit.Action.Update, Galsavel.Milefen.Core.Audit.Fact.Success, User.GetADUserEmail());
                     await _service.Update(auditLog, Entiti).ConfigureAwait(false);
                 }
+                else
+                {
+                    return BadRequest(ModelState);
+                }
                 return Json(model);
             }
             catch (FaultException<ExceptionDetail> ex)
@@ -119,7 +123,7 @@ namespace WebSite.Controllers.Contract
             }
             catch (Exception ex)
             {
-                return Json(ex);
+                return StatusCode(500, ex);
             }
         }
 
