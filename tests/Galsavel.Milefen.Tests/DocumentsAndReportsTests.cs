@@ -79,6 +79,11 @@ namespace Galsavel.Milefen.Tests
                 await PostDocument(id, "Plantilla nueve", false);
                 Assert.False(await blob.ExistsAsync());
                 Assert.Equal("", _fixture.Store.Get<Document<Guid>>(id).TemplatePath);
+
+                // An older-format file keeps its own extension, whatever its case.
+                var old = new MultipartFormDataContent { { new ByteArrayContent(Encoding.UTF8.GetBytes("acta")), "files", "acta.DOC" }, { new StringContent("Acta9"), "FileName" } };
+                Assert.Equal("", await (await _admin.PostAsync("/Document/SaveFile", old)).Content.ReadAsStringAsync());
+                Assert.True(await Blobs.GetContainerReference("documents").GetBlockBlobReference("Acta9.doc").DeleteIfExistsAsync());
             }
             finally
             {

@@ -158,14 +158,16 @@ namespace WebSite.Controllers.Document
                 {
                     var FileNameWithEXT = FileNameWhitOuthEXT;
                     var FileEXT = file.FileName.Split(".").Last();
-                    switch (FileEXT)
+                    switch (FileEXT.ToLowerInvariant())
                     {
                         case "doc":
+                            FileNameWithEXT += ".doc"; break;
                         case "docx":
                             FileNameWithEXT += ".docx"; break;
                         case "pdf":
                             FileNameWithEXT += ".pdf"; break;
                         case "xls":
+                            FileNameWithEXT += ".xls"; break;
                         case "xlsx":
                             FileNameWithEXT += ".xlsx"; break;
                         default:
@@ -186,7 +188,7 @@ namespace WebSite.Controllers.Document
                 return this.Content(string.Empty);
             }
             catch (Exception ex) {
-                return this.Content(ex.Message);
+                return this.StatusCode(500, ex.Message);
             }
         }
 
