@@ -71,6 +71,8 @@ namespace Galsavel.Milefen.Tests
                 var deleted = await client.PostAsync($"/PodiumCriteriaTemplate/Delete?Id={id}", null);
                 Assert.Equal("\"Ok\"", await deleted.Content.ReadAsStringAsync());
                 Assert.Null(_fixture.Store.Get<PodiumCriteriaTemplate<Guid>>(id));
+                // An id with no stored template opens the form blank.
+                Assert.Contains("<form data-post=\"/PodiumCriteriaTemplate/PodiumCriteriaTemplatePost\">", await _fixture.Page(client, $"/PodiumCriteriaTemplate/PodiumCriteriaTemplateRegister/{id}/false"));
             }
             finally
             {

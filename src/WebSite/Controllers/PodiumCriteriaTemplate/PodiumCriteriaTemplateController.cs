@@ -151,10 +151,10 @@ namespace WebSite.Controllers.PodiumCriteriaTemplate
             {
                 PodiumCriteriaTemplateViewModel modelPodiumCriteriaTemplateModel = new PodiumCriteriaTemplateViewModel();
                 modelPodiumCriteriaTemplateModel.Identifier = Id;
-                // The template is loaded by Id before the form is built, so an ID that does not
-                // exist makes domain null and ends in the 500 branch.
+                // The template is loaded by Id before the form is built; an ID that does not
+                // exist yields an empty template so the form opens blank.
                 var result = await _service.Get(Id);
-                Galsavel.Milefen.Core.Domain.IFF.PodiumCriteriaTemplate<Guid> domain = result;
+                Galsavel.Milefen.Core.Domain.IFF.PodiumCriteriaTemplate<Guid> domain = result ?? new Galsavel.Milefen.Core.Domain.IFF.PodiumCriteriaTemplate<Guid>();
                 GridResult<DomainObjectRole<Guid>> gridResult = await _serviceMemberShip.GetInformation(auditLog, User.GetADUserRole(), Modulos.PodiumCriteriaTemplate, Vistas.PodiumCriteriaTemplateFormRegisterView);
                 modelPodiumCriteriaTemplateModel.MemberShip = gridResult;
                 modelPodiumCriteriaTemplateModel.SubTabVisible = Visible;
@@ -383,10 +383,9 @@ namespace WebSite.Controllers.PodiumCriteriaTemplate
             }
             catch (Exception ex)
             {
-                // Here any exception other than a service fault is returned as JSON with status
-                // 200, unlike the other actions, which answer 500; callers must inspect the body
-                // to tell failure from success.
-                return Json(ex);
+                // Here any exception other than a service fault is returned with status 500, like
+                // the other actions.
+                return StatusCode(500, ex);
             }
         }
 
