@@ -6,6 +6,7 @@ using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 using Galsavel.Milefen.Core.Domain.IFF;
+using Galsavel.Milefen.Core.Domain.Membership;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -140,6 +141,21 @@ namespace Galsavel.Milefen.Tests
             Assert.Contains("data-partial=\"/PackageUnit/PackageUnitGet?Id={PackageUnitID}\"", userGrid);
             Assert.DoesNotContain("data-delete=", userGrid);
             Assert.Contains("data-delete=\"/PackageUnit/Delete?Id={PackageUnitID}\"", adminGrid);
+
+            // The product type grid takes its rights from the product type view.
+            var view = _fixture.Store.Add(new DomainEntity<Guid> { DomainEntityName = "MaestroTipoProducto" });
+            var delete = _fixture.Store.Add(new DomainObject<Guid> { DomainObjectName = "Delete", DomainEntity = view });
+            var hidden = _fixture.Store.Add(new DomainObjectRole<Guid> { Role = new Role<Guid> { RoleID = Guid.Parse("00000001-0000-4000-8000-000000000002") }, DomainObject = delete });
+            try
+            {
+                Assert.DoesNotContain("data-delete=", await _fixture.Page(user, "/ProductType/GridProductType"));
+            }
+            finally
+            {
+                _fixture.Store.Delete<DomainObjectRole<Guid>>(hidden.DomainObjectRoleID);
+                _fixture.Store.Delete<DomainObject<Guid>>(delete.DomainObjectID);
+                _fixture.Store.Delete<DomainEntity<Guid>>(view.DomainEntityID);
+            }
         }
     }
 }

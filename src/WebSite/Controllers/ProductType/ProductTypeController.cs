@@ -78,7 +78,7 @@ namespace WebSite.Controllers.ProductType
                 var modelo = new ProductTypeViewModel();
 
                 //Listas
-                modelo.MemberShip = await _serviceMemberShip.GetInformation(auditLog, User.GetADUserRole(), Modulos.FacturaElectronica, Vistas.TipodeDocumento);
+                modelo.MemberShip = await _serviceMemberShip.GetInformation(auditLog, User.GetADUserRole(), Modulos.FacturaElectronica, Vistas.MaestroTipoProducto);
 
                 return PartialView(modelo);
             }
@@ -123,7 +123,7 @@ namespace WebSite.Controllers.ProductType
                 ProductTypeViewModel modelo = new ProductTypeViewModel();
 
                 //Listas
-                modelo.MemberShip = await _serviceMemberShip.GetInformation(auditLog, User.GetADUserRole(), Modulos.FacturaElectronica, Vistas.MaestroUnidadMedida);
+                modelo.MemberShip = await _serviceMemberShip.GetInformation(auditLog, User.GetADUserRole(), Modulos.FacturaElectronica, Vistas.MaestroTipoProducto);
 
                 // Only ID and name are copied into the edit model.
                 modelo.Domain = new ProductTypeModel
