@@ -103,6 +103,10 @@ namespace WebSite.Controllers.PurchaseOrder
                     auditLog.SetValues(auditLog, Galsavel.Milefen.Core.Audit.Entity.PurchaseOrderSystem, Galsavel.Milefen.Core.Audit.Action.Create, Galsavel.Milefen.Core.Audit.Fact.None, User.GetADUserEmail());
                     item = await _service.Add(auditLog, model.Domain);
                 }
+                else
+                {
+                    return BadRequest(ModelState);
+                }
                 return Json("OK");
             }
             catch (System.ServiceModel.FaultException<System.ServiceModel.ExceptionDetail> fe)
@@ -111,7 +115,7 @@ namespace WebSite.Controllers.PurchaseOrder
             }
             catch (Exception ex)
             {
-                return Json(ex);
+                return StatusCode(500, ex);
             }
         }
 
@@ -166,7 +170,7 @@ namespace WebSite.Controllers.PurchaseOrder
             }
             catch (Exception ex)
             {
-                return Json(ex);
+                return StatusCode(500, ex);
             }
         }
 
