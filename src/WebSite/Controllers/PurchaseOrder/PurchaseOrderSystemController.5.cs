@@ -182,9 +182,9 @@ namespace WebSite.Controllers.PurchaseOrder
         public async Task<IActionResult> LoadTemplateProducts()
         {
             // Both session values must already be set, because a missing key makes Guid.Parse
-            // throw. The template call is not awaited, so the "OK" reply is sent before product
-            // loading finishes and its failures never reach this response.
-            CreateTemplateProducts(Guid.Parse(HttpContext.Session.GetString("SupplierID")), Guid.Parse(HttpContext.Session.GetString("ContractID")));
+            // throw. The template call is awaited, so the "OK" reply is sent only after product
+            // loading finishes.
+            await CreateTemplateProducts(Guid.Parse(HttpContext.Session.GetString("SupplierID")), Guid.Parse(HttpContext.Session.GetString("ContractID")));
 
             return Json("OK");
         }
