@@ -82,7 +82,7 @@ namespace WebSite.Controllers.TeamFunction
                 TeamFunction<Guid> domain = await _service.Get(Id);
                 TeamFunctionViewModel model = new TeamFunctionViewModel
                 {
-                    MemberShip = await _serviceMemberShip.GetInformation(auditLog, User.GetADUserRole(), Modulos.Organizacion, Vistas.Ubigeo),
+                    MemberShip = await _serviceMemberShip.GetInformation(auditLog, User.GetADUserRole(), Modulos.Organizacion, Vistas.TeamFunction),
                     Domain = new TeamFunctionModel
                     {
                         TeamFunctionID = domain.TeamFunctionID,
