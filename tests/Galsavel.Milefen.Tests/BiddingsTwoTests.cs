@@ -426,7 +426,7 @@ namespace Galsavel.Milefen.Tests
             Assert.Empty(Added<BiddingProduct<Guid>>(keys));
         }
 
-        // These jobs store the file through the file manager stand-in (issue 9) first; without it they have nothing to run.
+        // These jobs store the file through the file manager stand-in first; without it they have nothing to run.
         private static bool FileManager => typeof(Galsavel.Milefen.Backend.Store).Assembly.GetType("Galsavel.Milefen.Backend.FileManagerFunction") != null;
 
         [Fact]

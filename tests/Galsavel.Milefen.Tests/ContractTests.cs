@@ -13,7 +13,7 @@ using Xunit;
 namespace Galsavel.Milefen.Tests
 {
     /// <summary>
-    /// Contracts (ContractSystemController) over the seed rows of issue 11: bidding LIC-0011 with
+    /// Contracts (ContractSystemController) over the seed rows: bidding LIC-0011 with
     /// contracts CON-0011 (Droguería Andina, gasas) and CON-0012 (vendas), bidding LIC-0012 awarded
     /// to two suppliers with no contract yet.
     /// </summary>

@@ -22,7 +22,7 @@ namespace Galsavel.Milefen.Tests
 {
     /// <summary>
     /// Document templates, folder files, dashboard charts, printable reports, report layouts and
-    /// the Power BI report (issue 9).
+    /// the Power BI report.
     /// </summary>
     [Collection("web")]
     public class DocumentsAndReportsTests
