@@ -190,7 +190,7 @@ namespace WebSite.Controllers.PurchaseOrder
                 auditLog.SetValues(auditLog, Core.Audit.Entity.PRODUCT_FORMAT, Core.Audit.Action.READ, Core.Audit.Fact.SUCCESS, User.GetADUserEmail());
                 // Requires "ContractID" in session. If it is missing, Guid.Parse throws, and this
                 // method has no try/catch to turn that into an alert.
-                GridResult<PurchaseOrderProduct<Guid>> Query = await this._serviceproduct.CargueArchivoAsync(auditLog, this.GetXML(this.GetDataFromFile(files)), (Guid)Guid.Parse(HttpContext.Session.GetString("ContractID")));
+                GridResult<PurchaseOrderProduct<Guid>> Query = await this._serviceproduct.CargueArchivoAsync(auditLog, this.GetXML(this.GetDataFromFile(files)), Guid.Parse(HttpContext.Session.GetString("ContractID")));
                 
                 // The parsed rows are stored in session before the empty check, so an upload with
                 // an empty result still replaces the previous list.
