@@ -244,8 +244,8 @@ namespace Galsavel.Milefen.Tests
         [Fact]
         public async Task ProductQualityFileUpdatesTheBiddingProducts()
         {
-            // Two products of a bidding with quantity, comment and delivery date.
-            var file = Workbook(new[] { "SKU", "NOMBRE", "B", "C", "D", "E", "CALIDAD" }, new object[] { "LAB-001", "Reactivo", "", "", "", "", "Aprobada" }, new object[] { "LAB-003", "Guantes", "", "", "", "", "Aprobada" });
+            // Two products of a bidding with quantity, comment and delivery date, the second past the file's seventieth row.
+            var file = Workbook(new[] { "SKU", "NOMBRE", "B", "C", "D", "E", "CALIDAD" }, Enumerable.Repeat(new object[] { "LAB-001", "Reactivo", "", "", "", "", "Aprobada" }, 70).Append(new object[] { "LAB-003", "Guantes", "", "", "", "", "Aprobada" }).ToArray());
             var before = new[] { 1, 3 }.Select(r => _fixture.Store.Get<BiddingProduct<Guid>>(Guid.Parse("00140008-0000-4000-8000-00000000000" + r))).ToList();
             try
             {

@@ -421,8 +421,10 @@ namespace Galsavel.Milefen.Tests
             Assert.Equal(HttpStatusCode.OK, (await Upload(client, "UploadAwardMassive", "files", Workbook(columns, awarded), Bidding)).StatusCode);
             var named = _fixture.Store.Get<BiddingProduct<Guid>>(Id(8, 1));
             Assert.Equal((90, "Adjudicado", new DateTime(2027, 4, 15), "LAB-001"), (named.BiddingProductQuantity, named.BiddingProductComment, named.BiddingProductDeliveryDate, named.Product.ProductSKU));
+            // A row naming no product of the catalogue is refused, in the award and the conflict templates alike.
             awarded[0] = "LAB-999";
-            Assert.Equal(HttpStatusCode.OK, (await Upload(client, "UploadAwardMassive", "files", Workbook(columns, awarded), Bidding)).StatusCode);
+            await AssertFault(await Upload(client, "UploadAwardMassive", "files", Workbook(columns, awarded), Bidding), "El producto LAB-999 no existe");
+            await AssertFault(await Upload(client, "UploadAwardMassive", "files", Workbook(columns, awarded), Bidding, "Conflictos.xlsx"), "El producto LAB-999 no existe");
             Assert.Empty(Added<BiddingProduct<Guid>>(keys));
         }
 
@@ -568,9 +570,9 @@ namespace Galsavel.Milefen.Tests
 
         private static async Task<List<JToken>> Grid(HttpClient client, string url, params (string, string)[] values) => JObject.Parse(await GridText(client, url, values))["Data"].ToList();
 
-        private static Task<HttpResponseMessage> Upload(HttpClient client, string action, string field, byte[] file, Guid? bidding = null)
+        private static Task<HttpResponseMessage> Upload(HttpClient client, string action, string field, byte[] file, Guid? bidding = null, string name = "archivo.xlsx")
         {
-            var content = new MultipartFormDataContent { { new ByteArrayContent(file), field, "archivo.xlsx" } };
+            var content = new MultipartFormDataContent { { new ByteArrayContent(file), field, name } };
             if (bidding != null) content.Add(new StringContent(bidding.ToString()), "BiddingID");
             return client.PostAsync("/BiddingSystem/" + action, content);
         }

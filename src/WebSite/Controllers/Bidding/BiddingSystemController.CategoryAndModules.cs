@@ -109,9 +109,7 @@ namespace WebSite.Controllers.Bidding
             }
             catch (System.Exception ex)
             {
-                // Errors are returned as JSON with a success status, so callers must inspect the
-                // body to detect a failure.
-                return Json(ex);
+                return StatusCode(500, ex);
             }
         }
 

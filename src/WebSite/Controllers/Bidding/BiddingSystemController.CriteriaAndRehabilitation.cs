@@ -354,7 +354,7 @@ namespace WebSite.Controllers.Bidding
                 }
                 //Update product in ProductList    
 
-                listEntity.AsBiddingProductViewModel().Processed = true;
+                listEntity.Processed = true;
                 await Client.Client.BiddingClient.UpdateProductListAsync(listEntity, ID);
             }
             return Json(ModelState.ToDataSourceResult());
@@ -588,7 +588,7 @@ namespace WebSite.Controllers.Bidding
             InfoAward.Product.Category = await Client.Client.BiddingClient.BiddingCategoryRepository.GetByIdAsync(InfoAward.Product.CategoryID);
 
             SetResult(true);
-            return PartialView();
+            return PartialView(InfoAward);
         }
 
         /// <summary>

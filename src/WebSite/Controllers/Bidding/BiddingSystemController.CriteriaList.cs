@@ -179,9 +179,8 @@ namespace WebSite.Controllers.Bidding
             }
             catch (Exception ex)
             {
-                // Any failure is returned as JSON with the request still ending normally; the
-                // draft may already be saved if the failure came after the service call.
-                return this.Json(ex);
+                // The draft may already be saved if the failure came after the service call.
+                return StatusCode(500, ex);
             }
         }
 

@@ -140,9 +140,11 @@ namespace WebSite.Controllers.Bidding
             }
             catch (FaultException<Galsavel.Milefen.Core.Rules.RuleException<Galsavel.Milefen.Core.Domain.Product.Product<Guid>>> dce)
             {
+                throw;
             }
             catch (FaultException<ExceptionDetail> dce)
             {
+                throw;
             }
         }
         private async Task ExecuteChangeQuantityMassive(IFormFile files, Guid BiddingID)
@@ -218,9 +220,11 @@ namespace WebSite.Controllers.Bidding
             }
             catch (FaultException<Galsavel.Milefen.Core.Rules.RuleException<Galsavel.Milefen.Core.Domain.Product.Product<Guid>>> dce)
             {
+                throw;
             }
             catch (FaultException<ExceptionDetail> dce)
             {
+                throw;
             }
         }
 
@@ -351,9 +355,6 @@ namespace WebSite.Controllers.Bidding
                     data.Where(i=>i.Product.ProductSKU == dataRow.Cell(1).Value.ToString()).First().BiddingProductQualityAssurance = dataRow.Cell(7).Value.ToString();
                     modelsBiddingProduct.Add(data.Where(i=>i.Product.ProductSKU == dataRow.Cell(1).Value.ToString()).First());
                 }
-                if(dataRow.RowNumber() > 70){
-                    break;
-                }
             }
             try
             {
@@ -363,9 +364,11 @@ namespace WebSite.Controllers.Bidding
             }
             catch (FaultException<Galsavel.Milefen.Core.Rules.RuleException<Galsavel.Milefen.Core.Domain.Product.Product<Guid>>> dce)
             {
+                throw;
             }
             catch (FaultException<ExceptionDetail> dce)
             {
+                throw;
             }
         }
 
@@ -514,9 +517,11 @@ namespace WebSite.Controllers.Bidding
             }
             catch (FaultException<Galsavel.Milefen.Core.Rules.RuleException<Galsavel.Milefen.Core.Domain.Product.Product<Guid>>> dce)
             {
+                throw;
             }
             catch (FaultException<ExceptionDetail> dce)
             {
+                throw;
             }
         }
         

@@ -745,11 +745,11 @@ namespace WebSite.Controllers.Bidding
                                 }
 
                             }
-                            // Here a group counts as checked when any offer has 0038DE96, whatever
-                            // happened in the award branch above.
+                            // As in the award check, a group counts as checked when an offer has
+                            // 5D5A8A2F and no offer has 0038DE96.
                             var stateRejected = grouping.Any(y =>
                                             y.BiddingSupplierStatusID == new Guid("0038DE96-05E2-4E4D-B5E7-9E339B1C009B"));
-                            if (stateRejected) amountCheckedProducts++;
+                            if (stateAwarded && !stateRejected) amountCheckedProducts++;
 
 
 

@@ -352,9 +352,7 @@ namespace WebSite.Controllers.Bidding
             }
             catch (Exception ex)
             {
-                // On failure this returns the serialized exception with status 200, unlike the
-                // other endpoints, which use 505.
-                return Json(ex);
+                return StatusCode(505, ex.Message);
             }
         }
 

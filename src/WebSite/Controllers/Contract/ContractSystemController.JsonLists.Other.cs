@@ -39,9 +39,9 @@ namespace WebSite.Controllers.Contract
             var biddingSettings = await _BiddingFeatureConfigurationCompanyService.GetListByExpression(auditLog, x => x.Feature.FeatureName == "Editable contracts" && x.CompanyContractTypeID == _contractViewModel.CompanyContractTypeID);
             // The "Editable contracts" setting for this company contract type decides how
             // suppliers are recorded. When true, every supplier with an awarded option in the
-            // bidding is linked to the contract. When false, only the supplier picked in the form
-            // is linked.
-            bool editable = Convert.ToBoolean(biddingSettings.Data.FirstOrDefault().FeatureConfigurationCompanyValue);
+            // bidding is linked to the contract. When false, or when the setting is missing, only
+            // the supplier picked in the form is linked.
+            bool editable = Convert.ToBoolean(biddingSettings.Data.FirstOrDefault()?.FeatureConfigurationCompanyValue);
 
             #region Add
             // An empty ContractID means a new contract. Any other value is treated as an edit of
@@ -140,11 +140,11 @@ namespace WebSite.Controllers.Contract
                 {
                     var award = await _BiddingOfferSupplierAwardedOptionService.GetListByExpression(auditLog, x => x.BiddingOfferSupplier.BiddingID == _contractViewModel.BiddingID);
                     
-                    // Unlike the add path, this loop has no Distinct. A supplier with several
-                    // awarded options is looked up and added once per option.
-                    foreach (var supplier in award.Data)
+                    // As in the add path, a supplier with several awarded options is looked up
+                    // and added once.
+                    foreach (var supplier in award.Data.GroupBy(x => x.BiddingOfferSupplier.SupplierID).Select(g => g.First()))
                     {
-                        var contractSupplier = await _contractSupplierService.GetListByExpression(auditLog, _contract => _contract.ContractSupplierID == supplier.BiddingOfferSupplier.SupplierID);
+                        var contractSupplier = await _contractSupplierService.GetListByExpression(auditLog, _contract => _contract.ContractID == _contractViewModel.ContractID && _contract.SupplierID == supplier.BiddingOfferSupplier.SupplierID.ToGuid());
 
                         Boolean ExistsSupplier = contractSupplier.Data.Count > 0 ;
 
@@ -173,7 +173,7 @@ namespace WebSite.Controllers.Contract
                 }
                 else
                 {
-                    var contractSupplier = await _contractSupplierService.GetListByExpression(auditLog, _contract => _contract.ContractSupplierID == _contractViewModel.ContractSupplierID);
+                    var contractSupplier = await _contractSupplierService.GetListByExpression(auditLog, _contract => _contract.ContractID == _contractViewModel.ContractID && _contract.SupplierID == _contractViewModel.ContractSupplierID.ToGuid());
 
                     if (contractSupplier.Data.Count > 0)
                     {

@@ -137,7 +137,7 @@ namespace Galsavel.Milefen.UI.WebAdmin.Controllers.Company
             }
             catch (Exception ex)
             {
-                return Json(ex);
+                return StatusCode((int)System.Net.HttpStatusCode.InternalServerError, ex);
             }
             return Json(model);
         }
