@@ -91,7 +91,7 @@ namespace Galsavel.Milefen.Tests
                 Assert.Equal("Servicios", stored.CorporateSector.CorporateSectorName);
                 Assert.Equal("Licencia básica", stored.CompanyTypeLicense.TypeLicenseName);
                 // A new company under a name another company has is refused as a failure.
-                var refused = await client.PostAsync("/CompanySystem/Company", Json(new { Domain = new { CompanyName = "Galsavel Editada" }, CompanyTypeID = Guid.Parse("00070010-0000-4000-8000-000000000002") }));
+                var refused = await client.PostAsync("/CompanySystem/Company", Json(new { Domain = new { CompanyName = "Galsavel Editada" } }));
                 Assert.Equal(HttpStatusCode.InternalServerError, refused.StatusCode);
             }
             finally
