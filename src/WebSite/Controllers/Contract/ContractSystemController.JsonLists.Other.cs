@@ -142,7 +142,7 @@ namespace WebSite.Controllers.Contract
                     
                     // As in the add path, a supplier with several awarded options is looked up
                     // and added once.
-                    foreach (var supplier in award.Data.GroupBy(x => x.BiddingOfferSupplier.SupplierID).Select(g => g.First()))
+                    foreach (var supplier in award.Data.DistinctBy(x => x.BiddingOfferSupplier.SupplierID))
                     {
                         var contractSupplier = await _contractSupplierService.GetListByExpression(auditLog, _contract => _contract.ContractID == _contractViewModel.ContractID && _contract.SupplierID == supplier.BiddingOfferSupplier.SupplierID.ToGuid());
 
